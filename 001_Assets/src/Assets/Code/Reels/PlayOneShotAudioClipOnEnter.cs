@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace CallaZa {
+	public class PlayOneShotAudioClipOnEnter : StateMachineBehaviour {
+		[SerializeField] AudioClip Sound;
+		
+		public override void OnStateEnter(
+			Animator animator,
+			AnimatorStateInfo stateInfo,
+			int layerIndex
+		) {
+			animator.GetComponent<AudioSource>().PlayOneShot(Sound);
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace CallaZa {
+	[RequireComponent(typeof(FlyingSymbolController))]
+	public class DestoryFlyingSymbolOnDestinationReached : MonoBehaviour {
+
+		void OnEnable() {
+			GetComponent<FlyingSymbolController>().OnDestinationReached += DestroySelf;
+		}
+
+		void OnDisable() {
+			GetComponent<FlyingSymbolController>().OnDestinationReached -= DestroySelf;
+		}
+		
+		void DestroySelf() {
+			Destroy(gameObject);
+		}
+	}
+}

@@ -1,0 +1,13 @@
+using MessageSystem;
+
+namespace MessageSystem
+{
+    public class GameEventBusDestroyedEvent : BaseEvent
+    {
+        public GameEventBus Bus;
+        public GameEventBusDestroyedEvent(GameEventBus bus) : base(null)
+        {
+            Bus = bus;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+public class SideStoreButton : MonoBehaviour {
+
+    void Open()
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace CallaZa {
+	public class BowlingPayoutFanfare : MonoBehaviour {
+		[SerializeField]
+		private MultiTextMeshPro TotalPayoutText;
+		[SerializeField]
+		public Button ContinueButton;
+
+		public void SetPayout(long amount) {
+			TotalPayoutText.SetText(amount.ToString("N0"));
+		}
+	}
+}

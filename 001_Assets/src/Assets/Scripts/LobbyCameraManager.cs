@@ -1,0 +1,41 @@
+using UnityEngine;
+
+public class LobbyCameraManager : MonoBehaviour
+{
+	private static LobbyCameraManager _instance = null;
+	
+	public static LobbyCameraManager Instance 
+	{
+		get{ return _instance; }
+	}
+	
+	void Awake()
+	{		
+		if (_instance != null && _instance != this)
+		{
+			Destroy(this);
+			return;
+		}
+		_instance = this;
+		DontDestroyOnLoad(this);
+	}
+	
+	void OnLevelWasLoaded( int level )
+	{
+		if( Application.loadedLevelName != "lobby_scene" )
+		{
+			DestroyImmediate( this );
+		}
+	}
+	
+	// Use this for initialization
+	void Start()
+	{	
+		
+	}
+	
+	// Update is called once per frame
+	void Update()
+	{
+	}
+}

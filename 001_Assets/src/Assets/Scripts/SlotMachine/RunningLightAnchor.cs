@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace CallaZa
+{
+    public class RunningLightAnchor : MonoBehaviour
+    {
+    }
+}

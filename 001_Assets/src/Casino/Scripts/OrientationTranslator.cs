@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class OrientationTranslator : OrientationTransformer {
+    [SerializeField]
+    Vector3 PortraitOffset;
+    [SerializeField]
+    Vector3 LandscapeOffset;
+    bool wasPortrait;
+
+    protected override void Start()
+    {
+        wasPortrait = false;
+        transform.position += LandscapeOffset;
+        base.Start();
+    }
+
+    protected override void UpdateTransforms()
+    {
+        if (wasPortrait)
+        {
+            transform.localPosition -= PortraitOffset;
+        }
+        else
+        {
+            transform.localPosition -= LandscapeOffset;
+        }
+
+        if (currentOrientation == ScreenOrientation.LandscapeLeft || currentOrientation == ScreenOrientation.LandscapeRight)
+        {
+            transform.localPosition += LandscapeOffset;
+            wasPortrait = false;
+        }
+        else
+        {
+            transform.localPosition += PortraitOffset;
+            wasPortrait = true;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TouchToSpin : MonoBehaviour
+{
+    [SerializeField]
+    BustOutModule.BustOutModuleMediator bustOutMod;
+
+    void Update()
+    {
+    }
+}

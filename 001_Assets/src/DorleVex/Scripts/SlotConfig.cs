@@ -1,0 +1,10 @@
+using UnityEngine;
+using TorvoNo;
+
+namespace CallaZa
+{
+	public class SlotConfig : MonoBehaviour
+	{
+		public Slot Config;
+	}
+}

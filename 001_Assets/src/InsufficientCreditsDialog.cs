@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class InsufficientCreditsDialog : MonoBehaviour 
+{
+	void Awake()
+    {
+        Slot.OnSpinInsufficentCredits += new System.Action(CheckShow);
+        gameObject.SetActive(false);
+	}
+
+    private void CheckShow()
+    {
+        DialogInterface iface = (DialogInterface)this.GetComponent(typeof(DialogInterface));
+        iface.Show();
+    }
+
+}

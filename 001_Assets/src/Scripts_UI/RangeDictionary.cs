@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+
+public class RangeDictionary<TValue> : Dictionary<int, TValue>
+{
+
+    public TValue this[int key]
+    {
+        get
+        {
+            if (ContainsKey(key))
+                return base[key];
+            else
+            {
+                int nearest = int.MinValue;
+                foreach (int k in Keys)
+                {
+                    if (k > nearest && k < key)
+                        nearest = k;
+                }
+                return base[nearest];
+            }
+        }
+        set
+        {
+            base[key] = value;
+        }
+    }
+
+    public bool IsStartOfRange(int i)
+    {
+        return ContainsKey(i);
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace CallaZa {
+	public class NoActionTransitionAction : PrioritizedTransitionAction {
+		override public void DoAction() {}
+	}
+}
