@@ -1,0 +1,215 @@
+// The host's command language (wait, click, hold, drag, call, collide, load, pause, resume, show, prefs), read one
+// command a line, each echoed before it runs.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+
+namespace Example
+{
+	public static class Host
+	{
+		public static void Run(TextReader input)
+		{
+			string line;
+			while ((line = input.ReadLine()) != null)
+			{
+				var command = line.Split('#')[0].Trim();
+				if (command.Length == 0) continue;
+				Console.WriteLine("> " + command);
+				try { Execute(command); }
+				catch (Exception e) { Console.WriteLine("error: " + (e.InnerException ?? e).Message); }
+			}
+		}
+
+		public static void Execute(string command)
+		{
+			var words = Split(command);
+			string Arg(int i) => i < words.Count ? words[i] : throw new ArgumentException("missing argument " + i + " of " + words[0]);
+			float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+			switch (words[0])
+			{
+				case "wait": Engine.Wait(Number(Arg(1))); break;
+				case "click": Click(Find(Arg(1))); break;
+				case "hold": Hold(Find(Arg(1)), Number(Arg(2))); break;
+				case "drag": Drag(Find(Arg(1)), new Vector3(Number(Arg(2)), Number(Arg(3)), 0)); break;
+				case "call": Call(Find(Arg(1)), Arg(2), words.Skip(3).ToArray()); break;
+				case "collide": Collide(Find(Arg(1)), Find(Arg(2)), Number(Arg(3))); break;
+				case "load": SceneManager.LoadScene(Arg(1)); Engine.Frame(); break;
+				case "pause": Engine.Pause(true); break;
+				case "resume": Engine.Pause(false); break;
+				case "show": Console.Write(Show(words.Count > 1 ? Find(words[1]) : null)); break;
+				case "prefs": foreach (var p in PlayerPrefs.All()) Console.WriteLine(p.Key + " = " + p.Value); break;
+				default: throw new ArgumentException("unknown command " + words[0]);
+			}
+		}
+
+		// Words split on blanks; a word in double quotes may hold blanks.
+		static List<string> Split(string command)
+		{
+			var words = new List<string>();
+			var word = new StringBuilder();
+			bool quoted = false;
+			foreach (var ch in command + " ")
+			{
+				if (ch == '"') quoted = !quoted;
+				else if (char.IsWhiteSpace(ch) && !quoted) { if (word.Length > 0) words.Add(word.ToString()); word.Clear(); }
+				else word.Append(ch);
+			}
+			return words;
+		}
+
+		static IEnumerable<GameObject> Roots() => Engine.AllScenes().SelectMany(s => s.GetRootGameObjects());
+
+		// The object at a hierarchy path (root/child/...), in any loaded scene.
+		public static GameObject Find(string path)
+		{
+			var parts = path.Trim('/').Split('/');
+			foreach (var root in Roots().Where(r => r.name == parts[0]))
+			{
+				var t = parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts.Skip(1)));
+				if (t != null) return t.gameObject;
+			}
+			throw new ArgumentException("no object at " + path);
+		}
+
+		static Vector3 ScreenPoint(Vector3 world) => Camera.main != null ? Camera.main.WorldToScreenPoint(world) : new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+
+		// A tap: UI pointer down, tk2dUIItem press and OnMouseDown; a frame; then pointer up and click, release and OnMouseUp; a frame.
+		public static void Click(GameObject target) => Hold(target, 0f);
+
+		public static void Hold(GameObject target, float seconds)
+		{
+			if (!target.activeInHierarchy) { Console.WriteLine(target.name + " is not active"); return; }
+			var data = new PointerEventData(EventSystem.current) { position = ScreenPoint(target.transform.position) };
+			Input.Pointer(data.position, true);
+			var item = UIItem(target);
+			foreach (var h in Handlers<IPointerDownHandler>(target)) h.OnPointerDown(data);
+			item?.Press();
+			target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+			Engine.Wait(Math.Max(seconds, Engine.FrameTime));
+			Input.Pointer(data.position, false);
+			foreach (var h in Handlers<IPointerUpHandler>(target)) h.OnPointerUp(data);
+			item?.Release(true);
+			target.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+			target.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+			if (target.activeInHierarchy) foreach (var h in Handlers<IPointerClickHandler>(target)) h.OnPointerClick(data);
+			Engine.Frame();
+		}
+
+		// The event system's receiver: the nearest object, from the target up, with a handler of that kind.
+		static IEnumerable<T> Handlers<T>(GameObject target)
+		{
+			for (var t = target.transform; t != null; t = t.parent)
+			{
+				var handlers = t.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToArray();
+				if (handlers.Length > 0) return handlers;
+			}
+			return new T[0];
+		}
+
+		static tk2dUIItem UIItem(GameObject target)
+		{
+			var item = target.GetComponent<tk2dUIItem>();
+			for (var t = target.transform.parent; item == null && t != null; t = t.parent)
+			{
+				var up = t.GetComponent<tk2dUIItem>();
+				if (up != null && up.registerPressFromChildren) item = up;
+			}
+			return item != null && item.isActiveAndEnabled ? item : null;
+		}
+
+		// OnMouseDown, OnMouseDrag along the way to the world point over a few frames, OnMouseUp.
+		public static void Drag(GameObject target, Vector3 to)
+		{
+			var from = target.transform.position;
+			Input.Pointer(ScreenPoint(from), true);
+			target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+			const int steps = 10;
+			for (int i = 1; i <= steps; i++)
+			{
+				Engine.Frame();
+				Input.Pointer(ScreenPoint(Vector3.Lerp(from, to, (float)i / steps)), true);
+				target.SendMessage("OnMouseDrag", SendMessageOptions.DontRequireReceiver);
+			}
+			Input.Pointer(ScreenPoint(to), false);
+			target.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+			Engine.Frame();
+		}
+
+		// What the physics engine would send both objects when they meet at that relative speed.
+		public static void Collide(GameObject a, GameObject b, float speed)
+		{
+			var ca = a.GetComponent<Collider2D>();
+			var cb = b.GetComponent<Collider2D>();
+			a.SendMessage("OnCollisionEnter2D", new Collision2D { collider = cb, otherCollider = ca, relativeVelocity = new Vector2(speed, 0) }, SendMessageOptions.DontRequireReceiver);
+			b.SendMessage("OnCollisionEnter2D", new Collision2D { collider = ca, otherCollider = cb, relativeVelocity = new Vector2(-speed, 0) }, SendMessageOptions.DontRequireReceiver);
+		}
+
+		// A method of a component by name, as a UnityEvent, SendMessage or animation event of the scene would call it.
+		public static void Call(GameObject target, string componentMethod, string[] args)
+		{
+			int dot = componentMethod.LastIndexOf('.');
+			var typeName = componentMethod.Substring(0, dot);
+			var methodName = componentMethod.Substring(dot + 1);
+			var component = target.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == typeName || c.GetType().FullName == typeName)
+				?? throw new ArgumentException($"no {typeName} on {target.name}");
+			var method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length)
+				?? throw new ArgumentException($"no {methodName} with {args.Length} arguments on {typeName}");
+			var values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+			var result = method.Invoke(component, values);
+			if (result is System.Collections.IEnumerator routine && component is MonoBehaviour mb) mb.StartCoroutine(routine);
+			else if (method.ReturnType != typeof(void)) Console.WriteLine(result);
+		}
+
+		static object Convert(string s, Type type)
+		{
+			if (type == typeof(string)) return s;
+			if (type.IsEnum) return Enum.Parse(type, s);
+			if (type == typeof(GameObject)) return Find(s);
+			if (typeof(Component).IsAssignableFrom(type)) return Find(s).GetComponent(type);
+			return System.Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
+		}
+
+		// The hierarchy below an object (or every loaded scene): active flags, texts, animator parameters and triggers, sounds.
+		public static string Show(GameObject target)
+		{
+			var text = new StringBuilder();
+			if (target != null) Show(target, 0, text);
+			else
+				foreach (var scene in Engine.AllScenes())
+				{
+					text.AppendLine("scene " + scene.name + (scene == SceneManager.GetActiveScene() ? " (active)" : ""));
+					foreach (var root in scene.GetRootGameObjects()) Show(root, 1, text);
+				}
+			return text.ToString();
+		}
+
+		static void Show(GameObject go, int depth, StringBuilder text)
+		{
+			var line = new StringBuilder(new string(' ', depth * 2) + go.name);
+			if (!go.activeSelf) { text.AppendLine(line + " [inactive]"); return; }
+			foreach (var c in go.GetComponents<Component>())
+			{
+				if (c.GetType().GetProperty("text", typeof(string)) is PropertyInfo p && p.CanRead)
+					line.Append($" {c.GetType().Name}=\"{p.GetValue(c)}\"");
+				if (c is Behaviour b && !b.enabled) line.Append($" {c.GetType().Name}[disabled]");
+				if (c is Animator animator)
+				{
+					foreach (var v in animator.Values) line.Append($" {v.Key}={v.Value}");
+					if (animator.Triggered.Count > 0) line.Append(" triggers: " + string.Join(",", animator.Triggered));
+				}
+				if (c is AudioSource audio && audio.Started.Count > 0) line.Append(" sounds: " + string.Join(",", audio.Started));
+			}
+			text.AppendLine(line.ToString());
+			foreach (Transform child in go.transform) Show(child.gameObject, depth + 1, text);
+		}
+	}
+}

@@ -1,0 +1,117 @@
+// Stand-in for the Slots Creator asset's SlotCredits: the player's credits (one shared balance, which the game's
+// static depositCredits adds to) and a slot's bet, bet per line × lines played, kept inside its bounds.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+[Serializable]
+public class SlotCredits
+{
+	static long s_Credits;
+
+	// The player's credits (never below 0).
+	public static long credits
+	{
+		get => s_Credits;
+		set => s_Credits = Math.Max(0L, value);
+	}
+
+	public static void depositCredits(int amount) => credits += amount;
+
+	internal Slot m_Slot;
+	int m_BetIndex;
+	int m_LinesPlayed = int.MaxValue;
+
+	Slot slot => m_Slot != null ? m_Slot : Slot.Instance;
+	List<SlotBetPerLine> Bets => slot != null ? slot.betsPerLine : null;
+	int BetCount => Bets?.Count ?? 0;
+	int LineCount => slot != null && slot.lines != null ? slot.lines.Count : 0;
+	int BetIndex => BetCount == 0 ? 0 : Math.Clamp(m_BetIndex, 0, BetCount - 1);
+	// The bet cannot change while the reels turn.
+	bool Locked => slot != null && (slot.state == SlotState.spinning || slot.state == SlotState.snapping);
+
+	// The bet per line, one of the slot's betsPerLine (1 if it has none). Setting it picks the largest allowed
+	// value not above the one given (else the smallest).
+	public int betPerLine
+	{
+		get => BetCount == 0 ? 1 : Bets[BetIndex]?.value ?? 0;
+		set
+		{
+			int best = 0;
+			for (int i = 0; i < BetCount; i++)
+				if ((Bets[i]?.value ?? 0) <= value) best = i;
+			m_BetIndex = best;
+		}
+	}
+
+	// The lines played, 1 to the slot's number of paylines (all of them at first).
+	public int linesPlayed
+	{
+		get => LineCount == 0 ? 0 : Math.Clamp(m_LinesPlayed, 1, LineCount);
+		set => m_LinesPlayed = value;
+	}
+
+	public int totalCredits() => (int)Math.Min(int.MaxValue, credits);
+
+	public int totalBet() => betPerLine * linesPlayed;
+
+	// The largest total bet: the largest bet per line on every payline.
+	public int GetMaxBet()
+	{
+		int max = BetCount == 0 ? 1 : 0;
+		for (int i = 0; i < BetCount; i++) max = Math.Max(max, Bets[i]?.value ?? 0);
+		return max * LineCount;
+	}
+
+	// Whether the credits cover the total bet.
+	public bool validBet() => totalBet() <= credits;
+
+	public void betMax()
+	{
+		if (Locked) return;
+		int bet = betPerLine, lines = linesPlayed;
+		m_BetIndex = Math.Max(0, BetCount - 1);
+		m_LinesPlayed = LineCount;
+		if (betPerLine != bet) Slot.BetPerLineChanged(true, betPerLine);
+		if (linesPlayed != lines) Slot.LinesPlayedChanged(true, linesPlayed);
+	}
+
+	public void incBetPerLine()
+	{
+		if (Locked || BetIndex + 1 >= BetCount) return;
+		m_BetIndex = BetIndex + 1;
+		Slot.BetPerLineChanged(true, betPerLine);
+	}
+
+	public void decBetPerLine()
+	{
+		if (Locked || BetIndex == 0) return;
+		m_BetIndex = BetIndex - 1;
+		Slot.BetPerLineChanged(false, betPerLine);
+	}
+
+	public void incLinesPlayed()
+	{
+		if (Locked || linesPlayed >= LineCount) return;
+		m_LinesPlayed = linesPlayed + 1;
+		Slot.LinesPlayedChanged(true, linesPlayed);
+	}
+
+	public void decLinesPlayed()
+	{
+		if (Locked || linesPlayed <= 1) return;
+		m_LinesPlayed = linesPlayed - 1;
+		Slot.LinesPlayedChanged(false, linesPlayed);
+	}
+}
+
+// One of the bets per line a slot allows (Slot.betsPerLine[i].value); an int converts to it.
+[Serializable]
+public class SlotBetPerLine
+{
+	public int value;
+
+	public SlotBetPerLine() { }
+	public SlotBetPerLine(int value) { this.value = value; }
+	public static implicit operator SlotBetPerLine(int value) => new SlotBetPerLine(value);
+}

@@ -1,0 +1,55 @@
+// Stand-in for Unity's 2D physics components. No physics engine runs: bodies and joints keep what is set, colliders
+// report bounds from their shape, and the host delivers the collisions (`collide`) with a Collision2D.
+using System.Linq;
+
+namespace UnityEngine
+{
+	public sealed class Rigidbody2D : Component
+	{
+		public Vector2 velocity { get; set; }
+		public float angularVelocity { get; set; }
+		public bool isKinematic { get; set; }
+	}
+
+	public class Collider2D : Behaviour
+	{
+		public Vector2 offset { get; set; }
+		protected virtual Vector3 LocalSize => Vector3.one;
+		public Bounds bounds => new Bounds(transform.TransformPoint(offset), Vector3.Scale(LocalSize, transform.lossyScale));
+		public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
+	}
+
+	public sealed class CircleCollider2D : Collider2D
+	{
+		public float radius { get; set; } = 0.5f;
+		protected override Vector3 LocalSize => new Vector3(radius * 2, radius * 2, 0);
+	}
+
+	public sealed class BoxCollider2D : Collider2D
+	{
+		public Vector2 size { get; set; } = new Vector2(1, 1);
+		protected override Vector3 LocalSize => size;
+	}
+
+	public sealed class PolygonCollider2D : Collider2D
+	{
+		public Vector2[] points { get; set; } = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
+		protected override Vector3 LocalSize => new Vector3(points.Max(p => p.x) - points.Min(p => p.x), points.Max(p => p.y) - points.Min(p => p.y), 0);
+	}
+
+	public sealed class SpringJoint2D : Behaviour
+	{
+		public float frequency { get; set; }
+	}
+
+	public sealed class BoxCollider : Behaviour { }
+
+	public class Collision2D
+	{
+		public Vector2 relativeVelocity { get; set; }
+		public Collider2D collider { get; set; }
+		public Collider2D otherCollider { get; set; }
+		public GameObject gameObject => collider?.gameObject;
+		public Transform transform => collider?.transform;
+	}
+}
