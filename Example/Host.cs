@@ -89,7 +89,7 @@ namespace Example
 			if (!target.activeInHierarchy) { Console.WriteLine(target.name + " is not active"); return; }
 			var data = new PointerEventData(EventSystem.current) { position = ScreenPoint(target.transform.position) };
 			Input.Pointer(data.position, true);
-			var item = UIItem(target);
+			var item = target.GetComponent<tk2dUIItem>();
 			foreach (var h in Handlers<IPointerDownHandler>(target)) h.OnPointerDown(data);
 			item?.Press();
 			target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
@@ -112,17 +112,6 @@ namespace Example
 				if (handlers.Length > 0) return handlers;
 			}
 			return new T[0];
-		}
-
-		static tk2dUIItem UIItem(GameObject target)
-		{
-			var item = target.GetComponent<tk2dUIItem>();
-			for (var t = target.transform.parent; item == null && t != null; t = t.parent)
-			{
-				var up = t.GetComponent<tk2dUIItem>();
-				if (up != null && up.registerPressFromChildren) item = up;
-			}
-			return item != null && item.isActiveAndEnabled ? item : null;
 		}
 
 		// OnMouseDown, OnMouseDrag along the way to the world point over a few frames, OnMouseUp.
