@@ -107,6 +107,7 @@ namespace UnityEngine
 		public void SetTrigger(string name) { Set(name, true, AnimatorControllerParameterType.Trigger); m_Triggered.Add(name); }
 		public void SetTrigger(int id) => SetTrigger(Name(id));
 		public void ResetTrigger(string name) { if (m_Types.ContainsKey(name)) m_Values[name] = false; }
+		public void ResetTrigger(int id) => ResetTrigger(Name(id));
 		public void SetBool(string name, bool value) => Set(name, value, AnimatorControllerParameterType.Bool);
 		public void SetBool(int id, bool value) => SetBool(Name(id), value);
 		public void SetFloat(string name, float value) => Set(name, value, AnimatorControllerParameterType.Float);

@@ -38,7 +38,7 @@ namespace CallaZa {
 		}
 		public void Transition() {
 			StateTransition.Transition();
-			CallaZa.BackendFactory.GetBackendInstance().LogEvent("Gameplay", "FreeSpinsTriggered", freeSpinStartProperties());
+			BackendFactory.GetBackendInstance().LogEvent("Gameplay", "FreeSpinsTriggered", freeSpinStartProperties());
 		}
 		private Dictionary<string, string> freeSpinStartProperties() {
 			Dictionary<string, string> props = new Dictionary<string, string>();

@@ -91,7 +91,7 @@ public class PlayerDataController : MonoBehaviour
         playerData.CurrentWinnings = val;
     }
 
-    public void AddBalance(int amount, Transform ChipPosition)
+    public void AddBalance(int amount, Transform ChipPosition = null)
     {
         ChangeBalance(amount);
     }

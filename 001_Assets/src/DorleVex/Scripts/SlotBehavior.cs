@@ -80,7 +80,7 @@ namespace CallaZa
 		private int currentBet;
 		private Dictionary<string, string> eventParams = new Dictionary<string, string>();
 
-		public Slot Slot;
+		public TorvoNo.Slot Slot;
 		private SpinResult LastSpin;
 
 		public event BetChanged OnBetChanged;
@@ -496,7 +496,7 @@ namespace CallaZa
 
 		public void MarkReelLanded(int reel, bool slammed)
 		{
-			Symbol[] stopped = LastSpin.Symbols[reel];
+			TorvoNo.Symbol[] stopped = LastSpin.Symbols[reel];
 			foreach (ReelLandedAction rla in ReelLandedActions)
 			{
 				rla.OnReelLanded(reel, stopped, slammed);
@@ -505,7 +505,7 @@ namespace CallaZa
 
 		public void MarkReelSpinComplete(int reel, bool slammed)
 		{
-			Symbol[] stopped = LastSpin.Symbols[reel];
+			TorvoNo.Symbol[] stopped = LastSpin.Symbols[reel];
 			foreach (ReelSpinCompleteAction rsca in ReelSpinCompleteActions)
 			{
 				rsca.OnReelSpinComplete(reel, stopped, slammed);
@@ -546,14 +546,14 @@ namespace CallaZa
 			yield return DoForAllAwaitingCompletion(ResultTransforms, (PrioritizedSpinResultTransform rt) => rt.PrePayoutTransform(spinResult));
 
 			// Calculate Scatter wins
-			SortedDictionary<Symbol, List<WindowPosition>> countsByScatterSymbol = new SortedDictionary<Symbol, List<WindowPosition>>(SymbolIdComparer.INSTANCE);
+			SortedDictionary<TorvoNo.Symbol, List<WindowPosition>> countsByScatterSymbol = new SortedDictionary<TorvoNo.Symbol, List<WindowPosition>>(SymbolIdComparer.INSTANCE);
 
 			for (int col = 0; col < spinResult.Symbols.Length; col++)
 			{
-				Symbol[] symbols = spinResult.Symbols[col];
+				TorvoNo.Symbol[] symbols = spinResult.Symbols[col];
 				for (int row = 0; row < symbols.Length; row++)
 				{
-					Symbol symbol = symbols[row];
+					TorvoNo.Symbol symbol = symbols[row];
 
 					if (symbol.IsScatter)
 					{
@@ -571,14 +571,14 @@ namespace CallaZa
 			// Build the scatter wins
 			List<ScatterWin> scatterWins = new List<ScatterWin>();
 
-			foreach (KeyValuePair<Symbol, List<WindowPosition>> out_pair in countsByScatterSymbol)
+			foreach (KeyValuePair<TorvoNo.Symbol, List<WindowPosition>> out_pair in countsByScatterSymbol)
 			{
 				uint totalSymbols = (uint)out_pair.Value.Count;
-				Symbol symbol = out_pair.Key;
+				TorvoNo.Symbol symbol = out_pair.Key;
 
 				// See if we have a Payout available for this symbol at this count
 				int individualPayout = 0;
-				Payout p = symbol.PayoutForMatchCount(totalSymbols);
+				TorvoNo.Payout p = symbol.PayoutForMatchCount(totalSymbols);
 				if (p != null)
 				{
 					individualPayout = spinResult.LineBet * p.PayoutMultiplier;
@@ -592,13 +592,13 @@ namespace CallaZa
 			}
 
 			// Collect everything we'll need to animate paylines
-			Symbol[][] paylineSymbols = new Symbol[spinResult.Lines][];
-			PayLine[] paylines = Slot.PayLines;
+			TorvoNo.Symbol[][] paylineSymbols = new TorvoNo.Symbol[spinResult.Lines][];
+			TorvoNo.PayLine[] paylines = Slot.PayLines;
 
 			for (int i = 0; i < spinResult.Lines && i < paylines.Length; i++)
 			{
 				int[] offsets = paylines[i].WindowOffsets;
-				Symbol[] symbols = paylineSymbols[i] = new Symbol[offsets.Length];
+				TorvoNo.Symbol[] symbols = paylineSymbols[i] = new TorvoNo.Symbol[offsets.Length];
 
 				for (int j = 0; j < offsets.Length; j++)
 				{
@@ -609,14 +609,14 @@ namespace CallaZa
 			List<WinLine> winLines = new List<WinLine>();
 			for (int spinLine = 0; spinLine < paylines.Length && spinLine < paylineSymbols.Length; spinLine++)
 			{
-				PayLine pl = paylines[spinLine];
-				Symbol[] lineSymbols = paylineSymbols[spinLine];
+				TorvoNo.PayLine pl = paylines[spinLine];
+				TorvoNo.Symbol[] lineSymbols = paylineSymbols[spinLine];
 
 				// Check Left to Right
 				if (pl.PaysLeft)
 				{
 					int wildCount = 0;
-					Symbol descendant = lineSymbols[0];
+					TorvoNo.Symbol descendant = lineSymbols[0];
 					// Can't have scatters in the left to right line
 					if (!descendant.IsScatter)
 					{
@@ -644,7 +644,7 @@ namespace CallaZa
 						}
 
 						// Get the payout for the match
-						Payout matchPayout = descendant.PayoutForMatchCount((uint)wildCount);
+						TorvoNo.Payout matchPayout = descendant.PayoutForMatchCount((uint)wildCount);
 						int linePayout = 0;
 
 						// If the match has a payout for the match
@@ -675,7 +675,7 @@ namespace CallaZa
 				if (pl.PaysRight)
 				{
 					int wildCount = 0;
-					Symbol descendant = lineSymbols[lineSymbols.Length - 1];
+					TorvoNo.Symbol descendant = lineSymbols[lineSymbols.Length - 1];
 					// Can't have scatters in the right to left line
 					if (!descendant.IsScatter)
 					{
@@ -704,7 +704,7 @@ namespace CallaZa
 						}
 
 						// Get the payout for the match
-						Payout matchPayout = descendant.PayoutForMatchCount((uint)wildCount);
+						TorvoNo.Payout matchPayout = descendant.PayoutForMatchCount((uint)wildCount);
 						int linePayout = 0;
 
 						// If the match has a payout for the match

@@ -37,7 +37,7 @@ namespace CallaZa {
         [SerializeField]
         private uint SymbolId;
 
-        public Symbol Symbol;
+        public TorvoNo.Symbol Symbol;
 
         // what type of behavior this sticky symbol has
         [SerializeField]
@@ -187,10 +187,10 @@ namespace CallaZa {
             EmptyToDestroy();
         }
 
-        void ReelLandedAction.OnReelLanded(int reel, Symbol[] ss, bool slammed) {
+        void ReelLandedAction.OnReelLanded(int reel, TorvoNo.Symbol[] ss, bool slammed) {
             int skip = 0;
             for (int i = 0; i < ss.Length; i++) {
-                Symbol s = ss[i];
+                TorvoNo.Symbol s = ss[i];
 
                 bool symNotNull = StuckSymbols[reel][i] != null;
                 if (s.Id == SymbolId && !symNotNull && NewlyStuckSymbols[reel][i] == null) {
@@ -205,7 +205,7 @@ namespace CallaZa {
             SlotBehavior.Reels[reel].ShouldSpin = skip < ss.Length;
         }
 
-        void ReelSpinCompleteAction.OnReelSpinComplete(int reel, Symbol[] ss, bool slammed) {
+        void ReelSpinCompleteAction.OnReelSpinComplete(int reel, TorvoNo.Symbol[] ss, bool slammed) {
             StuckSymbol[] stuckInColumn = StuckSymbols[reel];
             for (int i = 0; i < stuckInColumn.Length; i++) {
 
@@ -252,11 +252,11 @@ namespace CallaZa {
             if (Symbol.IsScatter) return;
 
             foreach (WinLine wl in wls) {
-                Symbol[] symbols = wl.PayLineSymbols;
+                TorvoNo.Symbol[] symbols = wl.PayLineSymbols;
 
                 // go over the win line for our symbol
                 for (int i = 0; i < wl.MatchCount; i++) {
-                    Symbol sym = symbols[i];
+                    TorvoNo.Symbol sym = symbols[i];
 
                     if (sym.Id == SymbolId) {
                         // determine our the window position

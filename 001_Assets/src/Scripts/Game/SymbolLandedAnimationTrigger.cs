@@ -32,9 +32,9 @@ namespace CallaZa {
 
         private static readonly int OnSymbolLandedHash = Animator.StringToHash("OnSymbolLanded");
 
-        public void OnReelLanded(int reel, Symbol[] ss, bool slammed) {
+        public void OnReelLanded(int reel, TorvoNo.Symbol[] ss, bool slammed) {
             for (int i = 0; i < ss.Length; i++) {
-                Symbol s = ss[i];
+                TorvoNo.Symbol s = ss[i];
                 if (s.Id == SymbolId) {
                     GameObject symObj = Slot.SymbolForPosition(reel, i);
                     Animator anim = symObj.GetComponent<Animator>();

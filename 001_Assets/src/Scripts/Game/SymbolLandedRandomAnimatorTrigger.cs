@@ -40,10 +40,10 @@ namespace CallaZa {
 
         private static readonly System.Random Rng = new System.Random();
 
-        public void OnReelLanded(int reel, Symbol[] ss, bool slammed) {
+        public void OnReelLanded(int reel, TorvoNo.Symbol[] ss, bool slammed) {
             if (reel != Reel.ReelIndex) return;
             for (int i = 0; i < ss.Length; i++) {
-                Symbol s = ss[i];
+                TorvoNo.Symbol s = ss[i];
                 if (s.Id == SymbolId) {
                     Animator.SetTrigger(TriggerHashes[Rng.Next(TriggerHashes.Length)]);
                 }

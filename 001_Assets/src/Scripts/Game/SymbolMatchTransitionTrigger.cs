@@ -57,8 +57,8 @@ namespace CallaZa {
             get { return SpinStartPriority; }
         }
 
-        void ReelLandedAction.OnReelLanded(int reel, Symbol[] symbols, bool slammed) {
-            foreach (Symbol s in symbols) {
+        void ReelLandedAction.OnReelLanded(int reel, TorvoNo.Symbol[] symbols, bool slammed) {
+            foreach (TorvoNo.Symbol s in symbols) {
                 if (s.Id == SymbolId) {
                     TransitionOnMatch(++MatchCount);
                     break;

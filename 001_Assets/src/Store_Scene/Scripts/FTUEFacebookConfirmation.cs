@@ -1,5 +1,4 @@
 using UnityEngine;
-using DeltaDNA;
 using GameEventListener = MessageSystem.MessageListener;
 
 public class FTUEFacebookConfirmation : MonoBehaviour

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using MiniJSON;
-using CleanNavigation;
 
 public class PersistentObjects : MonoBehaviour
 {

@@ -25,7 +25,7 @@ public class ProfileFacebookLogin : MonoBehaviour
 		if (this.m_SuccessResponse != null)
 		{
 			PersistentDataManager.LoginPreference = LOGIN_TYPE.FACEBOOK_LOGIN;
-			if (this.m_SuccessResponse.State == PRSVault.PRSResponse.ResponseState.ACCOUNT_CREATED)
+			if (this.m_SuccessResponse.State == PRSVault.PRSResponse.ResponseState.SUCCESS_CREATION)
 			{
 				SlotCredits.depositCredits(PersistentDataManager.FacebookBonus);
 			}

@@ -23,7 +23,7 @@ public class AutospinMenu : MonoBehaviour {
 
 	public void OnEnable () {
         Slot.OnWinDisplayedCycle += OnSlotWinCycle;
-        MessageSystem.GameEventBus.RegisterEventListener(typeof(MessageSystem.LevelUpEvent), OnLevelUp);
+        MessageSystem.GameEventBus.RegisterEventListener(typeof(MessageSystem.LevelUpEvent), OnLevelUp, 0);
 	}
 	
 	public void OnDisable () {

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.Serialization;
 
-using JalbeZa.Tween.Lite;
 
 namespace CallaZa
 {

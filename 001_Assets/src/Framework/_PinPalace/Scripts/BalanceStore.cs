@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using WildTangent.BackEnds;
 
 namespace CallaZa {
     ///<summary>

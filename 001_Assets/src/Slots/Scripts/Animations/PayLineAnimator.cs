@@ -239,7 +239,7 @@ namespace CallaZa
 			m_iWinLineIndex = -1;
 		}
 
-		private void TriggerPayLineAnimation(PayLine payLine)
+		private void TriggerPayLineAnimation(TorvoNo.PayLine payLine)
 		{
 			var payLineObject = CachedPayLines[payLine.Id];
 			var animator = payLineObject.GetComponent<Animator>();

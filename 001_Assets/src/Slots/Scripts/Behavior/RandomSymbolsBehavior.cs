@@ -65,7 +65,7 @@ namespace CallaZa
         private int TotalSymbolWeight;
         private int TotalReelWeight;
 
-        private Symbol SpawnedSymbol;
+        private TorvoNo.Symbol SpawnedSymbol;
         private GameObject SpawnedPrefab;
 
         private SlotBehavior Slot;
@@ -102,15 +102,15 @@ namespace CallaZa
         {
             if (ShouldPlaceRandomSymbols)
             {
-                Symbol[][] fullWindow = sr.Symbols;
+                TorvoNo.Symbol[][] fullWindow = sr.Symbols;
 
                 for (int r = 0; r < fullWindow.Length; ++r)
                 {
-                    Symbol[] reel = fullWindow[r];
+                    TorvoNo.Symbol[] reel = fullWindow[r];
 
                     for (int s = 0; s < reel.Length; ++s)
                     {
-                        Symbol symbol = reel[s];
+                        TorvoNo.Symbol symbol = reel[s];
 
                         if (symbol.Id == TriggeringSymbolId)
                         {
@@ -141,9 +141,9 @@ namespace CallaZa
             }
 
             int spawnableSymbolsInWindow = 0;
-            foreach (Symbol[] reel in sr.Symbols)
+            foreach (TorvoNo.Symbol[] reel in sr.Symbols)
             {
-                foreach (Symbol sym in reel)
+                foreach (TorvoNo.Symbol sym in reel)
                 {
                     if (Array.FindIndex(IgnoredSymbolIds, id => sym.Id == id) < 0)
                     {
@@ -164,9 +164,9 @@ namespace CallaZa
                     reelW = ReelWeights[++reelWeightIndex];
                 }
 
-                Symbol[] reel = sr.Symbols[reelW.ReelIndex];
+                TorvoNo.Symbol[] reel = sr.Symbols[reelW.ReelIndex];
                 int offset = Rng.Next(reel.Length);
-                Symbol sym = reel[offset];
+                TorvoNo.Symbol sym = reel[offset];
 
                 int conflictId = Array.FindIndex(IgnoredSymbolIds, id => id == sym.Id);
                 if (conflictId >= 0)
@@ -200,7 +200,7 @@ namespace CallaZa
             }
         }
 
-        void ReelLandedAction.OnReelLanded(int reel, Symbol[] symbols, bool slammed)
+        void ReelLandedAction.OnReelLanded(int reel, TorvoNo.Symbol[] symbols, bool slammed)
         {
             foreach (var symbol in symbols)
             {

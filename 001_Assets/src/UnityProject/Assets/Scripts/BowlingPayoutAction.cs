@@ -20,7 +20,7 @@ namespace CallaZa {
 				StandaloneLevelController.Instance.SpawnChipPrefabsMainMenu(Vector3.zero, payout);
 			}
 
-			IBackend backend = BackendFactory.GetBackendInstance();
+			IBackendInterface backend = BackendFactory.GetBackendInstance();
 			backend.LogEvent("BonusGame", "WinAmount", null);
 		}
 	}

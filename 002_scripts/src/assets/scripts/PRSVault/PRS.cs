@@ -14,7 +14,8 @@ namespace PRSVault {
 			AUTH_FAILED,
 			BAD_RESPONSE,
 			USERNAME_IN_USE,
-			SUCCESS_UPDATE
+			SUCCESS_UPDATE,
+			PROFILE_ALREADY_LINKED
 		}
 		public ResponseState State = ResponseState.BAD_REQUEST;
 		public System.Collections.IDictionary Profile;

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Awsome;
 
 [RequireComponent(typeof(tk2dSprite))]
 public class SceneLobbyButton : LobbyGridButton {

@@ -4,10 +4,7 @@ using System;
 
 using MiniJSON;
 
-using SpinResult = DailySpin.SpinResult;
-using WheelConfigData = DailySpin.WheelConfigData;
 
-using EventType = ConfigController.EventType;
 
 public class BlackjackWheelSpinModel
 {

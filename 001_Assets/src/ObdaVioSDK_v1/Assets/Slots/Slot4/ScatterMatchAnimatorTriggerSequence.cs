@@ -46,7 +46,7 @@ namespace CallaZa
             get { return SpinStartPriority; }
         }
 
-        void ReelLandedAction.OnReelLanded(int reel, Symbol[] symbols, bool slammed)
+        void ReelLandedAction.OnReelLanded(int reel, TorvoNo.Symbol[] symbols, bool slammed)
         {
             foreach (var symbol in symbols)
             {

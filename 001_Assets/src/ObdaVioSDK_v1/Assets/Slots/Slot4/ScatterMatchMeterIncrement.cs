@@ -48,7 +48,7 @@ namespace CallaZa
             get { return ReelLandedPriority; }
         }
 
-        void ReelLandedAction.OnReelLanded(int reel, Symbol[] symbols, bool slammed)
+        void ReelLandedAction.OnReelLanded(int reel, TorvoNo.Symbol[] symbols, bool slammed)
         {
             foreach (var symbol in symbols)
             {

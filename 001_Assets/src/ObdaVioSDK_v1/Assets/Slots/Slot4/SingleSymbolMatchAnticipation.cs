@@ -81,7 +81,7 @@ namespace CallaZa
             get { return ReelLandedPriority; }
         }
 
-        void ReelLandedAction.OnReelLanded(int reel, Symbol[] ss, bool slammed)
+        void ReelLandedAction.OnReelLanded(int reel, TorvoNo.Symbol[] ss, bool slammed)
         {
             foreach (var s in ss)
             {

@@ -1,0 +1,5 @@
+namespace CallaZa {
+	public interface HasPriority {
+		int Priority { get; }
+	}
+}

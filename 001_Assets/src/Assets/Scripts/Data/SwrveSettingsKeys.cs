@@ -1,0 +1,4 @@
+public class SwrveSettingsKeys
+{
+    public static readonly string BlobID = "SwrveSettings";
+}

@@ -1,0 +1,7 @@
+namespace CallaZa {
+	///<summary>Run by the slot when a spin starts, highest Priority first.</summary>
+	public interface SpinStartAction {
+		int Priority { get; }
+		void OnSpinStart();
+	}
+}

@@ -1,0 +1,6 @@
+using System;
+
+namespace MessageSystem
+{
+	public delegate void MessageCallback(EventArgs e);
+}

@@ -1,0 +1,4 @@
+namespace MessageSystem
+{
+	public delegate void MessageListener(BaseMessage message);
+}

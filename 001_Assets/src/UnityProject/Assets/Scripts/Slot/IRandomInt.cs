@@ -1,0 +1,5 @@
+namespace TorvoNo {
+	public interface IRandomInt {
+		int Next(int exclusiveMax);
+	}
+}

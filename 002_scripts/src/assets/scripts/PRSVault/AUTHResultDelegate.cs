@@ -1,0 +1,3 @@
+namespace PRSVault {
+	public delegate void AUTHResultDelegate(PRSResponse response);
+}

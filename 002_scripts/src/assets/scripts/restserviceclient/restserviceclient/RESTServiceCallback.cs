@@ -1,0 +1,3 @@
+namespace PRSVault.RESTServiceClient {
+	public delegate void RESTServiceCallback(RESTServiceResult result);
+}
