@@ -17,6 +17,8 @@ namespace Firebase.Analytics
 
 	public static class FirebaseAnalytics
 	{
+		public const string EventAppOpen = "app_open";
+
 		// Logs the event and its parameters; nothing leaves the machine.
 		public static void LogEvent(string name, params Parameter[] parameters)
 		{

@@ -30,6 +30,15 @@ namespace UnityEngine.Serialization
 	public sealed class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string oldName) { } }
 }
 
+namespace UnityEngine
+{
+	// The social platform (Game Center, Google Play Games): no player is signed in here, so no report is accepted.
+	public static class Social
+	{
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) => callback?.Invoke(false);
+	}
+}
+
 namespace UnityEngine.SocialPlatforms
 {
 	// The social platform's local user; nothing is signed in here.

@@ -321,7 +321,8 @@ namespace UnityEngine
 		{
 			foreach (var load in PendingLoads.ToArray())
 			{
-				if (!load.operation.allowSceneActivation) { load.operation.m_Progress = 0.9f; continue; }
+				// A load held back from activation holds back the ones queued after it, as in Unity.
+				if (!load.operation.allowSceneActivation) { load.operation.m_Progress = 0.9f; break; }
 				PendingLoads.Remove(load);
 				if (load.unload != null) UnloadNow(load.unload);
 				else LoadNow(load.buildIndex, load.mode);

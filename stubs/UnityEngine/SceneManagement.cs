@@ -52,6 +52,7 @@ namespace UnityEngine.SceneManagement
 
 		internal static void RaiseActiveChanged(Engine.SceneData from, Engine.SceneData to) => activeSceneChanged?.Invoke(new Scene(from), new Scene(to));
 
+		public static int sceneCountInBuildSettings => Engine.SceneCountInBuild;
 		public static Scene GetActiveScene() => new Scene(Engine.ActiveScene);
 		public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(Engine.FindScene(buildIndex));
 		public static bool SetActiveScene(Scene scene)

@@ -581,14 +581,26 @@ public class PersistentDataManager : MonoBehaviour
 
 	static void InitChips()
 	{
+		if (_chipValue == null)
+		{
+			_chipValue = new ValueDataStore(chipValueKey, InitialChipValue);
+		}
 	}
 
 	static void InitEXP()
 	{
+		if (_expValue == null)
+		{
+			_expValue = new ValueDataStore(expValueKey, 0);
+		}
 	}
 
 	static void InitLevel()
 	{
+		if (_levelValue == null)
+		{
+			_levelValue = new ValueDataStore(levelValueKey, 1);
+		}
 	}
 
 	static void FacebookInitialized()

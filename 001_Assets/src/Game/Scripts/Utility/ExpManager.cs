@@ -9,15 +9,7 @@ public static class ExpManager {
 
 
     //---EXP CONFIGS---
-    public static event Action<long> OnExpAdded
-    {
-        add
-        {
-        }
-        remove
-        {
-        }
-    }
+    public static event Action<long> OnExpAdded;
     public static event Action<uint> OnLevelUp;
     private static uint _maxLevel = 50;
     public static uint MAX_LEVEL
@@ -265,6 +257,7 @@ public static class ExpManager {
 
         Debug.LogFormat("Adding {0} EXP", Amount.ToString());
         PersistentDataManager.AddEXP(Amount);
+        if (OnExpAdded != null) OnExpAdded(Amount);
         CheckForLevelUp();
     }
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class BlackjackWheelFlipperMediator : MonoBehaviour {
+public class BlackjackWheelFlipperMediator : MonoBehaviour, IWheelFlipperMediator {
 	[SerializeField]
 	private tk2dSprite m_flipperSprite;
 	[SerializeField]
@@ -33,6 +33,9 @@ public class BlackjackWheelFlipperMediator : MonoBehaviour {
 		}
 	}
 	
+	public void SetSpinInProgress(bool value){
+		m_bSpinInProgress = value;
+	}
 
 	void Start () {
 		m_vWedgesForCollision = new List<BlackjackSpinWheelWedgeMediator>();

@@ -176,7 +176,7 @@ public class BlackjackWheelSpinAnimator : MonoBehaviour {
 		float toRotate = 0.0f;
 		if (m_fSpinTime > 6.0f){
 			SpinComplete();
-			return (float)m_spinResult.FinalRotation - currentRotation;
+			return currentRotation - (float)m_spinResult.FinalRotation;
 		}
 		if (m_vAnims.Count > 0){
 			toRotate = m_vAnims[0].Update(deltaT, currentRotation);

@@ -1,7 +1,7 @@
 using UnityEngine;
 using WTDialog;
 
-public class BustOutDialog : Dialog {
+public class BustOutDialog : WTDialog.Dialog {
 	public void CloseBustOutDialog() {
 		base.Cancel ();
 	}

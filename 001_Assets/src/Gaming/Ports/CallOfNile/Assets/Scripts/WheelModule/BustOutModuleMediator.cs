@@ -7,6 +7,7 @@ using TMPro;
 
 
 namespace BustOutModule {
+	using WheelSpinAnimator = WheelModule.WheelSpinAnimator;
 	public class BustOutModuleMediator : MonoBehaviour {
 
 		public static event Action<SpinResultData> OnSpinComplete

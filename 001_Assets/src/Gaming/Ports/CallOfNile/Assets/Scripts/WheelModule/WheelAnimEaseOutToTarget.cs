@@ -21,8 +21,8 @@ namespace WheelModule
         public WheelAnimEaseOutToTarget(SerializedAnimationStep config, SpinResultData result)
             : base(config, result)
         {
-            Init(config);
             m_interpFunction = GetInterpFunctionFromString(config.interpolationType);
+            InterpInit(config);
         }
 
         protected void InterpInit(SerializedAnimationStep config)

@@ -1,0 +1,188 @@
+using PRSVault;
+using UnityEngine;
+
+/// <summary>
+/// A numeric player value kept in PlayerPrefs and, while the player is signed in, in the Vault value store.
+/// The server's value wins once it has been fetched; changes made after that are sent to the server as they happen.
+/// Server answers arrive on another thread, so the value is only touched under the lock.
+/// </summary>
+public class ValueDataStore : IDataStore
+{
+	readonly object _lock = new object();
+	readonly string _valueKey;
+	readonly long _defaultValue;
+
+	long _value;
+	bool _bFetched = false;
+	bool _bServerDirty = false;
+
+	public ValueDataStore(string valueKey, long defaultValue)
+	{
+		_valueKey = valueKey;
+		_defaultValue = defaultValue;
+		LoadLocal();
+	}
+
+	public void ForceLoad()
+	{
+		LoadLocal();
+
+		AuthToken token = AuthTokenManager.instance.GetAuthToken();
+		if (token != null)
+		{
+			Vault.GetValue(_valueKey, OnServerValueReceived, token);
+		}
+	}
+
+	public void ForceSave()
+	{
+		SaveLocal();
+
+		AuthToken token = AuthTokenManager.instance.GetAuthToken();
+		long value;
+		lock (_lock)
+		{
+			if (token == null || !_bFetched || !_bServerDirty)
+			{
+				return;
+			}
+			_bServerDirty = false;
+			value = _value;
+		}
+		Vault.SetValue(_valueKey, value, token, OnServerValueUpdated);
+	}
+
+	public long GetValue()
+	{
+		lock (_lock)
+		{
+			return _value;
+		}
+	}
+
+	public void AddValue(uint amount)
+	{
+		lock (_lock)
+		{
+			_value += amount;
+		}
+		SaveLocal();
+
+		AuthToken token = ServerToken();
+		if (token != null)
+		{
+			Vault.IncrementValue(_valueKey, (int)amount, token, OnServerValueUpdated);
+		}
+	}
+
+	public void SubtractValue(uint amount)
+	{
+		long subtracted;
+		lock (_lock)
+		{
+			subtracted = System.Math.Min((long)amount, _value);
+			_value -= subtracted;
+		}
+		SaveLocal();
+
+		AuthToken token = ServerToken();
+		if (token != null && subtracted > 0)
+		{
+			Vault.DecrementValue(_valueKey, (int)subtracted, token, OnServerValueUpdated);
+		}
+	}
+
+	public void SetValue(long amount)
+	{
+		lock (_lock)
+		{
+			_value = amount;
+		}
+		SaveLocal();
+
+		AuthToken token = ServerToken();
+		if (token != null)
+		{
+			Vault.SetValue(_valueKey, amount, token, OnServerValueUpdated);
+		}
+	}
+
+	public void ExitApp()
+	{
+		ForceSave();
+	}
+
+	public bool UpdatedFromServer()
+	{
+		lock (_lock)
+		{
+			if (_bFetched)
+			{
+				return true;
+			}
+		}
+		return AuthTokenManager.instance.GetAuthToken() == null;
+	}
+
+	// The token to send a change with; without the server's value first, the change waits for ForceSave.
+	AuthToken ServerToken()
+	{
+		AuthToken token = AuthTokenManager.instance.GetAuthToken();
+		lock (_lock)
+		{
+			if (token != null && _bFetched)
+			{
+				return token;
+			}
+			_bServerDirty = token != null;
+			return null;
+		}
+	}
+
+	void OnServerValueReceived(long? value)
+	{
+		if (value == null)
+		{
+			Debug.LogWarningFormat("ValueDataStore: could not fetch '{0}' from the server", _valueKey);
+			return;
+		}
+
+		lock (_lock)
+		{
+			_value = value.Value;
+			_bFetched = true;
+			_bServerDirty = false;
+		}
+	}
+
+	void OnServerValueUpdated(bool success, long? amount)
+	{
+		if (!success)
+		{
+			lock (_lock)
+			{
+				_bServerDirty = true;
+			}
+		}
+	}
+
+	void LoadLocal()
+	{
+		long value;
+		string saved = PlayerPrefs.GetString(_valueKey, null);
+		if (saved == null || !long.TryParse(saved, out value))
+		{
+			value = _defaultValue;
+		}
+
+		lock (_lock)
+		{
+			_value = value;
+		}
+	}
+
+	void SaveLocal()
+	{
+		PlayerPrefs.SetString(_valueKey, GetValue().ToString());
+	}
+}

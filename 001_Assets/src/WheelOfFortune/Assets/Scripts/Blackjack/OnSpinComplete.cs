@@ -1,0 +1,3 @@
+namespace Casino_BlackJack {
+	public delegate void OnSpinComplete(long winAmount);
+}
