@@ -164,6 +164,7 @@ namespace Example
 			if (type.IsEnum) return Enum.Parse(type, s);
 			if (type == typeof(GameObject)) return Find(s);
 			if (typeof(Component).IsAssignableFrom(type)) return Find(s).GetComponent(type);
+			if (typeof(UnityEngine.Object).IsAssignableFrom(type)) return Build.Assets.TryGetValue(s, out var asset) ? asset : Resources.Load(s, type);
 			return System.Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
 		}
 
@@ -183,6 +184,7 @@ namespace Example
 
 		static void Show(GameObject go, int depth, StringBuilder text)
 		{
+			if ((go.hideFlags & HideFlags.HideInHierarchy) != 0) return;
 			var line = new StringBuilder(new string(' ', depth * 2) + go.name);
 			if (!go.activeSelf) { text.AppendLine(line + " [inactive]"); return; }
 			foreach (var c in go.GetComponents<Component>())

@@ -1,5 +1,6 @@
 // Stand-in for the Unity audio system: an AudioSource "plays" its clip for the clip's length and keeps the names of
 // the sounds it started, for the host's `show`. No sound is made.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -18,7 +19,7 @@ namespace UnityEngine
 
 	public sealed class AudioSource : Behaviour
 	{
-		float m_PlayedFor = float.MaxValue, m_Delay;
+		float m_PlayedFor = float.MaxValue, m_Delay, m_OneShotLeft;
 		bool m_Paused;
 
 		public AudioClip clip { get; set; }
@@ -28,7 +29,7 @@ namespace UnityEngine
 		public bool playOnAwake { get; set; } = true;
 		public bool ignoreListenerVolume { get; set; }
 		public float time { get => m_PlayedFor == float.MaxValue ? 0f : m_PlayedFor; set => m_PlayedFor = value; }
-		public bool isPlaying => clip != null && !m_Paused && m_PlayedFor != float.MaxValue && (loop || m_PlayedFor < clip.length);
+		public bool isPlaying => !m_Paused && (m_OneShotLeft > 0f || clip != null && m_PlayedFor != float.MaxValue && (loop || m_PlayedFor < clip.length));
 
 		// The sounds started on this source, oldest first.
 		public List<string> Started { get; } = new List<string>();
@@ -38,13 +39,20 @@ namespace UnityEngine
 		public void Play() { m_PlayedFor = 0f; m_Delay = 0f; m_Paused = false; if (clip != null) Started.Add(clip.name); }
 		public void PlayScheduled(double dspTime) { Play(); m_Delay = (float)(dspTime - AudioSettings.dspTime); }
 		public void PlayOneShot(AudioClip c) => PlayOneShot(c, 1f);
-		public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null) Started.Add(c.name); }
-		public void Stop() { m_PlayedFor = float.MaxValue; m_Paused = false; }
+		public void PlayOneShot(AudioClip c, float volumeScale)
+		{
+			if (c == null) return;
+			Started.Add(c.name);
+			m_OneShotLeft = Math.Max(m_OneShotLeft, c.length / pitch);
+		}
+		public void Stop() { m_PlayedFor = float.MaxValue; m_OneShotLeft = 0f; m_Paused = false; }
 		public void Pause() => m_Paused = true;
 
 		internal override void EngineTick(float dt)
 		{
-			if (m_Paused || m_PlayedFor == float.MaxValue) return;
+			if (m_Paused) return;
+			m_OneShotLeft = Math.Max(0f, m_OneShotLeft - dt);
+			if (m_PlayedFor == float.MaxValue) return;
 			if (m_Delay > 0f) { m_Delay -= dt; return; }
 			m_PlayedFor += dt * pitch;
 		}

@@ -85,8 +85,8 @@ namespace UnityEngine
 		// What Unity copies: serialized fields of the game's types; the stand-in components' own state, but events and engine bookkeeping.
 		static bool Copied(FieldInfo f, Type declaring)
 		{
-			if (f.IsInitOnly || f.IsLiteral) return false;
-			if (declaring.Assembly != s_Engine) return IsSerialized(f);
+			if (f.IsLiteral) return false;
+			if (declaring.Assembly != s_Engine) return !f.IsInitOnly && IsSerialized(f);
 			return !typeof(Delegate).IsAssignableFrom(f.FieldType) && declaring != typeof(Behaviour) && declaring != typeof(MonoBehaviour);
 		}
 

@@ -116,6 +116,11 @@ namespace UnityEngine
 		// Forgets every scene, object and registration (a fresh player, for tests).
 		public static void Reset()
 		{
+			foreach (var go in s_Objects)
+			{
+				foreach (var c in go.m_Components) c.m_Destroyed = true;
+				go.m_Destroyed = true;
+			}
 			s_BuildScenes.Clear(); s_Scenes.Clear(); s_Objects.Clear(); s_Ticking.Clear(); s_PendingStart.Clear();
 			s_PendingDestroy.Clear(); Coroutines.Clear(); Invokes.Clear(); PendingLoads.Clear(); s_Resources.Clear();
 			s_DontDestroy = s_Active = s_Building = null;
@@ -166,8 +171,9 @@ namespace UnityEngine
 
 		internal static void ComponentAdded(Component c)
 		{
-			if (c is Animator || c is AudioSource || c is Rigidbody2D) s_Ticking.Add(c);
 			var go = c.gameObject;
+			if (go.m_Scene == null) return;
+			if (c is Animator || c is AudioSource) s_Ticking.Add(c);
 			if (!Live(go) || !go.activeInHierarchy) return;
 			Wake(c);
 		}

@@ -28,7 +28,7 @@ public class StandAloneGameobjectsController : MonoBehaviour {
             this.GameobjectListToActivate.Add(new List<CrossLevelGameobject>());
         }
         else
-        if (GameobjectListToActivate.Count <= levelindex)
+        while (GameobjectListToActivate.Count <= levelindex)
         {
             this.GameobjectListToActivate.Add(new List<CrossLevelGameobject>());
             }

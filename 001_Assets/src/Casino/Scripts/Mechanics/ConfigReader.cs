@@ -32,7 +32,13 @@ public class ConfigReader
         string path = Path.Combine(Application.streamingAssetsPath, fileName);
         try
         {
-            return File.ReadAllText(path);
+            string config = File.ReadAllText(path);
+            if (config.Trim().Length == 0)
+            {
+                Debug.LogErrorFormat("ConfigReader: config '{0}' at {1} is empty", name, path);
+                return null;
+            }
+            return config;
         }
         catch (Exception e)
         {

@@ -81,7 +81,7 @@ public class StandaloneRulesController : MonoBehaviour
 
         onRulesFetchedEvent(true);
         
-        PlayerDataController.Instance.LoadDataFromCallback(0);
+        PlayerDataController.Instance.LoadDataFromCallback(_startingBalance);
     }
 
     private string CheckForVersion(string config)

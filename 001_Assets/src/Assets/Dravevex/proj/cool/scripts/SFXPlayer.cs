@@ -108,6 +108,7 @@ public class SFXPlayer : MonoBehaviour
     public void PlayClip(AudioClip ac, float pitch)
     {
         AudioSource source = this.GetAudioSource();
+        source.clip = ac;
         source.pitch = pitch;
         source.PlayOneShot(ac);
 
