@@ -194,8 +194,10 @@ namespace Example
 				if (c is Behaviour b && !b.enabled) line.Append($" {c.GetType().Name}[disabled]");
 				if (c is Animator animator)
 				{
-					foreach (var v in animator.Values) line.Append($" {v.Key}={v.Value}");
+					var triggers = animator.parameters.Where(p => p.type == AnimatorControllerParameterType.Trigger).Select(p => p.name).ToList();
+					foreach (var v in animator.Values) if (!triggers.Contains(v.Key)) line.Append($" {v.Key}={v.Value}");
 					if (animator.Triggered.Count > 0) line.Append(" triggers: " + string.Join(",", animator.Triggered));
+					animator.Triggered.Clear();
 				}
 				if (c is AudioSource audio && audio.Started.Count > 0) line.Append(" sounds: " + string.Join(",", audio.Started));
 			}

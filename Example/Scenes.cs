@@ -16,6 +16,11 @@ namespace Example
 			Engine.RegisterScene("PolarBowler", PolarBowler);
 			Engine.RegisterScene("PolarBowlerBonusGame", () => { });
 			Engine.AddResource("LocalBackend", LocalBackendPrefab());
+			// Script execution order (Project Settings): the reels, paylines and spin button are set up before the
+			// slot that sorts and drives them, and the slot before the default scripts that read it.
+			foreach (var early in new[] { typeof(CallaZa.ReelBehavior), typeof(CallaZa.PayLineAnimator), typeof(CallaZa.AutoSpinButton) })
+				Engine.ExecutionOrder[early] = -100;
+			Engine.ExecutionOrder[typeof(CallaZa.SlotBehavior)] = -50;
 		}
 	}
 }

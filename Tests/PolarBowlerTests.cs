@@ -10,16 +10,17 @@ namespace Tests
 		[Fact]
 		public void PaytablePagesCycleOneAtATimeBothWays()
 		{
+			Run("click HUD/Sidebar/PaytableButton");
 			Run("wait 0.1");
-			Assert.True(Find("Paytable/Page1").activeSelf);
-			Assert.False(Find("Paytable/Page2").activeSelf);
+			Assert.True(Find("Paytable/Frame/Page1").activeSelf);
+			Assert.False(Find("Paytable/Frame/Page2").activeSelf);
 			Run("call Paytable PageCycler.Previous");
-			Assert.True(Find("Paytable/Page3").activeSelf);
-			Assert.False(Find("Paytable/Page1").activeSelf);
+			Assert.True(Find("Paytable/Frame/Page3").activeSelf);
+			Assert.False(Find("Paytable/Frame/Page1").activeSelf);
 			Run("call Paytable PageCycler.Next");
 			Run("call Paytable PageCycler.Next");
-			Assert.True(Find("Paytable/Page2").activeSelf);
-			Assert.False(Find("Paytable/Page1").activeSelf);
+			Assert.True(Find("Paytable/Frame/Page2").activeSelf);
+			Assert.False(Find("Paytable/Frame/Page1").activeSelf);
 		}
 
 		[Fact]

@@ -122,7 +122,7 @@ namespace UnityEngine
 				go.m_Destroyed = true;
 			}
 			s_BuildScenes.Clear(); s_Scenes.Clear(); s_Objects.Clear(); s_Ticking.Clear(); s_PendingStart.Clear();
-			s_PendingDestroy.Clear(); Coroutines.Clear(); Invokes.Clear(); PendingLoads.Clear(); s_Resources.Clear();
+			s_PendingDestroy.Clear(); Coroutines.Clear(); Invokes.Clear(); PendingLoads.Clear(); s_Resources.Clear(); ExecutionOrder.Clear();
 			s_DontDestroy = s_Active = s_Building = null;
 			s_AssetDepth = 0;
 			Time.Reset();
@@ -193,13 +193,26 @@ namespace UnityEngine
 			}
 		}
 
-		// Awake and OnEnable, parents before children, for an object that became active in its hierarchy.
-		internal static void Activated(GameObject go)
+		// The scripts' execution order (Project Settings), which the host sets: scripts of a negative order get Awake
+		// and OnEnable before the others, those of a positive order after them; the rest keep the hierarchy's order.
+		public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
+		static int Order(Component c) => ExecutionOrder.TryGetValue(c.GetType(), out var order) ? order : 0;
+
+		// Awake and OnEnable, parents before children, for objects that became active in their hierarchy.
+		internal static void Activated(GameObject go) => Activated(new[] { go });
+		static void Activated(GameObject[] roots)
+		{
+			var ordered = roots.Where(r => r.m_ActiveSelf && Live(r)).SelectMany(r => r.GetComponentsInChildren<Component>()).Where(c => Order(c) != 0).OrderBy(Order).ToArray();
+			foreach (var c in ordered) if (Order(c) < 0 && !c.m_Destroyed && c.gameObject.activeInHierarchy) Wake(c);
+			foreach (var go in roots) if (go.m_ActiveSelf) WakeHierarchy(go);
+			foreach (var c in ordered) if (Order(c) > 0 && !c.m_Destroyed && c.gameObject.activeInHierarchy) Wake(c);
+		}
+		static void WakeHierarchy(GameObject go)
 		{
 			if (!Live(go)) return;
-			foreach (var c in go.m_Components.ToArray()) if (!c.m_Destroyed) Wake(c);
+			foreach (var c in go.m_Components.ToArray()) if (!c.m_Destroyed && Order(c) <= 0) Wake(c);
 			foreach (var child in go.transform.m_Children.ToArray())
-				if (child.gameObject.m_ActiveSelf) Activated(child.gameObject);
+				if (child.gameObject.m_ActiveSelf) WakeHierarchy(child.gameObject);
 		}
 
 		internal static void Deactivated(GameObject go)
@@ -309,7 +322,7 @@ namespace UnityEngine
 			try { build(); }
 			finally { s_Building = null; }
 			if (mode == SceneManagement.LoadSceneMode.Single || s_Active == null) s_Active = scene;
-			foreach (var root in Roots(scene, true).ToArray()) if (root.m_ActiveSelf) Activated(root);
+			Activated(Roots(scene, true).ToArray());
 			if (mode == SceneManagement.LoadSceneMode.Single)
 				foreach (var b in Behaviours(false)) Message(b, "OnLevelWasLoaded", index);
 			if (s_Active != previous) SceneManagement.SceneManager.RaiseActiveChanged(previous, s_Active);

@@ -20,6 +20,7 @@ namespace CallaZa
 
 		void SpinStartAction.OnSpinStart()
 		{
+			AwardXp();
 		}
 
 		int SpinStartAction.Priority { get { return SpinStartPriority; } }

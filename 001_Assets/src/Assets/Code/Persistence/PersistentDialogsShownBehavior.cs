@@ -6,10 +6,18 @@ namespace CallaZa {
 	
 		void OnEnable() {
 			PersistentObjects p = PersistentObjects.Instance;
+			if (p != null) {
+				p.GetIAPDialog().OnDialogShown += OnDialogShown;
+				p.GetIAPDialog().OnDialogHidden += OnDialogHidden;
+			}
 		}
 	
 		void OnDisable() {
 			PersistentObjects p = PersistentObjects.Instance;
+			if (p != null) {
+				p.GetIAPDialog().OnDialogShown -= OnDialogShown;
+				p.GetIAPDialog().OnDialogHidden -= OnDialogHidden;
+			}
 		}
 
 		protected abstract void OnDialogShown();

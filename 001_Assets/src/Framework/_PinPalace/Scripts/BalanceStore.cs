@@ -59,11 +59,14 @@ namespace CallaZa {
             else
                 BackendFactory.GetBackendInstance().SubtractBalance( Mathf.Abs( amount ) );
 
+            if ( OnAlter != null ) 
+                OnAlter((long)amount);
         }
 
+        private event Action<long> OnAlter;
         event Action<long> IBalanceStore.OnAlter {
-            add { }
-            remove { }
+            add { OnAlter += value; }
+            remove { OnAlter -= value; }
         }
     }
 }

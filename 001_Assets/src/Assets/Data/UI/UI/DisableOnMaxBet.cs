@@ -10,6 +10,7 @@ namespace CallaZa {
 		
 		void OnEnable() {
 			Slot.OnBetChanged += DisableIfMaxBet;
+			DisableIfMaxBet();
 		}
 		
 		void OnDisable() {

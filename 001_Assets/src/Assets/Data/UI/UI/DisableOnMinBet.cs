@@ -10,6 +10,7 @@ namespace CallaZa {
 		
 		void OnEnable() {
 			Slot.OnBetChanged += DisableIfMinBet;
+			DisableIfMinBet();
 		}
 		
 		void OnDisable() {
