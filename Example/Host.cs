@@ -36,6 +36,7 @@ namespace Example
 			switch (words[0])
 			{
 				case "wait": Engine.Wait(Number(Arg(1))); break;
+				case "sleep": Sleep(Number(Arg(1))); break;
 				case "click": Click(Find(Arg(1))); break;
 				case "hold": Hold(Find(Arg(1)), Number(Arg(2))); break;
 				case "drag": Drag(Find(Arg(1)), new Vector3(Number(Arg(2)), Number(Arg(3)), 0)); break;
@@ -48,6 +49,12 @@ namespace Example
 				case "prefs": foreach (var p in PlayerPrefs.All()) Console.WriteLine(p.Key + " = " + p.Value); break;
 				default: throw new ArgumentException("unknown command " + words[0]);
 			}
+		}
+
+		// Frames at the real frame rate for that many real seconds, for answers that come in real time (the servers' stand-in).
+		public static void Sleep(float seconds)
+		{
+			for (var end = DateTime.UtcNow.AddSeconds(seconds); DateTime.UtcNow < end; System.Threading.Thread.Sleep((int)(Engine.FrameTime * 1000))) Engine.Frame();
 		}
 
 		// Words split on blanks; a word in double quotes may hold blanks.

@@ -9,6 +9,8 @@ namespace Example
 		static int Main(string[] args)
 		{
 			Scenes.Register();
+			// The game's servers' stand-in, unless GAME_SERVER_URL names a server already.
+			using var servers = string.IsNullOrEmpty(Environment.GetEnvironmentVariable(Servers.LocalServer.UrlSetting)) ? Servers.LocalServer.Start() : null;
 			Engine.Start(args.Length > 0 ? args[0] : Scenes.First);
 			Host.Run(Console.In);
 			Engine.Quit();

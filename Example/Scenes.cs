@@ -15,6 +15,10 @@ namespace Example
 			Engine.RegisterScene("MainMenu", MainMenu);
 			Engine.RegisterScene("PolarBowler", PolarBowler);
 			Engine.RegisterScene("PolarBowlerBonusGame", () => { });
+			Engine.RegisterScene("BlackJack", BlackJack);
+			Engine.RegisterScene(PreloadingScene.SCENE_NAME, Preloading);
+			Engine.RegisterScene(LoadingScene.SCENE_NAME, CasinoLoading);
+			Engine.RegisterScene(Lobby.SCENE_NAME, LobbyScene);
 			Engine.AddResource("LocalBackend", LocalBackendPrefab());
 			// Script execution order (Project Settings): the reels, paylines and spin button are set up before the
 			// slot that sorts and drives them, and the slot before the default scripts that read it.

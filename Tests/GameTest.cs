@@ -24,6 +24,7 @@ namespace Tests
 		{
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", m_DataDir);
 			Environment.SetEnvironmentVariable("GAME_STREAMING_ASSETS", null);
+			Environment.SetEnvironmentVariable("ADCOLONY_NO_FILL", null);
 			Fresh();
 		}
 

@@ -48,6 +48,7 @@ namespace Example
 		{
 			backend.tag = "Backend";
 			Add<PlayerDataController>(backend);
+			AdsManager(backend);
 		});
 	}
 }

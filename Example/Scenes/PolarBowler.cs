@@ -22,14 +22,14 @@ namespace Example
 			Add<Camera>(camera);
 
 			Add<BalanceStore>(Obj("BalanceStore"), new { Persistent = true });
-			// the ads' manager, whose commercial-break interval a payout asks
-			Add<AdsVideoManager>(Obj("AdsVideoManager"));
 
 			var hud = SlotHud();
 			var mascot = Mascot();
 			var slot = SlotMachine(mascot);
 			BetButtons(hud, slot);
 			SlotPaytable(hud, slot);
+			SlotFeatures(hud, slot, mascot);
+			SlotBustOut();
 		}
 
 		// The HUD: scaled and moved with the screen's orientation, its sidebar only in landscape.

@@ -1,4 +1,5 @@
 // Stand-in for the AdColony ads SDK: requests in configured zones fill at once; showing logs, rewards and closes (no network).
+// ADCOLONY_NO_FILL (zone ids, comma-separated) makes requests in those zones fail.
 using System;
 using System.Collections.Generic;
 
@@ -43,7 +44,7 @@ namespace AdColony
 		static bool s_Configured;
 
 		public static event Action<InterstitialAd> OnRequestInterstitial;
-		public static event Action OnRequestInterstitialFailed;
+		public static event Action<string> OnRequestInterstitialFailedWithZone;
 		public static event Action<string, bool, string, int> OnRewardGranted;
 		public static event Action<InterstitialAd> OnClosed;
 
@@ -58,13 +59,14 @@ namespace AdColony
 			UnityEngine.Debug.Log("AdColony configured: app " + appId + ", zones [" + string.Join(", ", s_Zones) + "]");
 		}
 
-		// Fills the request at once with a new ad for the zone; fails when the zone was not configured.
+		// Fills the request at once with a new ad for the zone; fails when the zone was not configured or has no fill.
 		public static void RequestInterstitialAd(string zoneId, AdOptions adOptions)
 		{
-			if (!s_Configured || zoneId == null || !s_Zones.Contains(zoneId))
+			var noFill = (Environment.GetEnvironmentVariable("ADCOLONY_NO_FILL") ?? "").Split(',', StringSplitOptions.TrimEntries);
+			if (!s_Configured || zoneId == null || !s_Zones.Contains(zoneId) || Array.IndexOf(noFill, zoneId) >= 0)
 			{
-				UnityEngine.Debug.Log("AdColony: no ad for zone " + zoneId + (s_Configured ? " (zone not configured)" : " (not configured)"));
-				OnRequestInterstitialFailed?.Invoke();
+				UnityEngine.Debug.Log("AdColony: no ad for zone " + zoneId + (!s_Configured ? " (not configured)" : s_Zones.Contains(zoneId) ? " (no fill)" : " (zone not configured)"));
+				OnRequestInterstitialFailedWithZone?.Invoke(zoneId);
 				return;
 			}
 			OnRequestInterstitial?.Invoke(new InterstitialAd(zoneId, adOptions));

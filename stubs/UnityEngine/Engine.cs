@@ -268,6 +268,7 @@ namespace UnityEngine
 			if (obj is GameObject go)
 			{
 				foreach (var child in go.transform.m_Children.ToArray()) DestroyNow(child.gameObject);
+				foreach (var c in go.m_Components.ToArray()) Disable(c);
 				foreach (var c in go.m_Components.ToArray()) DestroyComponent(c);
 				go.m_Destroyed = true;
 				go.transform.m_Parent?.m_Children.Remove(go.transform);

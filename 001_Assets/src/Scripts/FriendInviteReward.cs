@@ -76,7 +76,7 @@ public class FriendInviteReward
         }
     }
 
-    private static string _serviceURL = "https://rewards.example/v1/accept-invite";
+    private static string _serviceURL => (System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://rewards.example") + "/v1/accept-invite";
 
     private string m_userToken;
     private string m_inviteID;

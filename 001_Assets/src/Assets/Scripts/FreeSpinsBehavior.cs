@@ -51,7 +51,7 @@ namespace CallaZa {
 		}
 
 		public void Spin() {
-			if(Remaining <= 0)
+			if(Remaining <= 0 || !BaseBehavior.CanSpin)
 				return;
 			Remaining--;
 			BaseBehavior.Spin();
@@ -70,6 +70,7 @@ namespace CallaZa {
 					Dictionary<string, string> completeEndProperties = new Dictionary<string, string>();
 					completeEndProperties.Add("payout", Payout.ToString());
 					payout.AddAnalyticsPayoutProperties(completeEndProperties);
+				BackendFactory.GetBackendInstance().LogEvent("Gameplay", "FreeSpinsComplete", completeEndProperties);
 				}
 				PhaseComplete();
 			}

@@ -89,7 +89,7 @@ public class AdsVideoManager : MonoBehaviour
     { 
         // subscribe for events
         AdColony.Ads.OnRequestInterstitial += Ads_OnRequestInterstitial;
-        AdColony.Ads.OnRequestInterstitialFailed += Ads_OnRequestInterstitialFailed;
+        AdColony.Ads.OnRequestInterstitialFailedWithZone += Ads_OnRequestInterstitialFailed;
         AdColony.Ads.OnRewardGranted += Ads_OnRewardGranted;
         AdColony.Ads.OnClosed += Ads_OnClosed;
     }
@@ -97,7 +97,7 @@ public class AdsVideoManager : MonoBehaviour
     protected void OnDisable()
     {
         AdColony.Ads.OnRequestInterstitial -= Ads_OnRequestInterstitial;
-        AdColony.Ads.OnRequestInterstitialFailed -= Ads_OnRequestInterstitialFailed;
+        AdColony.Ads.OnRequestInterstitialFailedWithZone -= Ads_OnRequestInterstitialFailed;
         AdColony.Ads.OnRewardGranted -= Ads_OnRewardGranted;
         AdColony.Ads.OnClosed -= Ads_OnClosed;
     }
@@ -192,6 +192,7 @@ public class AdsVideoManager : MonoBehaviour
             }
             break;
         case REWARDEDADS_FRAME_ID:
+        default:
             if(_currentRewardedAd != null){
                 Ads.ShowAd(_currentRewardedAd);
             }else{
@@ -234,7 +235,7 @@ public class AdsVideoManager : MonoBehaviour
         }
         zoneId = AdColonyCurrentParameters.AdColonyZoneIds[zone];
 
-        return true;
+        return (_currentAd != null && _currentAd.ZoneId == zoneId) || (_currentRewardedAd != null && _currentRewardedAd.ZoneId == zoneId);
 	}
 
 	protected void RequestAdForCurrentCall(int frameRound= REWARDEDADS_FRAME_ID)
@@ -279,9 +280,10 @@ public class AdsVideoManager : MonoBehaviour
         this.ApplyAdsCallback();
     }
 
-    private void Ads_OnRequestInterstitialFailed()
+    private void Ads_OnRequestInterstitialFailed(string zoneId)
     {
-        this._currentAd = this._currentRewardedAd = null;
+        if (_currentAd != null && _currentAd.ZoneId == zoneId) _currentAd = null;
+        if (_currentRewardedAd != null && _currentRewardedAd.ZoneId == zoneId) _currentRewardedAd = null;
         Debug.Log("Ads_OnRequestInterstitialFailed");
     }
 

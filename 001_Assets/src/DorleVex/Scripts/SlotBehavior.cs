@@ -75,7 +75,7 @@ namespace CallaZa
 		private int[] CurrentOffsets;
 		private int LastSpinningReelIndex = 0;
 
-		private bool CanSpin;
+		public bool CanSpin { get; private set; }
 
 		private int currentBet;
 		private Dictionary<string, string> eventParams = new Dictionary<string, string>();
@@ -417,7 +417,7 @@ namespace CallaZa
 					{
 						StandaloneLevelController.Instance.SpawnChipPrefabs(Vector3.zero, (int)param);
 
-						PlayerDataController.Instance.AddBalance((int)param, null);
+						bstore.Alter((int)param);
 						CanSpin = true;
 					};
 					return;

@@ -255,7 +255,8 @@ namespace CallaZa {
                 TorvoNo.Symbol[] symbols = wl.PayLineSymbols;
 
                 // go over the win line for our symbol
-                for (int i = 0; i < wl.MatchCount; i++) {
+                int first = wl.MatchDirection == WinLine.Match.Right ? symbols.Length - wl.MatchCount : 0;
+                for (int i = first; i < first + wl.MatchCount; i++) {
                     TorvoNo.Symbol sym = symbols[i];
 
                     if (sym.Id == SymbolId) {

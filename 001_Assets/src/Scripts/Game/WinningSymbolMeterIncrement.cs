@@ -56,7 +56,8 @@ namespace CallaZa {
         protected override void OnWinLineSymbolMatch(WinLine wl) {
             int num_new = 0;
 
-            for (int i = 0; i < wl.MatchCount; i++) {
+            int first = wl.MatchDirection == WinLine.Match.Right ? wl.PayLineSymbols.Length - wl.MatchCount : 0;
+            for (int i = first; i < first + wl.MatchCount; i++) {
                 WindowPosition position = new WindowPosition(wl.PayLine.WindowOffsets[i], i);
                 if (wl.PayLineSymbols[i].Id == SymbolId && Counted.Add(position)) {
                     num_new++;

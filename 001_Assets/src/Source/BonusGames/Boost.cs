@@ -57,7 +57,7 @@ public class Boost
 					if (effectDict != null)
 					{
 						var effectType = effectDict["type"] as string;
-						var effectAmount = effectDict["amount"] as double?;
+						var effectAmount = effectDict["amount"] as double? ?? effectDict["amount"] as long?;
 						if (effectType != null && effectAmount != null)
 						{
 							try

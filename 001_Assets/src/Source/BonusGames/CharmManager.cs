@@ -95,7 +95,7 @@ public class CharmManager : MonoBehaviour
             return;
         }
 
-        if ((EquippedCharm != null) && (charm == EquippedCharm.Name) && (EquippedCharm.CharmBonus.IsExpired()))
+        if ((EquippedCharm != null) && (charm == EquippedCharm.Name) && (!EquippedCharm.CharmBonus.IsExpired()))
         {
             return;
         }
@@ -129,7 +129,7 @@ public class CharmManager : MonoBehaviour
         if (CharmList == null)
         {
             Debug.LogError("CharmManager: charmlist is null");
-            return false;
+            return true;
         }
         if (charm != null)
         {
@@ -139,7 +139,7 @@ public class CharmManager : MonoBehaviour
                 return true;
             }
         }
-        return false;
+        return charm == null;
     }
 
     private void OnBoostExpire(Boost boost)

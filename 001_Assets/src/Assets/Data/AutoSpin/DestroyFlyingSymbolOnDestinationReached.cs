@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace CallaZa {
 	[RequireComponent(typeof(FlyingSymbolController))]
-	public class DestoryFlyingSymbolOnDestinationReached : MonoBehaviour {
+	public class DestroyFlyingSymbolOnDestinationReached : MonoBehaviour {
 
 		void OnEnable() {
 			GetComponent<FlyingSymbolController>().OnDestinationReached += DestroySelf;

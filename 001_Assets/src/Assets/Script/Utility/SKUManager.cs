@@ -53,7 +53,7 @@ public class SKUManager : MonoBehaviour {
 															 sku.GetValue("description") as string, sku.GetValue("type") as string,
 						sku.GetValue("sale") as string, sku.GetValue("image") as string);
 
-					double? valDouble = sku.GetValue("chipmultiplier") as double?;
+					double? valDouble = sku.GetValue("chipmultiplier") as double? ?? sku.GetValue("chipmultiplier") as long?;
 					if (valDouble != null) {
 						newSKU.ChipMultiplier = (float)valDouble;
 					} else {

@@ -16,6 +16,7 @@ public class AuthTokenManager
 	AuthTokenManager()
 	{
 		Vault.SetEnvironment(PRSVault.Environment.PROD);
+		Vault.SetAuthFailHandler(OnAuthFail);
 	}
 
 	public AuthToken GetAuthToken()
@@ -59,6 +60,17 @@ public class AuthTokenManager
 			Vault.SetApplicationID(newToken.AppID);
 		}
 		PersistentDataManager.SetLocalAuthTokenSave(token);
+	}
+
+	// The server refused the token (401): it is dropped, and the player signs in again.
+	void OnAuthFail(PRSVault.RESTServiceClient.RESTServiceResult result)
+	{
+		Debug.LogWarning("AuthTokenManager: the server refused the auth token");
+		lock (_lock)
+		{
+			_token = null;
+			_bLoaded = true;
+		}
 	}
 
 	static AuthToken ParseToken(string token)

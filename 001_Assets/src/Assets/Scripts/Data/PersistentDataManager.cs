@@ -113,6 +113,7 @@ public class PersistentDataManager : MonoBehaviour
 		// This ensures that the persistent data manager will be loaded with the correct values from the first scene.  
 		Debug.Log("PersistenDataManager.Start()");
 		ExpManager.Init();
+		LoadLoginPreference();
 
 		InitChips();
 		_chipValue.ForceLoad();
@@ -393,9 +394,9 @@ public class PersistentDataManager : MonoBehaviour
 		public static int GetBlobInt(string BlobID, string dataKey, int defaultValue = 0)
 		{
 			object data = GetBlobData(BlobID, dataKey);
-			if(data != null && data is int)
+			if(data != null && (data is int || data is long))
 			{
-				return (int)data;
+				return System.Convert.ToInt32(data);
 			}
 
 			return defaultValue;

@@ -50,7 +50,18 @@ public class ProfileFacebookLogin : MonoBehaviour
 		if (!this.m_bLoginPending)
 		{
 			this.m_bLoginPending = true;
+			Facebook.Unity.FB.LogInWithReadPermissions(new List<string> { "public_profile" }, this.OnFacebookLogin);
 		}
+	}
+
+	private void OnFacebookLogin(Facebook.Unity.ILoginResult result)
+	{
+		if (result.Error != null || result.Cancelled)
+		{
+			this.OnAsyncLoginFailure(new PRSVault.PRSResponse { State = PRSVault.PRSResponse.ResponseState.AUTH_FAILED, ErrorMessage = result.Error });
+			return;
+		}
+		PRSVault.PRS.PRSAuthFacebook(this.OnAsyncLoginSuccess, this.OnAsyncLoginFailure, result.AccessToken.UserId, result.AccessToken.TokenString);
 	}
 
 	private void OnAsyncUpdateFailure(PRSVault.PRSResponse response)

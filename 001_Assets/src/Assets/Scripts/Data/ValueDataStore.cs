@@ -143,7 +143,20 @@ public class ValueDataStore : IDataStore
 	{
 		if (value == null)
 		{
-			Debug.LogWarningFormat("ValueDataStore: could not fetch '{0}' from the server", _valueKey);
+			// Nothing saved on the server yet (or it could not be read): this device's value becomes the server's.
+			Debug.LogWarningFormat("ValueDataStore: no '{0}' on the server, sending this device's", _valueKey);
+			long local;
+			lock (_lock)
+			{
+				_bFetched = true;
+				_bServerDirty = false;
+				local = _value;
+			}
+			AuthToken token = AuthTokenManager.instance.GetAuthToken();
+			if (token != null)
+			{
+				Vault.SetValue(_valueKey, local, token, OnServerValueUpdated);
+			}
 			return;
 		}
 

@@ -129,20 +129,20 @@ namespace CallaZa
             int gaugeSizeEnd = GaugeTransformControl.Length - 1;
             int gaugeColorEnd = GaugeColorControl.Length - 1;
 
-            var willChangeSize = CurrentGaugeTransformIndex < gaugeSizeEnd && GaugeTransformControl[CurrentGaugeTransformIndex + 1].MeterValueThreshold > Meter.Value;
-            var willChangeColor = CurrentGaugeColorIndex < gaugeColorEnd && GaugeColorControl[CurrentGaugeColorIndex + 1].MeterValueThreshold > Meter.Value;
+            var willChangeSize = CurrentGaugeTransformIndex < gaugeSizeEnd && GaugeTransformControl[CurrentGaugeTransformIndex].MeterValueThreshold > Meter.Value;
+            var willChangeColor = CurrentGaugeColorIndex < gaugeColorEnd && GaugeColorControl[CurrentGaugeColorIndex].MeterValueThreshold > Meter.Value;
 
             while (targetFillPercent < currentFillPercent)
             {
                 float newValue = currentFillPercent - MeterEmptySpeed;
 
-                if (newValue < 0)
-                    newValue = 0;
+                if (newValue < targetFillPercent)
+                    newValue = targetFillPercent;
 
-                if (willChangeSize && GaugeTransformControl[CurrentGaugeTransformIndex + 1].MeterValueThreshold > currentFillPercent)
+                while (willChangeSize && GaugeTransformControl[CurrentGaugeTransformIndex].MeterValueThreshold > newValue)
                 {
                     var transformProps = GaugeTransformControl[++CurrentGaugeTransformIndex];
-                    willChangeSize = CurrentGaugeTransformIndex < gaugeSizeEnd && GaugeTransformControl[CurrentGaugeTransformIndex + 1].MeterValueThreshold > Meter.Value;
+                    willChangeSize = CurrentGaugeTransformIndex < gaugeSizeEnd && GaugeTransformControl[CurrentGaugeTransformIndex].MeterValueThreshold > Meter.Value;
 
                     var gaugeRt = Gauge.transform as RectTransform;
                     var r = gaugeRt.rect;
@@ -151,10 +151,10 @@ namespace CallaZa
                     gaugeRt.SetLocalPosX(transformProps.GaugeX);
                 }
 
-                if (willChangeColor && GaugeColorControl[CurrentGaugeColorIndex + 1].MeterValueThreshold > currentFillPercent)
+                while (willChangeColor && GaugeColorControl[CurrentGaugeColorIndex].MeterValueThreshold > newValue)
                 { 
                     var colorProps = GaugeColorControl[++CurrentGaugeColorIndex];
-                    willChangeColor = CurrentGaugeColorIndex < gaugeColorEnd && GaugeColorControl[CurrentGaugeColorIndex + 1].MeterValueThreshold > Meter.Value;
+                    willChangeColor = CurrentGaugeColorIndex < gaugeColorEnd && GaugeColorControl[CurrentGaugeColorIndex].MeterValueThreshold > Meter.Value;
                     Gauge.color = colorProps.GuageColor;
                 }
 
@@ -182,7 +182,7 @@ namespace CallaZa
                 if (newValue > targetFillPercent)
                     newValue = targetFillPercent;
 
-                if (willChangeSize && GaugeTransformControl[CurrentGaugeTransformIndex - 1].MeterValueThreshold <= currentFillPercent)
+                if (willChangeSize && GaugeTransformControl[CurrentGaugeTransformIndex - 1].MeterValueThreshold <= newValue)
                 {
                     var transformProps = GaugeTransformControl[--CurrentGaugeTransformIndex];
 
@@ -195,7 +195,7 @@ namespace CallaZa
                     gaugeRt.SetLocalPosX(transformProps.GaugeX);
                 }
 
-                if(willChangeColor && GaugeColorControl[CurrentGaugeColorIndex - 1].MeterValueThreshold <= currentFillPercent)
+                if(willChangeColor && GaugeColorControl[CurrentGaugeColorIndex - 1].MeterValueThreshold <= newValue)
                 {
                     var colorProps = GaugeColorControl[--CurrentGaugeColorIndex];
                     willChangeColor = CurrentGaugeColorIndex > 0 && GaugeColorControl[CurrentGaugeColorIndex - 1].MeterValueThreshold <= Meter.Value;
@@ -214,6 +214,7 @@ namespace CallaZa
 
         void UpdateMaskPositions(Transform[] children, float newValue)
         {
+            children = Array.FindAll(children, c => c.parent == FillMask);
             Array.ForEach(children, c => c.SetParent(FillMask.parent));
 
             // Y position set based on Mask Value

@@ -56,7 +56,7 @@ public class CountdownTimer : MonoBehaviour {
         }
         else
         {
-            GameObjectToOperate.SetActive( false );
+            if (GameObjectToOperate != gameObject) GameObjectToOperate.SetActive( false );
             TextObj.SetActive( true );
         }
 

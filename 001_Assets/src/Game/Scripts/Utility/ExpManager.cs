@@ -237,14 +237,14 @@ public static class ExpManager {
         Amount = Amount + bonusEXP;
         if (Level >= MAX_LEVEL)
         {
-            if (Amount + Exp > TotalLevelExp)
+            if (Amount + Exp >= TotalLevelExp)
             {
                 int adjustedAmount = (int)(TotalLevelExp - Exp) - 1;
                 if (adjustedAmount < 0)
                     adjustedAmount = 0;
 
                 Amount = (uint)adjustedAmount;
-                Exp = TotalLevelExp - 1;
+                Exp = TotalLevelExp - 1 - Amount;
             }
         }
 
@@ -279,7 +279,6 @@ public static class ExpManager {
     public static void AddExp(uint Amount, Vector3 position)
     {
         AddExp(Amount);
-        Amount = CalculateTotalExpAmount(Amount);
     }
 
     public static void AddExp(EXP_AMOUNT amount)

@@ -134,7 +134,7 @@ namespace CallaZa
             int symbolWeightValue = Rng.Next(TotalSymbolWeight);
             int symbolWeightIndex = 0;
             SymbolWeight symbolW = SymbolWeights[symbolWeightIndex];
-            while (symbolW.Weight < symbolWeightValue)
+            while (symbolW.Weight <= symbolWeightValue)
             {
                 symbolWeightValue -= symbolW.Weight;
                 symbolW = SymbolWeights[++symbolWeightIndex];
@@ -158,7 +158,7 @@ namespace CallaZa
                 int reelWeightValue = Rng.Next(TotalReelWeight);
                 int reelWeightIndex = 0;
                 ReelWeight reelW = ReelWeights[reelWeightIndex];
-                while (reelW.Weight < reelWeightValue)
+                while (reelW.Weight <= reelWeightValue)
                 {
                     reelWeightValue -= reelW.Weight;
                     reelW = ReelWeights[++reelWeightIndex];

@@ -79,7 +79,7 @@ namespace PRSVault {
 			actionDictionary.Add( PROPERTY_CALLBACK, callback);
 			actionDictionary.Add( PROPERTY_USERID, token.UserID);
 
-			string requestPath = "v1/blobstore/users/" + token.UserID + "/games/" + token.AppID + "/items/" + blobID;
+			string requestPath = "v1/blobstore/users/" + token.UserID + "/games/" + _applicationID + "/items/" + blobID;
 			RESTServiceRequest request = new RESTServiceRequest(HTTPVerb.GET, _hostName, 443, requestPath);    
             request.RequestCompleteHandler = OnBlobReturned;
 
@@ -203,7 +203,7 @@ namespace PRSVault {
 			actionDictionary.Add( PROPERTY_CALLBACK, callback);
 			actionDictionary.Add( PROPERTY_USERID, token.UserID);
 
-			string requestPath = "v1/valuestore/users/" + token.UserID + "/games/" + token.AppID + "/items/" + value;
+			string requestPath = "v1/valuestore/users/" + token.UserID + "/games/" + _applicationID + "/items/" + value;
 			RESTServiceRequest request = new RESTServiceRequest(HTTPVerb.GET, _hostName, 443, requestPath);    
 			request.RequestCompleteHandler = OnSingleValueReturned;
 

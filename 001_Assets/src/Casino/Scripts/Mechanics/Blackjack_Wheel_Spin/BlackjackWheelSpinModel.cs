@@ -19,7 +19,7 @@ public class BlackjackWheelSpinModel
             if (this.WinIndex >= 0 && this.WinIndex < wedgeMediators.Count)
             {
                 BlackjackSpinWheelWedgeMediator winningWedge = wedgeMediators[this.WinIndex];
-                int segment = UnityEngine.Random.Range(0, winningWedge.NumPegs - 1);
+                int segment = UnityEngine.Random.Range(0, winningWedge.NumPegs);
                 float targetSegmentDeg = -(winningWedge.NumPegs * winningWedge.DegreesPerSegment) / 2.0f + winningWedge.DegreesPerSegment / 2.0f;
                 m_fFinalRotation = winningWedge.RotationAroundWheel + targetSegmentDeg + segment * winningWedge.DegreesPerSegment;
 

@@ -176,6 +176,7 @@ public class ExpBar : MonoBehaviour
         if (levelUpInProgress)
         {
             DisplayLevelUpText();
+            Invoke("FinishLevelUp", TweenDuration);
         }
 
         BarTween = null;
@@ -185,6 +186,13 @@ public class ExpBar : MonoBehaviour
     private void DisplayLevelUpText(BaseMessage e)
     {
         levelUpInProgress = true;
+    }
+
+    // The level-up text stays for a tween's time, then the bar goes on from the new level.
+    private void FinishLevelUp()
+    {
+        StartCoroutine(DestroyLevelUpText());
+        CompleteLevelUp(new LevelUpEvent(ExpManager.Level));
     }
 
     private void CompleteLevelUp(BaseMessage e)

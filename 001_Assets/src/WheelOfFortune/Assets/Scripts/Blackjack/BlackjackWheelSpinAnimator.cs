@@ -79,7 +79,7 @@ public class BlackjackWheelSpinAnimator : MonoBehaviour {
 
 		foreach (BlackjackSpinWheelWedgeMediator wedge in m_vWedges)
 		{
-			float wedgeLerp = wedge.RotationAroundWheel + (float)wheelHolderRot;
+			float wedgeLerp = (wedge.RotationAroundWheel + (float)wheelHolderRot + 180f) % 360f + 180f;
 			// case 1 wedge bounds are payout 360 and wedgerot is between payout - dpiw/2 and payout + dpiw/2
 			if(wedgeLerp > 360f - wedge.DegreesInWedge / 2.0f && wedgeLerp < 360f + wedge.DegreesInWedge / 2.0f)
 			{

@@ -79,7 +79,7 @@ namespace Casino_BlackJack {
 
 			switch (m_state){
 				case DailySpinManager.DailySpinStates.WAITING_FOR_CONFIG:
-					if (!BlackjackWheelSpinModel.ConfigComplete){
+					if (BlackjackWheelSpinModel.ConfigComplete){
 						m_state = DailySpinManager.DailySpinStates.OFF;
 					}
 					break;

@@ -28,7 +28,10 @@ namespace PRSVault.RESTServiceClient {
 			if (_instances == null) {
 				_instances = new List<RESTServiceClient>();
 			}
-			_instances.Add(new RESTServiceClient(request, state));
+			RESTServiceClient client = new RESTServiceClient(request, state);
+			lock (_instances) {
+				_instances.Add(client);
+			}
 		}
 
 		//------------------------------------------------
@@ -37,6 +40,7 @@ namespace PRSVault.RESTServiceClient {
 		//------------------------------------------------
 		RESTServiceRequest m_request;
 		HttpWebRequest m_requestClient;
+		bool m_completed;
 		
 		/// <summary>
 		///     Private constructor for making the request and returning the result to the Callback
@@ -186,8 +190,16 @@ namespace PRSVault.RESTServiceClient {
 		
 
 		void RequestComplete(RESTServiceResult result) {
+			//a handler that throws must not be called again with the failure...
+			if (m_completed) {
+				return;
+			}
+			m_completed = true;
+
 			//remove from our list of instances...
-			_instances.Remove(this);
+			lock (_instances) {
+				_instances.Remove(this);
+			}
 
 			//call back to the caller...
 		    m_request.RequestCompleteHandler(result);

@@ -74,8 +74,10 @@ namespace PRSVault.RESTServiceClient {
         // the Service Client:
         //-------------------------------------------
         public Uri GetAddress() {
-            UnityEngine.Debug.Log("Creating Uri: https://" + m_hostName + ":" + m_port + "/" + m_path);
-            return new Uri("https://" + m_hostName + ":" + m_port + "/" + m_path);
+            string server = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+            string address = string.IsNullOrEmpty(server) ? "https://" + m_hostName + ":" + m_port : server.TrimEnd('/');
+            UnityEngine.Debug.Log("Creating Uri: " + address + "/" + m_path);
+            return new Uri(address + "/" + m_path);
         }
         
         public string GetHTTPVerb() {

@@ -34,7 +34,7 @@ namespace WheelModule
             if (WinIndex >= 0 && WinIndex < wedgeMediators.Count)
             {
                 WheelModuleWedgeMediator wmw = wedgeMediators[WinIndex];
-                int targetPeg = Random.Range(0, wmw.NumPegs - 1);
+                int targetPeg = Random.Range(0, wmw.NumPegs);
                 float offset = (-wmw.NumPegs*wmw.DegreesPerSegment)/2.0f + wmw.DegreesPerSegment/2.0f;
 
                 m_fFinalRotation = wmw.RotationAroundWheel + offset + targetPeg*wmw.DegreesPerSegment;

@@ -95,13 +95,16 @@ namespace WheelModule
                 switch ((string) interpType)
                 {
                     case ConfigKeys.INTERP_TYPE_QUAD_IN:
-                    case ConfigKeys.INTERP_TYPE_QUAD_OUT:
                         return QuadraticEaseIn;
+                    case ConfigKeys.INTERP_TYPE_QUAD_OUT:
+                        return QuadraticEaseOut;
                     case ConfigKeys.INTERP_TYPE_CUBIC_IN:
-                    case ConfigKeys.INTERP_TYPE_CUBIC_OUT:
                         return CubicEaseIn;
-                    case ConfigKeys.INTERP_TYPE_LINEAR_IN:
+                    case ConfigKeys.INTERP_TYPE_CUBIC_OUT:
+                        return CubicEaseOut;
                     case ConfigKeys.INTERP_TYPE_LINEAR_OUT:
+                        return ReverseLinearInterp;
+                    case ConfigKeys.INTERP_TYPE_LINEAR_IN:
                     default:
                         return LinearInterp;
                 }
