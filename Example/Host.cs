@@ -46,6 +46,9 @@ namespace Example
 				case "pause": Engine.Pause(true); break;
 				case "resume": Engine.Pause(false); break;
 				case "show": Console.Write(Show(words.Count > 1 ? Find(words[1]) : null)); break;
+				case "set": SetMember(Find(Arg(1)), Arg(2), Arg(3)); break;
+				case "where": Console.WriteLine(Where(Find(Arg(1)))); break;
+				case "rotate": Screen.orientation = (ScreenOrientation)Enum.Parse(typeof(ScreenOrientation), Arg(1)); break;
 				case "prefs": foreach (var p in PlayerPrefs.All()) Console.WriteLine(p.Key + " = " + p.Value); break;
 				default: throw new ArgumentException("unknown command " + words[0]);
 			}
@@ -74,16 +77,25 @@ namespace Example
 
 		static IEnumerable<GameObject> Roots() => Engine.AllScenes().SelectMany(s => s.GetRootGameObjects());
 
-		// The object at a hierarchy path (root/child/...), in any loaded scene.
+		// The object at a hierarchy path (root/child/...), in any loaded scene; a child `Name[i]` is the i-th child of
+		// that name (from 0).
 		public static GameObject Find(string path)
 		{
 			var parts = path.Trim('/').Split('/');
 			foreach (var root in Roots().Where(r => r.name == parts[0]))
 			{
-				var t = parts.Length == 1 ? root.transform : root.transform.Find(string.Join("/", parts.Skip(1)));
+				var t = root.transform;
+				foreach (var part in parts.Skip(1)) t = t == null ? null : Child(t, part);
 				if (t != null) return t.gameObject;
 			}
 			throw new ArgumentException("no object at " + path);
+		}
+
+		static Transform Child(Transform parent, string name)
+		{
+			var indexed = System.Text.RegularExpressions.Regex.Match(name, @"^(.+)\[(\d+)\]$");
+			if (!indexed.Success) return parent.Find(name);
+			return parent.Cast<Transform>().Where(c => c.name == indexed.Groups[1].Value).ElementAtOrDefault(int.Parse(indexed.Groups[2].Value));
 		}
 
 		static Vector3 ScreenPoint(Vector3 world) => Camera.main != null ? Camera.main.WorldToScreenPoint(world) : new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
@@ -121,11 +133,14 @@ namespace Example
 			return new T[0];
 		}
 
-		// OnMouseDown, OnMouseDrag along the way to the world point over a few frames, OnMouseUp.
+		// OnMouseDown (and a tk2dUIItem's press), OnMouseDrag along the way to the world point over a few frames, OnMouseUp
+		// (and the release).
 		public static void Drag(GameObject target, Vector3 to)
 		{
 			var from = target.transform.position;
+			var item = target.GetComponent<tk2dUIItem>();
 			Input.Pointer(ScreenPoint(from), true);
+			item?.Press();
 			target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
 			const int steps = 10;
 			for (int i = 1; i <= steps; i++)
@@ -135,6 +150,7 @@ namespace Example
 				target.SendMessage("OnMouseDrag", SendMessageOptions.DontRequireReceiver);
 			}
 			Input.Pointer(ScreenPoint(to), false);
+			item?.Release(false);
 			target.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
 			Engine.Frame();
 		}
@@ -148,21 +164,45 @@ namespace Example
 			b.SendMessage("OnCollisionEnter2D", new Collision2D { collider = ca, otherCollider = cb, relativeVelocity = new Vector2(-speed, 0) }, SendMessageOptions.DontRequireReceiver);
 		}
 
-		// A method of a component by name, as a UnityEvent, SendMessage or animation event of the scene would call it.
+		// A method of a component by name, as a UnityEvent, SendMessage or animation event of the scene would call it;
+		// parameters left out take their default values.
 		public static void Call(GameObject target, string componentMethod, string[] args)
 		{
 			int dot = componentMethod.LastIndexOf('.');
 			var typeName = componentMethod.Substring(0, dot);
 			var methodName = componentMethod.Substring(dot + 1);
-			var component = target.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == typeName || c.GetType().FullName == typeName)
-				?? throw new ArgumentException($"no {typeName} on {target.name}");
-			var method = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-				.FirstOrDefault(m => m.Name == methodName && m.GetParameters().Length == args.Length)
-				?? throw new ArgumentException($"no {methodName} with {args.Length} arguments on {typeName}");
-			var values = method.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
+			var component = FindComponent(target, typeName);
+			var methods = component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+				.Where(m => m.Name == methodName && m.GetParameters().Length >= args.Length && m.GetParameters().Skip(args.Length).All(p => p.IsOptional))
+				.OrderBy(m => m.GetParameters().Length).ToArray();
+			if (methods.Length == 0) throw new ArgumentException($"no {methodName} with {args.Length} arguments on {typeName}");
+			// of the overloads, the first that the arguments convert to
+			object[] Values(MethodInfo m) => m.GetParameters().Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+			var method = methods.FirstOrDefault(m => { try { Values(m); return true; } catch (Exception) { return false; } }) ?? methods[0];
+			var values = Values(method);
 			var result = method.Invoke(component, values);
 			if (result is System.Collections.IEnumerator routine && component is MonoBehaviour mb) mb.StartCoroutine(routine);
 			else if (method.ReturnType != typeof(void)) Console.WriteLine(result);
+		}
+
+		static Component FindComponent(GameObject target, string typeName) =>
+			target.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == typeName || c.GetType().FullName == typeName)
+				?? throw new ArgumentException($"no {typeName} on {target.name}");
+
+		// A field or property of a component set by name, as an animation curve of the scene would set it.
+		public static void SetMember(GameObject target, string componentMember, string value)
+		{
+			int dot = componentMember.LastIndexOf('.');
+			var component = FindComponent(target, componentMember.Substring(0, dot));
+			var name = componentMember.Substring(dot + 1);
+			var flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+			for (var t = component.GetType(); t != null; t = t.BaseType)
+				if ((t.GetField(name, flags)?.FieldType ?? t.GetProperty(name, flags)?.PropertyType) is Type type)
+				{
+					Build.Set(component, name, Convert(value, type));
+					return;
+				}
+			throw new ArgumentException($"no {name} on {component.GetType().Name}");
 		}
 
 		static object Convert(string s, Type type)
@@ -173,6 +213,20 @@ namespace Example
 			if (typeof(Component).IsAssignableFrom(type)) return Find(s).GetComponent(type);
 			if (typeof(UnityEngine.Object).IsAssignableFrom(type)) return Build.Assets.TryGetValue(s, out var asset) ? asset : Resources.Load(s, type);
 			return System.Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
+		}
+
+		// An object's world position, rotation and scale, and what its RectTransform, renderer, sprite or text and particles hold.
+		public static string Where(GameObject go)
+		{
+			var t = go.transform;
+			var line = new StringBuilder($"{go.name} position={t.position} rotation={t.eulerAngles} scale={t.localScale}");
+			if (t is RectTransform rect) line.Append($" size={rect.sizeDelta}");
+			if (go.GetComponent<Renderer>() is Renderer r) line.Append($" bounds={r.bounds.size} sorting={r.sortingLayerName}/{r.sortingOrder}");
+			if (go.GetComponent<tk2dBaseSprite>() is tk2dBaseSprite sprite) line.Append($" color={sprite.color}");
+			if (go.GetComponent<tk2dTextMesh>() is tk2dTextMesh text) line.Append($" color={text.color}");
+			if (go.GetComponent<TextMesh>() is TextMesh mesh) line.Append($" color={mesh.color}");
+			if (go.GetComponent<ParticleSystem>() is ParticleSystem particles) line.Append($" particles={particles.startSize:F2}/{particles.startSpeed:F2} box={particles.shape.box}");
+			return line.ToString();
 		}
 
 		// The hierarchy below an object (or every loaded scene): active flags, texts, animator parameters and triggers, sounds.

@@ -19,6 +19,7 @@ namespace Example
 			Engine.RegisterScene(PreloadingScene.SCENE_NAME, Preloading);
 			Engine.RegisterScene(LoadingScene.SCENE_NAME, CasinoLoading);
 			Engine.RegisterScene(Lobby.SCENE_NAME, LobbyScene);
+			Engine.RegisterScene("SevensSlot", SevensSlot);
 			Engine.AddResource("LocalBackend", LocalBackendPrefab());
 			// Script execution order (Project Settings): the reels, paylines and spin button are set up before the
 			// slot that sorts and drives them, and the slot before the default scripts that read it.

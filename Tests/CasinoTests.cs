@@ -147,7 +147,7 @@ namespace Tests
 			StartInLobby();
 			Run("click Profile/FacebookButton");
 			Until(() => PersistentDataManager.LoginPreference == LOGIN_TYPE.FACEBOOK_LOGIN);
-			Assert.Equal(PersistentDataManager.FacebookBonus, SlotCredits.credits);
+			Assert.Equal(PersistentDataManager.InitialChipValue + PersistentDataManager.FacebookBonus, SlotCredits.credits);
 			Assert.NotNull(AuthTokenManager.instance.GetAuthToken());
 			Run("wait 0.1");
 			Assert.False(Find("Profile/FacebookButton").activeSelf);
@@ -155,9 +155,10 @@ namespace Tests
 			Run("click LoginDialog/Frame/GuestButton");
 			Restart("preloading_scene");
 			Until(() => ActiveScene == "lobby_scene");
+			long chips = SlotCredits.credits;
 			Run("click Profile/FacebookButton");
 			Until(() => PersistentDataManager.LoginPreference == LOGIN_TYPE.FACEBOOK_LOGIN);
-			Assert.Equal(0, SlotCredits.credits);
+			Assert.Equal(chips, SlotCredits.credits);
 		}
 
 		[Theory]

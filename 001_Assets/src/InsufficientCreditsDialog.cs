@@ -8,6 +8,11 @@ public class InsufficientCreditsDialog : MonoBehaviour
         gameObject.SetActive(false);
 	}
 
+    void OnDestroy()
+    {
+        Slot.OnSpinInsufficentCredits -= CheckShow;
+    }
+
     private void CheckShow()
     {
         DialogInterface iface = (DialogInterface)this.GetComponent(typeof(DialogInterface));

@@ -10,7 +10,9 @@ namespace Example
 		static void CasinoLoading()
 		{
 			InitPersistentObjects();
+			CasinoOverlays();
 			Add<LoadingScene>(Obj("LoadingScene"), new { ServerWaitSeconds = 10f });
+			DailySpin();
 		}
 	}
 }

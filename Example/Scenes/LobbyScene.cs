@@ -20,6 +20,7 @@ namespace Example
 			LobbyExpBar(hud.transform);
 			LobbyProfile();
 			LobbyLoginDialog();
+			LobbyWidgets(hud.transform);
 		}
 
 		static void LobbyLevel(Transform hud)

@@ -28,6 +28,7 @@ namespace Example
 			var toggle = Obj("NotificationsToggle", menu.transform);
 			Add<PlayerprefsBoolToggle>(toggle, new { PrefName = "localnotifications_enabled", OnObject = Obj("On", toggle.transform), OffObject = Obj("Off", toggle.transform) });
 			Add<tk2dUIItem>(toggle, new { sendMessageTarget = toggle, SendMessageOnClickMethodName = "OnToggle" });
+			Add<VersionTMPUGUI>(Obj("Version", menu.transform));
 			WheelSpinLobby(menu);
 		}
 	}

@@ -1,6 +1,7 @@
 // The casino's persistent objects, as the prefabs hold them: the PersistentDataManager prefab (player data, sign-in,
-// charms and boosts) and the PersistentObjects prefab (scene loading screen, the store dialog, the dialog factory); and
-// InitPersistentObjects, which each casino scene after the preloading scene carries so that it can be started on its own.
+// charms and boosts) and the PersistentObjects prefab (scene loading screen, the store dialog, purchases, the dialog
+// factory, the sound effects player); and InitPersistentObjects, which each casino scene after the preloading scene
+// carries so that it can be started on its own.
 using UnityEngine;
 using static Example.Build;
 
@@ -21,7 +22,9 @@ namespace Example
 			var store = Obj("IAPDialog", objects.transform, false);
 			var iapDialog = Add<IAPDialog>(store, new { frame = store.transform });
 			Add<PersistentObjects>(objects, new { SceneLoadingScreenPrefab = SceneLoadingScreenPrefab(), iapDialog });
-			Add<DialogFactory>(objects, new { dialogPrefabs = new DialogInterface[0] });
+			Add<DialogFactory>(objects, new { dialogPrefabs = SystemDialogPrefabs() });
+			Add<StoreDialog>(objects);
+			Add<SFXPlayer>(Obj("SFXPlayer", objects.transform));
 		});
 
 		// The loading screen shown over a scene until its conditions are met.

@@ -30,6 +30,7 @@ namespace Example
 			SlotPaytable(hud, slot);
 			SlotFeatures(hud, slot, mascot);
 			SlotBustOut();
+			SlotWidgets(camera.GetComponent<Camera>(), hud, slot);
 		}
 
 		// The HUD: scaled and moved with the screen's orientation, its sidebar only in landscape.

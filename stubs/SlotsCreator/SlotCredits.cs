@@ -1,5 +1,6 @@
 // Stand-in for the Slots Creator asset's SlotCredits: the player's credits (one shared balance, which the game's
-// static depositCredits adds to) and a slot's bet, bet per line × lines played, kept inside its bounds.
+// static depositCredits adds to; the game may hand it its own store of them) and a slot's bet, bet per line × lines
+// played, kept inside its bounds.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,11 +10,21 @@ public class SlotCredits
 {
 	static long s_Credits;
 
+	// Where the game keeps the player's credits, when it keeps them itself (as the project's copy of the asset does):
+	// read, and changed by an amount. Unset, the credits are the balance kept here.
+	public static Func<long> creditsSource;
+	public static Action<long> creditsChange;
+
 	// The player's credits (never below 0).
 	public static long credits
 	{
-		get => s_Credits;
-		set => s_Credits = Math.Max(0L, value);
+		get => creditsSource != null ? creditsSource() : s_Credits;
+		set
+		{
+			value = Math.Max(0L, value);
+			if (creditsChange != null) creditsChange(value - credits);
+			else s_Credits = value;
+		}
 	}
 
 	public static void depositCredits(int amount) => credits += amount;

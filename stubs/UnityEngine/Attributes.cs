@@ -32,10 +32,15 @@ namespace UnityEngine.Serialization
 
 namespace UnityEngine
 {
-	// The social platform (Game Center, Google Play Games): no player is signed in here, so no report is accepted.
+	// The social platform (Game Center, Google Play Games): no player is signed in here, so no report is accepted;
+	// each report is printed.
 	public static class Social
 	{
-		public static void ReportProgress(string achievementID, double progress, Action<bool> callback) => callback?.Invoke(false);
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+		{
+			Debug.Log("Social: progress " + progress + " on " + achievementID + " refused, no player is signed in");
+			callback?.Invoke(false);
+		}
 	}
 }
 

@@ -63,6 +63,7 @@ namespace UnityEngine
 				if (c is Transform || c.m_Destroyed) continue;
 				var copy = (Component)Activator.CreateInstance(c.GetType(), true);
 				copy.m_GameObject = go;
+				if (c is Behaviour b) ((Behaviour)copy).m_Enabled = b.m_Enabled;
 				go.m_Components.Add(copy);
 				map[c] = copy;
 			}

@@ -23,7 +23,7 @@ public class GenericSingletonMonoBehaviour<T> : MonoBehaviour where T:Component
     protected virtual void Awake ()
     {
         DontDestroyOnLoad (this.gameObject);
-        if (_instance == null) {
+        if (_instance == null || _instance == this as T) {
             _instance = this as T;        
         } else {
             DestroyObject (gameObject);

@@ -39,7 +39,6 @@ public class FXContainer : MonoBehaviour {
 	// Use this for initialization
 	void Start () 
     {
-        InitSystems();
         UpdateSystems();
         if (AutoDestructTime > 0f)
         {

@@ -45,7 +45,7 @@ bGooglePlay = true;
 		}
 
         gameObject.SetActive(active);
-        if (bDestroy)
+        if (bDestroy && !active)
         {
             Destroy(gameObject);
         }

@@ -17,7 +17,7 @@ public class RangeDictionary<TValue> : Dictionary<int, TValue>
                     if (k > nearest && k < key)
                         nearest = k;
                 }
-                return base[nearest];
+                return ContainsKey(nearest) ? base[nearest] : default(TValue);
             }
         }
         set

@@ -27,8 +27,8 @@ public class WheelAnimInterpolateRotateForDuration : WheelAnimation
     {
         if (config != null)
         {
-            m_lDuration = ConvertObjectToType<long>(config[Duration_Key], m_lDuration);
-            m_interpFunction = GetInterpFunctionFromString(config[Interpolation_Key]);
+            m_lDuration = ConvertObjectToType<long>(config.ContainsKey(Duration_Key) ? config[Duration_Key] : null, m_lDuration);
+            m_interpFunction = GetInterpFunctionFromString(config.ContainsKey(Interpolation_Key) ? config[Interpolation_Key] : null);
             Init(config);
             InterpInit(config);
         }
@@ -122,6 +122,6 @@ public class WheelAnimInterpolateRotateForDuration : WheelAnimation
             }
         }
 
-        return m_interpFunction;
+        return LinearInterp;
     }
 }

@@ -32,7 +32,7 @@ public class WheelAnimInterpolateRotateToTarget : WheelAnimRotateToTarget
 
     public WheelAnimInterpolateRotateToTarget(Dictionary<string, object> config, DailySpinResult result) : base(config, result)
     {
-        m_interpFunction = GetInterpFunctionFromString(config[Interpolation_Key]);
+        m_interpFunction = GetInterpFunctionFromString(config.ContainsKey(Interpolation_Key) ? config[Interpolation_Key] : null);
         InterpInit(config);
         CalculateInterpRotationDistance();
     }
@@ -87,7 +87,7 @@ public class WheelAnimInterpolateRotateToTarget : WheelAnimRotateToTarget
         if (m_fPreviousProgress > progress)
         {
             m_bComplete = true;
-            return rotationToTarget;
+            return rotationToTarget * GetDirectionScalar();
         }
 
         m_fPreviousProgress = progress;

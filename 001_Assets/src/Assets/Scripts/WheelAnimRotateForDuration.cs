@@ -8,7 +8,7 @@ public class WheelAnimRotateForDuration : WheelAnimation
     {
         if (config != null)
         {
-            m_lDuration = ConvertObjectToType<long>(config[Duration_Key], m_lDuration);
+            m_lDuration = ConvertObjectToType<long>(config.ContainsKey(Duration_Key) ? config[Duration_Key] : null, m_lDuration);
             Init(config);
         }
     }

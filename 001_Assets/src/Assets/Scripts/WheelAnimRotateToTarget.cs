@@ -23,7 +23,7 @@ public class WheelAnimRotateToTarget : WheelAnimation
     {
         if (config != null)
         {
-            m_lMinDuration = ConvertObjectToType<long>(config[Duration_Key], m_lMinDuration);
+            m_lMinDuration = ConvertObjectToType<long>(config.ContainsKey(Duration_Key) ? config[Duration_Key] : null, m_lMinDuration);
 
             Init(config);
 
@@ -76,9 +76,9 @@ public class WheelAnimRotateToTarget : WheelAnimation
 
     protected void InitTarget(Dictionary<string, object> config, DailySpinResult result)
     {
-        m_fRotationOffset = (float)ConvertObjectToType<double>(config[Rotation_Offset_Key], 0);
+        m_fRotationOffset = (float)ConvertObjectToType<double>(config.ContainsKey(Rotation_Offset_Key) ? config[Rotation_Offset_Key] : null, 0);
 
-        var targetType = ConvertObjectToType<string>(config[Target_Type_Key], string.Empty);
+        var targetType = ConvertObjectToType<string>(config.ContainsKey(Target_Type_Key) ? config[Target_Type_Key] : null, string.Empty);
         switch (targetType.ToLower())
         {
             case ("end"):
@@ -88,7 +88,7 @@ public class WheelAnimRotateToTarget : WheelAnimation
                 }
                 break;
             case ("degrees"):
-                var rotationTarget = (float)ConvertObjectToType<double>(config[Target_Value_Key], 0d);
+                var rotationTarget = (float)ConvertObjectToType<double>(config.ContainsKey(Target_Value_Key) ? config[Target_Value_Key] : null, 0d);
                 m_fRotationTarget = rotationTarget + m_fRotationOffset;
                 break;
             case ("current"):

@@ -62,6 +62,10 @@ public class MessageDialog : DialogInterface
             {
                 OnDismissEvent();
             }
+            if (hideAction != null)
+            {
+                hideAction();
+            }
         });
     }
 
@@ -76,6 +80,10 @@ public class MessageDialog : DialogInterface
             if (OnAcceptEvent != null)
             {
                 OnAcceptEvent(false);
+            }
+            if (hideAction != null)
+            {
+                hideAction();
             }
         });
     }
@@ -92,6 +100,10 @@ public class MessageDialog : DialogInterface
             {
                 OnAcceptEvent(true);
             }
+            if (hideAction != null)
+            {
+                hideAction();
+            }
         });
     }
 
@@ -102,6 +114,10 @@ public class MessageDialog : DialogInterface
             if (OnShowEvent != null)
             {
                 OnShowEvent();
+            }
+            if (showAction != null)
+            {
+                showAction();
             }
         });
     }

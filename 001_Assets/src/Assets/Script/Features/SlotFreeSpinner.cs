@@ -65,6 +65,7 @@ public class SlotFreeSpinner : MonoBehaviour {
         if (Slot.Instance == null)
         {
             Debug.LogError("SLOT IS NULL");
+            return;
         }
 		if( !spinsPaused && Slot.Instance.state == SlotState.ready && FreeSpinCount > 0 ) {
 			spinning = true;

@@ -105,6 +105,8 @@ public class PersistentDataManager : MonoBehaviour
 		{
 			_instance = this;
 			DontDestroyOnLoad(_instance);
+			SlotCredits.creditsSource = GetChips;
+			SlotCredits.creditsChange = ModifyChipCount;
 		}
 	}
 

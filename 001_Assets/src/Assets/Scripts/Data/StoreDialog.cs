@@ -44,6 +44,7 @@ public class StoreDialog : MonoBehaviour
 		m_PendingSku = sku;
 		m_OnComplete = onComplete;
 		m_OnFail = onFail;
+		m_Billing.Purchase(sku);
 	}
 
 	void PurchaseComplete(Billing.Item item)

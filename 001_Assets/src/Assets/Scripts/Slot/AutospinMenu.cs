@@ -46,6 +46,7 @@ public class AutospinMenu : MonoBehaviour {
     }
 
     private bool trayVisible = false;
+    private int spinsLeft = 0;
 
     void Update() {
         if (Slot.Instance.state == SlotState.ready && AutoSpinning) {
@@ -53,6 +54,7 @@ public class AutospinMenu : MonoBehaviour {
             if (Slot.Instance.refs.credits.totalCredits() >= Slot.Instance.refs.credits.totalBet()) {
                 Screen.sleepTimeout = SleepTimeout.NeverSleep;
                 Slot.Instance.spin();
+                if (spinsLeft > 0 && --spinsLeft == 0) AutoSpinning = false;
             }
             else {
                 //not enough credits, cancel autospin
@@ -61,10 +63,12 @@ public class AutospinMenu : MonoBehaviour {
         }
         else if (Slot.Instance.state == SlotState.ready && !AutoSpinning) {
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
+            spinsLeft = 0;
         }
     }
 
     public void beginAutospin(int spincount) {
         AutoSpinning = true;
+        spinsLeft = spincount;
     }
 }

@@ -29,4 +29,20 @@ public class Billing
 	public event OnPurchaseCancelledDelegate OnPurchaseCancelled;
 	public delegate void OnPurchasesRestoredDelegate(bool success);
 	public event OnPurchasesRestoredDelegate OnPurchasesRestored;
+
+	public Billing()
+	{
+		Unibiller.onPurchaseComplete += item => { if (OnPurchaseComplete != null) OnPurchaseComplete(ToItem(item)); };
+		Unibiller.onPurchaseFailed += item => { if (OnPurchaseFailed != null) OnPurchaseFailed(ToItem(item)); };
+	}
+
+	public void Purchase(string sku)
+	{
+		Unibiller.initiatePurchase(sku);
+	}
+
+	static Item ToItem(PurchasableItem item)
+	{
+		return new Item(item.Id, item.localizedTitle, item.localizedPrice, item.localizedPriceString);
+	}
 }

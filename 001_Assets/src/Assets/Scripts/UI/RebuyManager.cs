@@ -28,6 +28,7 @@ public class RebuyManager : MonoBehaviour
 	{
 		get
 		{
+			BustoutTime = PersistentDataManager.GetBlobInt(SaveDataKeys.BlobID, SaveDataKeys.bustoutTimeKey, BustoutTime);
 			if(GetCurrentTime() >= BustoutTime + rebuyResetTime)
 			{
 				PersistentDataManager.AddBlobData(SaveDataKeys.BlobID, SaveDataKeys.rebuyCountKey, 0);

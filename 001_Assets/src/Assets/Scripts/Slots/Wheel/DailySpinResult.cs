@@ -24,7 +24,7 @@ public class DailySpinResult
 			SpinWheelWedgeMediator wedge = wedgeMediators[WinIndex];
 
 			// first calculate rotation to wedge
-			int iSegmentOffset = UnityEngine.Random.Range(0, wedge.NumPegs-1);
+			int iSegmentOffset = UnityEngine.Random.Range(0, wedge.NumPegs);
 			float fRotationToWedge = -(wedge.NumPegs * wedge.DegreesPerSegment)/2 + (wedge.DegreesPerSegment/2);
 			m_fFinalRotation = wedge.RotationAroundWheel + fRotationToWedge + (iSegmentOffset * wedge.DegreesPerSegment);
 

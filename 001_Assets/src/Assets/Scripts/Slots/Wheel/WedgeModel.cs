@@ -14,8 +14,8 @@ public class WedgeModel
 	
 	public WedgeModel(Dictionary<string, object> config)
 	{
-		BackgroundSpriteName = config["backgroundSpriteName"] as string;
-		TextSpriteName = config["textSpriteName"] as string;
+		BackgroundSpriteName = (config.ContainsKey("backgroundSpriteName") ? config["backgroundSpriteName"] : null) as string;
+		TextSpriteName = (config.ContainsKey("textSpriteName") ? config["textSpriteName"] : null) as string;
 
 		ChipAward = GetLongFromConfig("chipAward", config);
 		RespinAward = GetLongFromConfig("respinAward", config);
@@ -25,7 +25,7 @@ public class WedgeModel
 
 	private long GetLongFromConfig(string key, Dictionary<string, System.Object> config)
 	{
-		long? val = config[key] as long?;
+		long? val = (config.ContainsKey(key) ? config[key] : null) as long?;
 		return val.HasValue ? val.Value : 0;
 	}
 

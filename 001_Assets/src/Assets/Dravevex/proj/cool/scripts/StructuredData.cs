@@ -182,6 +182,11 @@ namespace Utils
                 {
                     dictionary = (Dictionary<string, object>)dictionary[keys[i]];
                 }
+                else
+                {
+                    key = string.Empty;
+                    return null;
+                }
             }
 
             key = keys.Last();
@@ -237,6 +242,10 @@ namespace Utils
                 if (dictionary.ContainsKey(keys[i]) && dictionary[keys[i]] is Dictionary<string, object>)
                 {
                     dictionary = (Dictionary<string, object>)dictionary[keys[i]];
+                }
+                else
+                {
+                    return false;
                 }
             }
 

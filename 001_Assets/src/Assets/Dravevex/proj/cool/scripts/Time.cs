@@ -31,9 +31,9 @@ public class TimeContainer : TextContainer
                 _seconds = value;
                 System.TimeSpan time = System.TimeSpan.FromSeconds(_seconds);
 
-                if (time.Hours > 0 || AlwaysShowHour)
+                if (time.TotalHours >= 1 || AlwaysShowHour)
                 {
-                    SetText(string.Format(HourFormatString, time.Hours.ToString("D2"), time.Minutes.ToString("D2"), time.Seconds.ToString("D2")));
+                    SetText(string.Format(HourFormatString, ((int)time.TotalHours).ToString("D2"), time.Minutes.ToString("D2"), time.Seconds.ToString("D2")));
                 }
                 else
                 {

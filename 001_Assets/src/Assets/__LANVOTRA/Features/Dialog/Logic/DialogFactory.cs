@@ -70,7 +70,7 @@ public class DialogFactory : MonoBehaviour
 		{
 			Debug.LogError("DialogFactory: Trying to dispose dialog when none remain");
 		}
-		ActiveDialogs--;
+		ActiveDialogs = Mathf.Max(ActiveDialogs - 1, 0);
 		Destroy(dialog);
 	}
 
