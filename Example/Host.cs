@@ -133,26 +133,52 @@ namespace Example
 			return new T[0];
 		}
 
-		// OnMouseDown (and a tk2dUIItem's press), OnMouseDrag along the way to the world point over a few frames, OnMouseUp
-		// (and the release).
+		// OnMouseDown (and a tk2dUIItem's press), OnMouseDrag along the way to the world point over a few frames (on the
+		// screen of the camera in the target's scene), OnMouseUp (and the release) a frame later; after each frame, the
+		// OnTriggerEnter2D/Exit2D of the physics engine where the dragged object's colliders come to overlap a trigger,
+		// or leave it.
 		public static void Drag(GameObject target, Vector3 to)
 		{
+			var camera = UnityEngine.Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.scene == target.scene);
+			Vector3 ToScreen(Vector3 world) => camera != null ? camera.WorldToScreenPoint(world) : ScreenPoint(world);
 			var from = target.transform.position;
 			var item = target.GetComponent<tk2dUIItem>();
-			Input.Pointer(ScreenPoint(from), true);
+			var touching = Touching(target);
+			Input.Pointer(ToScreen(from), true);
 			item?.Press();
 			target.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
 			const int steps = 10;
 			for (int i = 1; i <= steps; i++)
 			{
 				Engine.Frame();
-				Input.Pointer(ScreenPoint(Vector3.Lerp(from, to, (float)i / steps)), true);
+				touching = Triggers(target, touching);
+				Input.Pointer(ToScreen(Vector3.Lerp(from, to, (float)i / steps)), true);
 				target.SendMessage("OnMouseDrag", SendMessageOptions.DontRequireReceiver);
 			}
-			Input.Pointer(ScreenPoint(to), false);
+			Engine.Frame();
+			Triggers(target, touching);
+			Input.Pointer(ToScreen(to), false);
 			item?.Release(false);
 			target.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
 			Engine.Frame();
+		}
+
+		// Pairs of a collider of the target and another it overlaps, either of them a trigger.
+		static List<(Collider2D, Collider2D)> Touching(GameObject target)
+		{
+			bool On(Collider2D c) => c.enabled && c.gameObject.activeInHierarchy;
+			bool Overlap(Bounds a, Bounds b) => a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y;
+			var mine = target.GetComponentsInChildren<Collider2D>().Where(On).ToArray();
+			return UnityEngine.Object.FindObjectsOfType<Collider2D>().Where(o => On(o) && !mine.Contains(o))
+				.SelectMany(o => mine.Where(m => (m.isTrigger || o.isTrigger) && Overlap(m.bounds, o.bounds)).Select(m => (m, o))).ToList();
+		}
+
+		static List<(Collider2D, Collider2D)> Triggers(GameObject target, List<(Collider2D, Collider2D)> before)
+		{
+			var now = Touching(target);
+			foreach (var (m, o) in now.Except(before)) { m.SendMessage("OnTriggerEnter2D", o, SendMessageOptions.DontRequireReceiver); o.SendMessage("OnTriggerEnter2D", m, SendMessageOptions.DontRequireReceiver); }
+			foreach (var (m, o) in before.Except(now)) { m.SendMessage("OnTriggerExit2D", o, SendMessageOptions.DontRequireReceiver); o.SendMessage("OnTriggerExit2D", m, SendMessageOptions.DontRequireReceiver); }
+			return now;
 		}
 
 		// What the physics engine would send both objects when they meet at that relative speed.

@@ -14,7 +14,7 @@ namespace Example
 			Engine.RegisterScene("Loading", Loading);
 			Engine.RegisterScene("MainMenu", MainMenu);
 			Engine.RegisterScene("PolarBowler", PolarBowler);
-			Engine.RegisterScene("PolarBowlerBonusGame", () => { });
+			Engine.RegisterScene("PolarBowlerBonusGame", PolarBowlerBonusGame);
 			Engine.RegisterScene("BlackJack", BlackJack);
 			Engine.RegisterScene(PreloadingScene.SCENE_NAME, Preloading);
 			Engine.RegisterScene(LoadingScene.SCENE_NAME, CasinoLoading);

@@ -69,15 +69,6 @@ namespace Tests
 		public void TheDebugButtonsForceTheBonusAndTheFreeSpinsThroughTransitionsThatRunTheirActionsInTurn()
 		{
 			Play();
-			Run("click DebugButtons/Strikes");
-			Assert.Equal(8, Meter.Value);
-			Run("click DebugButtons/Bonus");
-			Assert.Equal("Celebrate", Triggers("Mascot").Last());
-			Run("wait 0.9");
-			Assert.Equal(8, Meter.Value);
-			Run("wait 0.2");
-			Assert.Equal(0, Meter.Value);
-
 			Run("hold Slot/SpinButton 1.1");
 			Run("click DebugButtons/FreeSpins");
 			// the base game stops and locks, the banner drops and shows its parts one after another
@@ -109,6 +100,17 @@ namespace Tests
 			Assert.Equal(new Vector3(-7, -2, 0), Find("Mascot").transform.localPosition);
 			Assert.True(Find("FreeSpins").GetComponent<AudioSource>().isPlaying);
 			Assert.Equal("4", Text("FreeSpins/Remaining"));
+
+			// the bonus: the game leaves for the bowling, which the strikes are kept for
+			Run("click DebugButtons/Strikes");
+			Assert.Equal(8, Meter.Value);
+			Run("click DebugButtons/Bonus");
+			Assert.Equal("Celebrate", Triggers("Mascot").Last());
+			Run("wait 0.9");
+			Assert.Equal(StandaloneBonusgameController.BG_TYPE.NULL, StandaloneLevelController.Instance.StandaloneBonusgameController.CheckForBonusType());
+			Run("wait 0.2");
+			Assert.Equal(StandaloneBonusgameController.BG_TYPE.BOWLERGAME, StandaloneLevelController.Instance.StandaloneBonusgameController.CheckForBonusType());
+			Assert.Equal(8, Meter.Value);
 		}
 
 		[Fact]
@@ -305,8 +307,8 @@ namespace Tests
 			Assert.Contains("Full", Triggers("StrikeMeter"));
 			Assert.Equal(new[] { "Cheer", "Celebrate" }, Triggers("Mascot").TakeLast(2));
 			Run("wait 1.1");
-			Assert.Equal(0, Meter.Value);
-			Assert.Equal(-3f, Find("StrikeMeter/Mask").transform.localPosition.y);
+			Assert.Equal(StandaloneBonusgameController.BG_TYPE.BOWLERGAME, StandaloneLevelController.Instance.StandaloneBonusgameController.CheckForBonusType());
+			Assert.Equal(9, Meter.Value);
 		}
 
 		// At the lowest bet: the middle line only.

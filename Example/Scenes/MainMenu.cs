@@ -30,6 +30,7 @@ namespace Example
 			Add<tk2dUIItem>(toggle, new { sendMessageTarget = toggle, SendMessageOnClickMethodName = "OnToggle" });
 			Add<VersionTMPUGUI>(Obj("Version", menu.transform));
 			WheelSpinLobby(menu);
+			BalanceHud();
 		}
 	}
 }

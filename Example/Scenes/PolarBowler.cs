@@ -29,6 +29,7 @@ namespace Example
 			BetButtons(hud, slot);
 			SlotPaytable(hud, slot);
 			SlotFeatures(hud, slot, mascot);
+			SlotBonuses(hud, slot, mascot);
 			SlotBustOut();
 			SlotWidgets(camera.GetComponent<Camera>(), hud, slot);
 		}

@@ -20,7 +20,7 @@ namespace Example
 			var behavior = slot.GetComponent<SlotBehavior>();
 			var transitions = Obj("Transitions");
 			var meter = StrikeMeter();
-			var bonus = BonusTransition(transitions, behavior, meter, mascot);
+			var bonus = BonusTransition(transitions, behavior, mascot);
 			StrikeCounters(slot, meter, bonus);
 
 			Add<CanvasGroup>(slot);
@@ -140,14 +140,15 @@ namespace Example
 			});
 		}
 
-		// The way to the bonus: auto-spin off, the mascot celebrates, the strikes are spent.
-		static StateTransition BonusTransition(GameObject transitions, SlotBehavior from, MeterBehavior meter, Animator mascot)
+		// The way to the bonus: auto-spin off, the mascot celebrates, then the game leaves for the bowling bonus (which
+		// spends the strikes).
+		static StateTransition BonusTransition(GameObject transitions, SlotBehavior from, Animator mascot)
 		{
 			var transition = Add<StateTransition>(Obj("Bonus", transitions.transform), new { From = from });
 			var go = transition.gameObject;
 			Add<AutoSpinDisableAction>(go, new { Priority = 100, AutoSpinButton = from.GetComponentInChildren<CallaZa.AutoSpinButton>() });
 			Add<AnimatorTriggerSequenceAction>(go, new { Priority = 90, Animators = new[] { mascot }, Trigger = "Celebrate", InterTriggerDelaySeconds = 1f });
-			Add<SetMeterValueAction>(go, new { Priority = -100, Meter = meter, MeterValue = 0 });
+			Add<StartBowlingBonusGameAction>(go, new { Priority = -100 });
 			return transition;
 		}
 

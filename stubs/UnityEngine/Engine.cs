@@ -173,7 +173,7 @@ namespace UnityEngine
 		{
 			var go = c.gameObject;
 			if (go.m_Scene == null) return;
-			if (c is Animator || c is AudioSource) s_Ticking.Add(c);
+			if (c is Animator || c is AudioSource || c is SpringJoint2D) s_Ticking.Add(c);
 			if (!Live(go) || !go.activeInHierarchy) return;
 			Wake(c);
 		}

@@ -1,5 +1,6 @@
-// Stand-in for Unity's 2D physics components. No physics engine runs: bodies and joints keep what is set, colliders
-// report bounds from their shape, and the host delivers the collisions (`collide`) with a Collision2D.
+// Stand-in for Unity's 2D physics components. No physics engine runs: bodies and joints keep what is set (but a spring
+// on a free body settles it on its anchor at once), colliders report bounds from their shape, and the host delivers the
+// collisions (`collide`) with a Collision2D, and the triggers a dragged object meets.
 using System.Linq;
 
 namespace UnityEngine
@@ -14,6 +15,7 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		public Vector2 offset { get; set; }
+		public bool isTrigger { get; set; }
 		protected virtual Vector3 LocalSize => Vector3.one;
 		public Bounds bounds => new Bounds(transform.TransformPoint(offset), Vector3.Scale(LocalSize, transform.lossyScale));
 		public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
@@ -40,6 +42,14 @@ namespace UnityEngine
 	public sealed class SpringJoint2D : Behaviour
 	{
 		public float frequency { get; set; }
+		// The world point the spring pulls its body back to.
+		public Vector2 connectedAnchor { get; set; }
+
+		internal override void EngineTick(float dt)
+		{
+			var body = GetComponent<Rigidbody2D>();
+			if (body != null && !body.isKinematic) transform.position = new Vector3(connectedAnchor.x, connectedAnchor.y, transform.position.z);
+		}
 	}
 
 	public sealed class BoxCollider : Behaviour { }

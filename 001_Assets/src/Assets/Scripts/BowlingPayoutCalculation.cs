@@ -36,7 +36,7 @@ namespace CallaZa {
 			int score = Bowling.FinalScore;
 			int payout = 0;
 
-			if (StandaloneLevelController.Instance.StandaloneBonusgameController.CheckForBonusType() == StandaloneBonusgameController.BG_TYPE.BOWLERGAME) { 
+			if (StandaloneLevelController.Instance.StandaloneBonusgameController.CheckForBonusType() == StandaloneBonusgameController.BG_TYPE.BOWLERGAME || TriggeringSlot == null) { 
 				payout = 0;
 				for (int i = 0; i < Bowling.PinsScoredPerBowl.Length; i++) {
 					payout += Bowling.PinsScoredPerBowl[i] * StandaloneLevelController.Instance.StandaloneRulecController.BonusGameRewardsVals.pinReward;
