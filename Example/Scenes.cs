@@ -20,6 +20,7 @@ namespace Example
 			Engine.RegisterScene(LoadingScene.SCENE_NAME, CasinoLoading);
 			Engine.RegisterScene(Lobby.SCENE_NAME, LobbyScene);
 			Engine.RegisterScene("SevensSlot", SevensSlot);
+			Engine.RegisterScene(GameLoadingScreen.SCENE_NAME, GameLoadingScene);
 			Engine.AddResource("LocalBackend", LocalBackendPrefab());
 			// Script execution order (Project Settings): the reels, paylines and spin button are set up before the
 			// slot that sorts and drives them, and the slot before the default scripts that read it.

@@ -13,6 +13,7 @@ namespace Example
 			CasinoOverlays();
 			Add<LoadingScene>(Obj("LoadingScene"), new { ServerWaitSeconds = 10f });
 			DailySpin();
+			Tutorial();
 		}
 	}
 }

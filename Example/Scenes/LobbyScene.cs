@@ -21,6 +21,7 @@ namespace Example
 			LobbyProfile();
 			LobbyLoginDialog();
 			LobbyWidgets(hud.transform);
+			LobbyGrid();
 		}
 
 		static void LobbyLevel(Transform hud)

@@ -42,7 +42,9 @@ namespace Example
 			Add<BackShade>(shade);
 
 			var rateUs = LobbyRateUs();
+			LobbyRateUsCheck(rateUs);
 			var settings = LobbySettings(shade.GetComponent<BackShade>(), rateUs);
+			LobbyHamburger(settings);
 			var button = Sized(Add<tk2dSprite>(Obj("SettingsButton")).gameObject, 1, 1);
 			Add<ScreenAnchor>(button, new { MyX = 1f, MyY = 1f, ScreenX = 1f, ScreenY = 1f });
 			Add<OpenDialog>(button, new { dialog = settings });

@@ -24,6 +24,8 @@ namespace Example
 			Add<PersistentObjects>(objects, new { SceneLoadingScreenPrefab = SceneLoadingScreenPrefab(), iapDialog });
 			Add<DialogFactory>(objects, new { dialogPrefabs = SystemDialogPrefabs() });
 			Add<StoreDialog>(objects);
+			PersistentStore(objects, iapDialog);
+			PersistentRateUs(objects);
 			Add<SFXPlayer>(Obj("SFXPlayer", objects.transform));
 		});
 

@@ -33,6 +33,7 @@ namespace Example
 			SevensHud(jackpotListener);
 			SevensBonus();
 			SevensRebuy();
+			SevensLevelUpWindow();
 		}
 
 		// The level controller's chip effect, which the HUD's wins fly with.

@@ -1,6 +1,6 @@
 // Stand-in for the game's servers, which cannot be had here: PRS sign-in (guest accounts by device or username and
 // password, Facebook accounts, tokens), the Vault blob and value stores, the friend-invite rewards
-// service and Facebook's login. A plain HTTP server on 127.0.0.1 at a free port, answering the REST calls of the
+// service, Facebook's login and the levels' asset bundles. A plain HTTP server on 127.0.0.1 at a free port, answering the REST calls of the
 // game's client (002_scripts); the host and the tests start it and point the client at it with GAME_SERVER_URL.
 using System;
 using System.Collections.Generic;
@@ -153,6 +153,12 @@ namespace Servers
 			}
 			if (request.Url.AbsolutePath == "/v1/accept-invite" && method == "PUT") return ClaimInvite(Parse(content));
 			if (request.Url.AbsolutePath == "/facebook/login" && method == "GET") return FacebookLogin(request.QueryString["device"], out body);
+			// a level's asset bundle: any file named *.unity3d is there, its content naming it
+			if (request.Url.AbsolutePath.EndsWith(".unity3d") && method == "GET")
+			{
+				body = new Dictionary<string, object> { ["bundle"] = request.Url.AbsolutePath };
+				return 200;
+			}
 			return 404;
 		}
 

@@ -17,7 +17,7 @@ public class HamburgerButtonAdjuster : MonoBehaviour
     void OnLevelWasLoaded(int level)
     {
         Vector3 newPosition = transform.localPosition;
-        if (level == 0)
+        if (Application.loadedLevelName == Lobby.SCENE_NAME)
         {
             newPosition.y = LobbyHeight;
         }

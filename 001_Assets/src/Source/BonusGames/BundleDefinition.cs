@@ -66,6 +66,7 @@ public static class BundleDefinitionManager
 
 		if (initializing)
 		{
+			OnReady += readyCallback;
 			return;
 		}
 

@@ -3,7 +3,7 @@ using UnityEngine;
 public class BundleDownloadHelper : MonoBehaviour
 {
     // Use this for initialization
-    void Start()
+    void Awake()
     {
 #pragma warning disable 618 // warning about obsoleted code, it says, just keep using it
         DontDestroyOnLoad(gameObject);

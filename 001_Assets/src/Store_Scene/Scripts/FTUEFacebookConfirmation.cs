@@ -3,7 +3,7 @@ using GameEventListener = MessageSystem.MessageListener;
 
 public class FTUEFacebookConfirmation : MonoBehaviour
 {
-    LoginDialog m_loginDialog;
+    [SerializeField] LoginDialog m_loginDialog;
 
     void Start()
     {

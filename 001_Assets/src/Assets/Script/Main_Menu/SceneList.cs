@@ -5,7 +5,13 @@ public static class SceneList {
 		"Loading",
 		"MainMenu",
 		"PolarBowler",
-		"PolarBowlerBonusGame"
+		"PolarBowlerBonusGame",
+		"preloading_scene",
+		"loading_scene",
+		"lobby_scene",
+		"GameLoadingScene",
+		"SevensSlot",
+		"BlackJack"
 	};
 	
 	public static bool IsSceneValid( string sceneName ) {

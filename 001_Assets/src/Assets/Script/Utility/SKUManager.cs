@@ -26,7 +26,8 @@ public class SKUManager : MonoBehaviour {
 
 	private static List<SKU> GetCollection() {
 		var skus = new List<SKU> ();
-
+		if (stores.ContainsKey (charmsToken))
+			skus.AddRange (stores [charmsToken]);
 		return skus;
 	}
 

@@ -160,6 +160,7 @@ public class PersistentObjects : MonoBehaviour
 	static string devURL = "http://10.40.2.118:8000";
 	public static string RedirectDevUrl(string url)
 	{
-		return url;
+		string server = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+		return string.IsNullOrEmpty(server) ? url : server.TrimEnd('/') + new Uri(url).AbsolutePath;
 	}
 }

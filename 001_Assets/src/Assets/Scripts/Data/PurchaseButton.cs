@@ -97,5 +97,6 @@ public class PurchaseButton : MonoBehaviour
 	private void Buy()
 	{
 		Debug.Log("Purchase button hit!");
+		StoreDialog.Instance.Purchase(this.sku.Sku, item => SKUManager.GrantSKUReward(item.id), null);
 	}
 }

@@ -68,7 +68,7 @@ public class AwardButton : LobbyGridButton
 
     void Update()
 	{
-        m_bFreeChipsAvailable = false;
+        m_bFreeChipsAvailable = PersistentDataManager.BlobUpdatedFromServer(SaveDataKeys.BlobID) ? CheckFreeChipsAvailable() : OfflineCheckFreeChipsAvialable();
 
         UpdateDisplay();
 
@@ -99,8 +99,6 @@ public class AwardButton : LobbyGridButton
 	{
 		if(!m_bFreeChipsAvailable)
 		{
-			m_lSecondsRemaining = 0;
-
 			string timeString = String.Empty;
 			if(m_lSecondsRemaining > 0)
 			{

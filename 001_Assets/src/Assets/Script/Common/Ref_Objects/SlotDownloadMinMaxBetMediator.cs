@@ -11,7 +11,7 @@ public class SlotDownloadMinMaxBetMediator : MonoBehaviour {
     public SlotDataObject SlotData
     {
         get {
-            if (m_gameData == null)
+            if (m_gameData == null && m_sGameName != null)
             {
                 m_gameData = GameData.GetGameData(m_sGameName) as SlotDataObject;
             }

@@ -160,7 +160,7 @@ public class RateUsData
 
     public void Reset(bool ignorefirstlaunch = false)
     {
-        if (ignorefirstlaunch)
+        if (!ignorefirstlaunch)
         {
             firstLaunchDate = DateTime.Today;
         }
