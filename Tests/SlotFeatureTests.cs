@@ -87,6 +87,7 @@ namespace Tests
 
 			// Continue: the free-spin game fades in with the base bet, then the base game goes
 			Run("click FreeSpinsIntro/Continue");
+			m_FreeSpins.GetComponent<SlotBehavior>().Slot.SetNextSpinResult(new[] { 1, 1, 1, 1, 1 });
 			Assert.True(Find("FreeSpins").activeSelf);
 			Assert.True(Find("Slot").activeSelf);
 			Assert.True(Find("FreeSpins").GetComponent<CanvasGroup>().alpha < 1f);
