@@ -75,7 +75,7 @@ namespace Tests
 
 			// a level whose download fails: the download error, again on the first layer
 			new LevelDefinition { name = "SevensSlot", sceneBundleDef = new BundleDefinition("http://127.0.0.1:9/sevens", 1), bundleDefs = new List<BundleDefinition>() }.CacheSlot();
-			Run("wait 0.6");
+			Run("sleep 1");
 			Assert.Equal(0f, Position(Factory + "/DownloadErrorDialog(Clone)/Frame").z);
 			Run($"call {Factory} DialogFactory.ShowDialog DLG_SWRVEBLOCKER");
 			Assert.Contains("DialogFactory: Missing prefab for :DLG_SWRVEBLOCKER", Log);

@@ -18,7 +18,6 @@ namespace UnityEngine
 		public bool isTrigger { get; set; }
 		protected virtual Vector3 LocalSize => Vector3.one;
 		public Bounds bounds => new Bounds(transform.TransformPoint(offset), Vector3.Scale(LocalSize, transform.lossyScale));
-		public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
 	}
 
 	public sealed class CircleCollider2D : Collider2D
