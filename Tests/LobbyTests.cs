@@ -123,18 +123,29 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AFailedDownloadShowsTheErrorAndTheCloseButtonGoesBackToTheLobby()
+		public void AFailedDownloadShowsOneErrorAtATimeUntilTheCloseButtonGoesBackToTheLobby()
 		{
 			ShippedConfigsAnd("sc-bundles", Shipped("sc-bundles").Replace("sevensslot_scene.unity3d", "sevensslot_scene.zip"));
 			StartInLobby();
+			const string dialog = "PersistentObjects(Clone)/DownloadErrorDialog(Clone)";
+			int Dialogs() => Find("PersistentObjects(Clone)").transform.Cast<Transform>().Count(t => t.name == "DownloadErrorDialog(Clone)");
+			int Failures() => Log.Count(l => l.EndsWith("sevensslot_scene.zip failed with error: 404 Not Found"));
 			Run("click " + Tiles + "DownloadTile(Clone)");
-			Until(() => Find("PersistentObjects(Clone)").transform.Find("DownloadErrorDialog(Clone)") != null);
-			Assert.Contains(Log, l => l.EndsWith("sevensslot_scene.zip failed with error: 404 Not Found"));
+			Until(() => Dialogs() == 1);
+			Run("sleep 0.3");
+			Assert.Equal((1, 1), (Failures(), Dialogs()));
 			Assert.Equal("GameLoadingScene", ActiveScene);
+			Run("click " + dialog + "/Frame/Accept");
+			Until(() => Failures() == 2);
+			Run("sleep 0.3");
+			Assert.Equal((2, 1), (Failures(), Dialogs()));
 			Run("click GameLoadingScreen(Clone)/Close");
 			Run("wait 0.1");
 			Assert.Equal("lobby_scene", ActiveScene);
 			Assert.Throws<ArgumentException>(() => Find("GameLoadingScreen(Clone)"));
+			Run("click " + dialog + "/Frame/Accept");
+			Run("sleep 1");
+			Assert.Equal((2, 0), (Failures(), Dialogs()));
 		}
 
 		[Fact]
@@ -200,23 +211,30 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheRatePromptOpensAfterTheLaunchesAndThePlayTimeOnAWinAndNeverAfterNever()
+		public void TheRatePromptComesDueOnWinsInAnySceneAfterTheLaunchesAndThePlayTimeShowsInTheLobbyAndNeverAfterNever()
 		{
 			ShippedConfigsAnd("rate-us", Shipped("rate-us").Replace("\"rateUsPeriodLaunchers\": 15", "\"rateUsPeriodLaunchers\": 2")
-				.Replace("180", "30").Replace("\"waitForEventsCount\": 5", "\"waitForEventsCount\": 1"));
+				.Replace("180", "30").Replace("\"waitForEventsCount\": 5", "\"waitForEventsCount\": 2"));
 			StartInLobby();
 			Assert.Equal(DateTime.Today.ToString(), PlayerPrefs.GetString("RateUsData :: firstLaunchDate"));
 			Run("wait 31");
+			PersistentDataManager.ModifyChipCount(1000);
 			PersistentDataManager.ModifyChipCount(1000);
 			Assert.False(Shown("RateUsDialog"));
 
 			Restart("preloading_scene");
 			Run("wait 1");
 			PersistentDataManager.ModifyChipCount(1000);
-			Run("wait 28");
-			Assert.False(Shown("RateUsDialog"));
-			Run("wait 3");
+			Run("wait 30");
 			PersistentDataManager.ModifyChipCount(1000);
+			Assert.False(Shown("RateUsDialog"));
+			Run("click " + Tiles + "SevensTile(Clone)");
+			Run("wait 0.1");
+			Slot.Instance.reelStrips = Enumerable.Repeat(new[] { 4 }, 5).ToList();
+			Run("click HUD/SpinButton");
+			Run("wait 2.1");
+			Run("load lobby_scene");
+			Run("wait 0.1");
 			Assert.True(Shown("RateUsDialog"));
 			Run("click RateUsDialog/Never");
 			Assert.False(Shown("RateUsDialog"));

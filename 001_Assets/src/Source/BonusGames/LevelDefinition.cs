@@ -109,8 +109,15 @@ public class LevelDefinition
 
     private void OnDownloadDone()
     {
-        _downloading = false;
         _cacheChecked = false;
+        // A failed download's error dialog is up (unless the download was cancelled): no other try till it is answered.
+        _downloading = !AllBundlesCached && !AssetBundleManager.ShouldCancel;
+    }
+
+    // The download-error dialog's answer.
+    public void OnDownloadErrorAnswered()
+    {
+        _downloading = false;
     }
 
     private List<BundleDefinition> BundlesInDownloadOrder()

@@ -326,7 +326,7 @@ public static class AssetBundleManager
 
         if(error && !loading && !ShouldCancel)
         {
-            DialogFactory.Instance.ShowDialog(DialogFactory.DialogType.DLG_DOWNLOAD_ERROR, null, null);
+            DialogFactory.Instance.ShowDialog(DialogFactory.DialogType.DLG_DOWNLOAD_ERROR, null, slotdef.OnDownloadErrorAnswered);
         }
 
 		downloading = false;
