@@ -142,6 +142,37 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ASignInDuringPlaySendsTheValuesToTheVaultAndASecondDeviceGetsThem()
+		{
+			StartInLobby(6, 70);
+			PersistentDataManager.ModifyChipCount(29000);
+			string user = SignInAsGuest();
+			Until(() => m_Server.Value(user, Game, "chips") == 54000 && m_Server.Value(user, Game, "xp") == 70 && m_Server.Value(user, Game, "level") == 6);
+
+			Restart("preloading_scene", System.IO.Path.Combine(Application.persistentDataPath, "second-device"));
+			Run("wait 0.2");
+			Assert.Equal(PersistentDataManager.InitialChipValue, PersistentDataManager.GetChips());
+			Assert.Equal(user, SignInAsGuest());
+			Until(() => PersistentDataManager.GetChips() == 54000 && PersistentDataManager.GetEXP() == 70 && PersistentDataManager.GetLevel() == 6);
+		}
+
+		[Fact]
+		public void AfterARefusedTokenTheNewSignInKeepsTheDevicesChipsAndWhatWasWonAfter()
+		{
+			PlayerPrefs.SetString("authToken", "1|user9|4102444800|polarslots|prs|unknown");
+			PlayerPrefs.SetInt("loginPref", (int)LOGIN_TYPE.DEFAULT_LOGIN);
+			PlayerPrefs.SetString("chips", "6000");
+			Engine.Start("preloading_scene");
+			Until(() => Log.Exists(l => l.StartsWith("LoginManager: signed in as user1")));
+			PersistentDataManager.ModifyChipCount(2000);
+			Until(() => m_Server.Value("user1", Game, "chips") == 8000);
+			Run("pause");
+			Run("resume");
+			Run("sleep 0.5");
+			Assert.Equal(8000, PersistentDataManager.GetChips());
+		}
+
+		[Fact]
 		public void LinkingFacebookGivesTheBonusOnceAndShowsTheProfile()
 		{
 			StartInLobby();

@@ -36,10 +36,11 @@ namespace Tests
 			Example.Scenes.Register();
 		}
 
-		// Quits and starts the player again on the same data folder.
-		protected void Restart(string scene)
+		// Quits and starts the player again on the same data folder (or on another: a second device).
+		protected void Restart(string scene, string dataDir = null)
 		{
 			Engine.Quit();
+			if (dataDir != null) Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
 			Fresh();
 			Engine.Start(scene);
 		}

@@ -9,6 +9,9 @@ public class AuthTokenManager
 {
 	public static readonly AuthTokenManager instance = new AuthTokenManager();
 
+	// A new token was set (on the thread that set it).
+	public event Action<AuthToken> OnAuthTokenSet;
+
 	readonly object _lock = new object();
 	bool _bLoaded = false;
 	AuthToken _token = null;
@@ -58,6 +61,10 @@ public class AuthTokenManager
 		if (newToken != null)
 		{
 			Vault.SetApplicationID(newToken.AppID);
+			if (OnAuthTokenSet != null)
+			{
+				OnAuthTokenSet(newToken);
+			}
 		}
 		PersistentDataManager.SetLocalAuthTokenSave(token);
 	}

@@ -21,6 +21,7 @@ public class ValueDataStore : IDataStore
 		_valueKey = valueKey;
 		_defaultValue = defaultValue;
 		LoadLocal();
+		AuthTokenManager.instance.OnAuthTokenSet += OnAuthTokenSet;
 	}
 
 	public void ForceLoad()
@@ -139,8 +140,26 @@ public class ValueDataStore : IDataStore
 		}
 	}
 
+	// A sign-in during play: until the server's value is known, it is fetched with the new token, as the blobs are.
+	void OnAuthTokenSet(AuthToken token)
+	{
+		lock (_lock)
+		{
+			if (_bFetched)
+			{
+				return;
+			}
+		}
+		Vault.GetValue(_valueKey, OnServerValueReceived, token);
+	}
+
 	void OnServerValueReceived(long? value)
 	{
+		if (value == null && AuthTokenManager.instance.GetAuthToken() == null)
+		{
+			// The server refused the token (AuthTokenManager dropped it): nothing was read, the next token fetches again.
+			return;
+		}
 		if (value == null)
 		{
 			// Nothing saved on the server yet (or it could not be read): this device's value becomes the server's.
