@@ -50,6 +50,7 @@ namespace Example
 				case "where": Console.WriteLine(Where(Find(Arg(1)))); break;
 				case "rotate": Screen.orientation = (ScreenOrientation)Enum.Parse(typeof(ScreenOrientation), Arg(1)); break;
 				case "prefs": foreach (var p in PlayerPrefs.All()) Console.WriteLine(p.Key + " = " + p.Value); break;
+				case "stops": Find(Arg(1)).GetComponent<CallaZa.SlotBehavior>().Slot.SetNextSpinResult(words.Skip(2).Select(int.Parse).ToArray()); break;
 				default: throw new ArgumentException("unknown command " + words[0]);
 			}
 		}

@@ -12,7 +12,7 @@ using static Example.Build;
 namespace Tests
 {
 	// The bonus games, played from Init with 5,000 chips at the maximum bet (250): the light-stop and the picker that
-	// the debug buttons open in the slot game, and the bowling that nine strikes open in its own scene.
+	// landings and the debug buttons open in the slot game, and the bowling that nine strikes open in its own scene.
 	public class BonusGameTests : GameTest
 	{
 		static int Balance => PlayerPrefs.GetInt("playerData.PlayerBalance");
@@ -92,6 +92,20 @@ namespace Tests
 			Assert.False(Find("Picker").activeSelf);
 			Assert.False(Find("Slot").activeSelf);
 			Assert.True(Find("FreeSpins").activeSelf);
+		}
+
+		// Wilds on four reels open the light-stop, scatters on three the picker (four scatters, or three that bring the
+		// ninth strike, open the free spins or the bowling first: SlotFeatureTests).
+		[Theory]
+		[InlineData(new[] { 1, 2, 3, 1, 7 }, "LightStop")]
+		[InlineData(new[] { 4, 3, 5, 0, 0 }, "Picker")]
+		public void ALandingInTheBaseGameOpensItsBonusRound(int[] stops, string round)
+		{
+			Play();
+			Find("Slot").GetComponent<SlotBehavior>().Slot.SetNextSpinResult(stops);
+			Run("click Slot/SpinButton");
+			Run("wait 10");
+			Assert.Equal(new[] { round }, new[] { "LightStop", "Picker" }.Where(r => Find(r).activeSelf));
 		}
 
 		[Theory]

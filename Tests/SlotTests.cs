@@ -2,6 +2,7 @@ using System.Linq;
 using CallaZa;
 using TMPro;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using static Example.Build;
 
@@ -122,6 +123,37 @@ namespace Tests
 			Run("wait 4");
 			Assert.Equal(3, Spins);
 			Assert.Null(button.image.overrideSprite);
+		}
+
+		[Fact]
+		public void AutoSpinGoesOnAfterAWinThatCoversTheNextBetAndStopsWhenALossLeavesLessThanTheBet()
+		{
+			Play(balance: 110);
+			Run("click HUD/BetPanel/BetDown");
+			// three penguins along the middle line: 100 won, 110 again
+			Stops(0, 5, 0, 7, 1);
+			Run("hold Slot/SpinButton 1.1");
+			Stops(7, 7, 6, 0, 1);
+			Run("wait 12");
+			Assert.Equal(2, Spins);
+			Assert.Equal(10, Balance);
+		}
+
+		[Fact]
+		public void TheLobbyButtonLeavesTheSlotGameForTheMainMenuWithTheBalanceKept()
+		{
+			Play();
+			Stops(7, 7, 6, 0, 1);
+			Run("click Slot/SpinButton");
+			Run("wait 4");
+			Run("click BalanceHud/Lobby");
+			Run("wait 4");
+			Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+			Assert.True(Find("MainMenu").activeSelf);
+			Assert.Equal("4,750", Find("MainMenu/Balance").GetComponent<TextMeshProUGUI>().text);
+			Run("click MainMenu/PlayButton");
+			Run("wait 4");
+			Assert.Equal("PolarBowler", SceneManager.GetActiveScene().name);
 		}
 
 		[Fact]

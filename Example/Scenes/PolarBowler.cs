@@ -177,8 +177,8 @@ namespace Example
 			return paylines;
 		}
 
-		// Tap to spin, tap again to slam, hold to spin automatically; auto-spin stops on a low balance, a level-up
-		// or a persistent dialog.
+		// Tap to spin, tap again to slam, hold to spin automatically; auto-spin stops on a low balance (read once the win
+		// is credited), a level-up or a persistent dialog.
 		static CallaZa.AutoSpinButton SpinButton(GameObject slot, SlotBehavior behavior)
 		{
 			var spin = Obj("SpinButton", slot.transform, new Vector3(4, -3, 0));
@@ -198,7 +198,7 @@ namespace Example
 			});
 			var button = Add<CallaZa.AutoSpinButton>(spin, new { m_TargetGraphic = image });
 			OnClick(spin, behavior, "ValidateBetAndSpin");
-			Add<LowBalanceDisableAutoSpin>(spin, new { Slot = behavior, SpinCompletePriority = 1 });
+			Add<LowBalanceDisableAutoSpin>(spin, new { Slot = behavior, SpinCompletePriority = -1 });
 			Add<DisableAutoSpinOnLevelUp>(spin);
 			Add<PauseAutoSpinOnPersistentDialogsShowing>(spin);
 			return button;

@@ -1,6 +1,6 @@
-// Scene "PolarBowler", the bonus rounds the debug buttons open from the base game: the light-stop board (three rounds
-// of running lights, each stopped by the player on a light whose tier pays; the third round's tier multiplies the
-// first two) and the picker (two picks among five hidden free-spin amounts, then the free-spin game).
+// Scene "PolarBowler", the bonus rounds that landings (and the debug buttons) open from the base game: the light-stop
+// board (three rounds of running lights, each stopped by the player on a light whose tier pays; the third round's tier
+// multiplies the first two) and the picker (two picks among five hidden free-spin amounts, then the free-spin game).
 using System.Linq;
 using CallaZa;
 using TMPro;
@@ -32,6 +32,11 @@ namespace Example
 
 			var toPicker = BonusEntry(transitions, "Picker", behavior, picker.GetComponent<PickerBehavior>(), picker, betPanel);
 			Add<OnCompleteStateTransition>(picker, new { Transition = PickerEnd(transitions, picker, freeSpins, behavior, mascot) });
+
+			// wilds on four or five reels open the light-stop, scatters on three the picker; the free spins (four or five
+			// scatters) and the strike meter's bonus go first
+			Add<SymbolMatchTransitionTrigger>(slot, new { TransitionPriority = -5, SymbolId = (uint)PolarSymbol.Wild, MatchCounts = new[] { 4u, 5u }, StateTransition = toLightStop });
+			Add<SymbolMatchTransitionTrigger>(slot, new { TransitionPriority = -10, SymbolId = (uint)PolarSymbol.Scatter, MatchCounts = new[] { 3u }, StateTransition = toPicker });
 
 			var buttons = Root("DebugButtons");
 			foreach (var transition in new[] { toLightStop, toPicker })

@@ -161,7 +161,7 @@ namespace Example
 		}
 
 		// The main menu's balance HUD, with the settings, help and lobby buttons beside it, which the bonus game
-		// controller hides while a bonus game plays.
+		// controller hides while a bonus game plays; the lobby button leaves the slot game for the main menu.
 		static void BalanceHud()
 		{
 			var hud = Obj("BalanceHud");
@@ -171,6 +171,7 @@ namespace Example
 			Add<BalanceLabel>(label);
 			GameObject Button(string name) { var b = Obj(name, hud.transform); Add<Button>(b); return b; }
 			Add<BonusgameHudRegistration>(hud, new { BalanceHud = frame, BalanceLabel = label, Settings = Button("Settings"), Help = Button("Help"), Lobby = Button("Lobby") });
+			OnClick(hud.transform.Find("Lobby").gameObject, StandaloneLevelController.Instance, "UnloadGameScene");
 		}
 	}
 }
