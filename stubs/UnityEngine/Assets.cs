@@ -1,6 +1,7 @@
 // Stand-in for Unity's loaded assets and downloads: TextAsset, AssetBundle, WWW (a download over HTTP in the
-// background; LoadFromCacheOrDownload keeps what it fetched in the cache and reads it from there the next time), Caching
-// (a folder under persistentDataPath, a file per url and version), and Android's AndroidJavaObject (not on this platform).
+// background; LoadFromCacheOrDownload keeps what it fetched in the cache and reads it from there, done at once, the
+// next time), Caching (a folder under persistentDataPath, a file per url and version), and Android's AndroidJavaObject
+// (not on this platform).
 using System;
 using System.IO;
 using System.Net.Http;
@@ -12,10 +13,8 @@ namespace UnityEngine
 {
 	public class TextAsset : Object
 	{
-		public TextAsset() : this("") { }
 		public TextAsset(string text) { this.text = text; }
 		public string text { get; }
-		public byte[] bytes => Encoding.UTF8.GetBytes(text);
 		public override string ToString() => text;
 	}
 
@@ -33,13 +32,11 @@ namespace UnityEngine
 		readonly Task<byte[]> m_Load;
 		volatile float m_Progress;
 
-		public WWW(string url) : this(url, -1) { }
-
 		WWW(string url, int version)
 		{
 			this.url = url;
 			string cached = version >= 0 ? Caching.PathOf(url, version) : null;
-			m_Load = cached != null && File.Exists(cached) ? Task.Run(() => File.ReadAllBytes(cached)) : Task.Run(() => Download(cached));
+			m_Load = cached != null && File.Exists(cached) ? Task.FromResult(File.ReadAllBytes(cached)) : Task.Run(() => Download(cached));
 		}
 
 		async Task<byte[]> Download(string cachePath)
@@ -63,11 +60,10 @@ namespace UnityEngine
 			return bytes.ToArray();
 		}
 
-		public string url { get; }
+		readonly string url;
 		public bool isDone => m_Load.IsCompleted;
 		public float progress => isDone ? 1f : m_Progress;
 		public string error => m_Load.IsFaulted ? m_Load.Exception.GetBaseException().Message : null;
-		public string text => m_Load.IsCompletedSuccessfully ? Encoding.UTF8.GetString(m_Load.Result) : "";
 		// The bundle once the download is done (null before, and when it failed).
 		public AssetBundle assetBundle => m_Load.IsCompletedSuccessfully ? new AssetBundle(Path.GetFileName(new Uri(url).AbsolutePath)) : null;
 		public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url, version);
@@ -84,9 +80,8 @@ namespace UnityEngine
 			Path.Combine(Application.persistentDataPath, "Cache", Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(url))) + "_" + version);
 	}
 
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
 		public AndroidJavaObject(string className, params object[] args) => throw new Exception("AndroidJavaObject: Java is not available on this platform");
-		public void Dispose() { }
 	}
 }

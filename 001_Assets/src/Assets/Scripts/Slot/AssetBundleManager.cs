@@ -52,7 +52,6 @@ public static class AssetBundleManager
 			{
 				Debug.Log("AssetBundleManager - loading bundle from cache");
 				WWW www = WWW.LoadFromCacheOrDownload(url, version);
-				while (!www.isDone) { }
 				bundleRef = new AssetBundleRef(url, version);
 				bundleRef.assetBundle = www.assetBundle;
 				dictAssetBundleRefs.Add(keyName, bundleRef);
