@@ -185,10 +185,8 @@ namespace Example
 		// What the physics engine would send both objects when they meet at that relative speed.
 		public static void Collide(GameObject a, GameObject b, float speed)
 		{
-			var ca = a.GetComponent<Collider2D>();
-			var cb = b.GetComponent<Collider2D>();
-			a.SendMessage("OnCollisionEnter2D", new Collision2D { collider = cb, otherCollider = ca, relativeVelocity = new Vector2(speed, 0) }, SendMessageOptions.DontRequireReceiver);
-			b.SendMessage("OnCollisionEnter2D", new Collision2D { collider = ca, otherCollider = cb, relativeVelocity = new Vector2(-speed, 0) }, SendMessageOptions.DontRequireReceiver);
+			a.SendMessage("OnCollisionEnter2D", new Collision2D { relativeVelocity = new Vector2(speed, 0) }, SendMessageOptions.DontRequireReceiver);
+			b.SendMessage("OnCollisionEnter2D", new Collision2D { relativeVelocity = new Vector2(-speed, 0) }, SendMessageOptions.DontRequireReceiver);
 		}
 
 		// A method of a component by name, as a UnityEvent, SendMessage or animation event of the scene would call it;

@@ -7,16 +7,12 @@ using UnityEngine;
 
 namespace Facebook.Unity
 {
-	public delegate void FacebookDelegate<T>(T result) where T : IResult;
+	public delegate void FacebookDelegate<T>(T result);
 
-	public interface IResult
+	public interface ILoginResult
 	{
 		string Error { get; }
 		bool Cancelled { get; }
-	}
-
-	public interface ILoginResult : IResult
-	{
 		AccessToken AccessToken { get; }
 	}
 

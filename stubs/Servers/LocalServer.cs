@@ -37,7 +37,7 @@ namespace Servers
 		readonly Dictionary<string, string> m_Blobs = new Dictionary<string, string>();
 		readonly Dictionary<string, long> m_Values = new Dictionary<string, long>();
 
-		public string Url { get; }
+		string Url { get; }
 		// While set, every call is answered 503 Service Unavailable.
 		public bool Refuse { get; set; }
 		// How long a sign-in token lasts (less than 0: tokens come already expired).

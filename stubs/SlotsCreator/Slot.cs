@@ -91,11 +91,11 @@ public class Slot : MonoBehaviour
 	public int bonusSymbol = -1;
 	// The bets per line the player steps through (refs.credits), smallest first.
 	public List<SlotBetPerLine> betsPerLine = new List<SlotBetPerLine> { 1, 2, 5, 10, 25, 50 };
-	// Timing, in seconds: until the first reel lands, between reels, added to an anticipated reel, each win shown.
-	public float spinTime = 1f;
-	public float reelStopInterval = 0.25f;
-	public float anticipationTime = 1f;
-	public float winDisplayTime = 1f;
+	// Timing (fixed), in seconds: until the first reel lands, between reels, added to an anticipated reel, each win shown.
+	const float spinTime = 1f;
+	const float reelStopInterval = 0.25f;
+	const float anticipationTime = 1f;
+	const float winDisplayTime = 1f;
 
 
 	// ---- state ----

@@ -41,26 +41,11 @@ public class SlotCredits
 	// The bet cannot change while the reels turn.
 	bool Locked => slot != null && (slot.state == SlotState.spinning || slot.state == SlotState.snapping);
 
-	// The bet per line, one of the slot's betsPerLine (1 if it has none). Setting it picks the largest allowed
-	// value not above the one given (else the smallest).
-	public int betPerLine
-	{
-		get => BetCount == 0 ? 1 : Bets[BetIndex]?.value ?? 0;
-		set
-		{
-			int best = 0;
-			for (int i = 0; i < BetCount; i++)
-				if ((Bets[i]?.value ?? 0) <= value) best = i;
-			m_BetIndex = best;
-		}
-	}
+	// The bet per line, one of the slot's betsPerLine (1 if it has none).
+	internal int betPerLine => BetCount == 0 ? 1 : Bets[BetIndex]?.value ?? 0;
 
 	// The lines played, 1 to the slot's number of paylines (all of them at first).
-	public int linesPlayed
-	{
-		get => LineCount == 0 ? 0 : Math.Clamp(m_LinesPlayed, 1, LineCount);
-		set => m_LinesPlayed = value;
-	}
+	internal int linesPlayed => LineCount == 0 ? 0 : Math.Clamp(m_LinesPlayed, 1, LineCount);
 
 	public int totalCredits() => (int)Math.Min(int.MaxValue, credits);
 
@@ -122,7 +107,5 @@ public class SlotBetPerLine
 {
 	public int value;
 
-	public SlotBetPerLine() { }
-	public SlotBetPerLine(int value) { this.value = value; }
-	public static implicit operator SlotBetPerLine(int value) => new SlotBetPerLine(value);
+	public static implicit operator SlotBetPerLine(int value) => new SlotBetPerLine { value = value };
 }

@@ -22,15 +22,11 @@ namespace UnityEngine
 		public float length { get; internal set; }
 	}
 
-	public class AnimationClip : Object
-	{
-		public float length { get; set; }
-	}
+	public class AnimationClip : Object { }
 
 	public struct AnimatorClipInfo
 	{
 		public AnimationClip clip { get; internal set; }
-		public float weight => 1f;
 	}
 
 	public abstract class ScriptableObject : Object
@@ -76,7 +72,6 @@ namespace UnityEngine
 		State m_Current;
 		float m_StateTime;
 
-		public float speed { get; set; } = 1f;
 		public bool isInitialized => gameObject.activeInHierarchy;
 
 		// ---- the controller, as the host builds it ----
@@ -111,31 +106,28 @@ namespace UnityEngine
 		public void SetBool(string name, bool value) => Set(name, value, AnimatorControllerParameterType.Bool);
 		public void SetBool(int id, bool value) => SetBool(Name(id), value);
 		public void SetFloat(string name, float value) => Set(name, value, AnimatorControllerParameterType.Float);
-		public void SetFloat(int id, float value) => SetFloat(Name(id), value);
 		public float GetFloat(string name) => m_Values.TryGetValue(name, out var v) && v is float f ? f : 0f;
-		public float GetFloat(int id) => GetFloat(Name(id));
 
-		public void Play(string stateName) => Play(stateName, -1, 0f);
-		public void Play(string stateName, int layer, float normalizedTime)
+		public void Play(string stateName)
 		{
 			var s = m_States.Find(x => x.name == stateName);
 			if (s == null) { m_Current = new State { name = stateName }; m_StateTime = 0f; return; }
-			Enter(s, normalizedTime * s.length);
+			Enter(s);
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => Info(m_Current, m_StateTime);
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => default;
 		public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) =>
-			m_Current == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = new AnimationClip { name = m_Current.name, length = m_Current.length } } };
+			m_Current == null ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = new AnimationClip { name = m_Current.name } } };
 
 		static AnimatorStateInfo Info(State s, float time) => s == null ? default :
 			new AnimatorStateInfo { m_Name = s.name, length = s.length, normalizedTime = s.length > 0 ? time / s.length : 1f };
 
-		void Enter(State s, float time = 0f)
+		void Enter(State s)
 		{
 			m_Current = s;
-			m_StateTime = time;
-			foreach (var b in s.behaviours) Engine.Try(() => b.OnStateEnter(this, Info(s, time), 0));
+			m_StateTime = 0f;
+			foreach (var b in s.behaviours) Engine.Try(() => b.OnStateEnter(this, Info(s, 0f), 0));
 		}
 
 		// Takes a transition whose trigger or bool is set, from the current state or from any state ("Any").
@@ -162,7 +154,7 @@ namespace UnityEngine
 			Transit();
 			if (m_Current != null)
 			{
-				m_StateTime += dt * speed;
+				m_StateTime += dt;
 				var info = Info(m_Current, m_StateTime);
 				foreach (var b in m_Current.behaviours.ToArray()) Engine.Try(() => b.OnStateUpdate(this, info, 0));
 				if (m_Current.exitTo != null && m_StateTime >= m_Current.length)

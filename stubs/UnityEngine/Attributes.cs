@@ -26,6 +26,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Serialization
 {
+	// The namespace a script's using names; no field carries the attribute.
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
 	public sealed class FormerlySerializedAsAttribute : Attribute { public FormerlySerializedAsAttribute(string oldName) { } }
 }
@@ -46,6 +47,6 @@ namespace UnityEngine
 
 namespace UnityEngine.SocialPlatforms
 {
-	// The social platform's local user; nothing is signed in here.
+	// The namespace a script's using names; nothing is signed in here.
 	public interface ILocalUser { }
 }

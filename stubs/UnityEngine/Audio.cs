@@ -28,7 +28,6 @@ namespace UnityEngine
 		public bool loop { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public bool ignoreListenerVolume { get; set; }
-		public float time { get => m_PlayedFor == float.MaxValue ? 0f : m_PlayedFor; set => m_PlayedFor = value; }
 		public bool isPlaying => !m_Paused && (m_OneShotLeft > 0f || clip != null && m_PlayedFor != float.MaxValue && (loop || m_PlayedFor < clip.length));
 
 		// The sounds started on this source, oldest first.

@@ -57,7 +57,7 @@ namespace UnityEngine
 			t.localPosition = source.transform.localPosition;
 			t.localRotation = source.transform.localRotation;
 			t.localScale = source.transform.localScale;
-			if (source.transform is RectTransform rs) { ((RectTransform)t).sizeDelta = rs.sizeDelta; ((RectTransform)t).pivot = rs.pivot; }
+			if (source.transform is RectTransform rs) ((RectTransform)t).sizeDelta = rs.sizeDelta;
 			foreach (var c in source.m_Components)
 			{
 				if (c is Transform || c.m_Destroyed) continue;

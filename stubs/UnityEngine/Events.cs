@@ -10,7 +10,7 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
 	[Serializable]
-	public abstract class UnityEventBase
+	public class UnityEvent
 	{
 		[Serializable]
 		internal class PersistentCall
@@ -21,35 +21,25 @@ namespace UnityEngine.Events
 		}
 
 		[SerializeField] internal List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+		UnityAction m_Calls;
 
-		// A call the scene file holds: a method by name on an object, with no argument, the given one or the event's own.
+		// A call the scene file holds: a method by name on an object, with no argument or the given one.
 		public void AddPersistentCall(Object target, string methodName, object argument = null) =>
 			m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
 
-
-		protected void InvokePersistent(object[] eventArgs)
+		public void AddListener(UnityAction call) => m_Calls += call;
+		public void RemoveListener(UnityAction call) => m_Calls -= call;
+		public void Invoke()
 		{
 			foreach (var call in m_PersistentCalls.ToArray())
 			{
 				if (call.target == null) continue;
-				var args = call.argument != null ? new[] { call.argument } : eventArgs;
+				var args = call.argument != null ? new[] { call.argument } : new object[0];
 				var method = call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
 					.FirstOrDefault(m => m.Name == call.methodName && m.GetParameters().Length == args.Length);
 				if (method == null) { Debug.LogError($"Missing method {call.methodName} on {call.target}"); continue; }
 				Engine.Try(() => method.Invoke(call.target, args.Length == 0 ? null : args));
 			}
-		}
-	}
-
-	[Serializable]
-	public class UnityEvent : UnityEventBase
-	{
-		UnityAction m_Calls;
-		public void AddListener(UnityAction call) => m_Calls += call;
-		public void RemoveListener(UnityAction call) => m_Calls -= call;
-		public void Invoke()
-		{
-			InvokePersistent(new object[0]);
 			m_Calls?.Invoke();
 		}
 	}

@@ -24,7 +24,6 @@ namespace UnityEngine
 		public void StopAllCoroutines() => Engine.StopCoroutines(co => co.m_Owner == this);
 
 		public void Invoke(string methodName, float time) => Engine.Invokes.Add(new Engine.Invocation { owner = this, method = methodName, time = Time.time + time, repeat = -1 });
-		public void CancelInvoke() => Engine.Invokes.RemoveAll(i => i.owner == this);
 		public void CancelInvoke(string methodName) => Engine.Invokes.RemoveAll(i => i.owner == this && i.method == methodName);
 
 	}
@@ -45,16 +44,7 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 	}
 
-	public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float m_Until;
-		public WaitForSecondsRealtime(float time) { m_Until = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting => Time.realtimeSinceStartup < m_Until;
-	}
-
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public sealed class WaitUntil : CustomYieldInstruction
 	{

@@ -14,10 +14,9 @@ namespace UnityEngine
 
 	public class Collider2D : Behaviour
 	{
-		public Vector2 offset { get; set; }
 		public bool isTrigger { get; set; }
 		protected virtual Vector3 LocalSize => Vector3.one;
-		public Bounds bounds => new Bounds(transform.TransformPoint(offset), Vector3.Scale(LocalSize, transform.lossyScale));
+		public Bounds bounds => new Bounds(transform.position, Vector3.Scale(LocalSize, transform.lossyScale));
 	}
 
 	public sealed class CircleCollider2D : Collider2D
@@ -56,9 +55,5 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		public Vector2 relativeVelocity { get; set; }
-		public Collider2D collider { get; set; }
-		public Collider2D otherCollider { get; set; }
-		public GameObject gameObject => collider?.gameObject;
-		public Transform transform => collider?.transform;
 	}
 }

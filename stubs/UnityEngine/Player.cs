@@ -16,13 +16,12 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeScale { get; set; } = 1f;
 		public static int frameCount { get; private set; }
 
 		internal static void Advance(float dt)
 		{
 			frameCount++;
-			deltaTime = dt * timeScale;
+			deltaTime = dt;
 			time += deltaTime;
 			unscaledTime += dt;
 			realtimeSinceStartup += dt;
@@ -32,11 +31,10 @@ namespace UnityEngine
 		{
 			time = deltaTime = unscaledTime = realtimeSinceStartup = 0f;
 			frameCount = 0;
-			timeScale = 1f;
 		}
 	}
 
-	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum LogType { Error, Warning, Log, Exception }
 
 	public static class Debug
 	{
@@ -50,12 +48,10 @@ namespace UnityEngine
 			Logged?.Invoke(type, text);
 		}
 		public static void Log(object message) => Write(LogType.Log, message);
-		public static void Log(object message, Object context) => Write(LogType.Log, message);
 		public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
 		public static void LogWarning(object message) => Write(LogType.Warning, message);
 		public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
 		public static void LogError(object message) => Write(LogType.Error, message);
-		public static void LogError(object message, Object context) => Write(LogType.Error, message);
 		public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
 		public static void LogException(Exception e) => Write(LogType.Exception, e);
 	}
@@ -120,7 +116,7 @@ namespace UnityEngine
 		internal static void Reload() => s_Prefs = null;
 	}
 
-	public enum RuntimePlatform { WindowsPlayer = 2, LinuxPlayer = 13 }
+	public enum RuntimePlatform { LinuxPlayer = 13 }
 
 	public static class Application
 	{
@@ -140,7 +136,6 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAsync(string name) => SceneManagement.SceneManager.LoadSceneAsync(name);
 
 		public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
-		public static void Quit() => Debug.Log("Application.Quit");
 	}
 
 	public static class SleepTimeout
@@ -171,7 +166,6 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		public static Object Load(string path) => Engine.Resource(path);
 		public static Object Load(string path, Type type) => As(Engine.Resource(path), type);
 		public static T Load<T>(string path) where T : Object => (T)As(Engine.Resource(path), typeof(T));
 		static Object As(Object o, Type type) =>

@@ -65,20 +65,19 @@ namespace UnityEngine
 		MinMaxCurve m_Rate, m_ForceY;
 		ParticleSystemShapeType m_Shape = ParticleSystemShapeType.Box;
 		Vector3 m_Box = Vector3.one;
-		public bool isPlaying { get; private set; }
 		public float startSize { get; set; } = 1f;
 		public float startSpeed { get; set; } = 5f;
 		public float playbackSpeed { get; set; } = 1f;
 		public EmissionModule emission => new EmissionModule { m_System = this };
 		public ForceOverLifetimeModule forceOverLifetime => new ForceOverLifetimeModule { m_System = this };
 		public ShapeModule shape => new ShapeModule { m_System = this };
-		public void Play() { foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) p.isPlaying = true; }
-		public void Stop() { foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) p.isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 	}
 
 	public sealed class Camera : Behaviour
 	{
-		public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"))
+		public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.tag == "MainCamera")
 			?? Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled);
 		public float orthographicSize { get; set; } = 5f;
 		public float aspect => (float)Screen.width / Screen.height;
@@ -90,16 +89,11 @@ namespace UnityEngine
 			var p = transform.position;
 			return new Vector3(p.x + (v.x - 0.5f) * 2f * orthographicSize * aspect, p.y + (v.y - 0.5f) * 2f * orthographicSize, p.z + v.z);
 		}
-		public Vector3 WorldToViewportPoint(Vector3 w)
-		{
-			var p = transform.position;
-			return new Vector3((w.x - p.x) / (2f * orthographicSize * aspect) + 0.5f, (w.y - p.y) / (2f * orthographicSize) + 0.5f, w.z - p.z);
-		}
 		public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z));
 		public Vector3 WorldToScreenPoint(Vector3 w)
 		{
-			var v = WorldToViewportPoint(w);
-			return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
+			var p = transform.position;
+			return new Vector3(((w.x - p.x) / (2f * orthographicSize * aspect) + 0.5f) * pixelWidth, ((w.y - p.y) / (2f * orthographicSize) + 0.5f) * pixelHeight, w.z - p.z);
 		}
 	}
 }

@@ -85,8 +85,6 @@ namespace UnityEngine.SceneManagement
 		}
 
 		public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => Unload(Engine.FindScene(sceneBuildIndex));
-		public static AsyncOperation UnloadSceneAsync(string sceneName) => Unload(Engine.FindScene(sceneName));
-		public static AsyncOperation UnloadSceneAsync(Scene scene) => Unload(scene.m_Data);
 		static AsyncOperation Unload(Engine.SceneData data)
 		{
 			if (data == null || !data.isLoaded) return null;

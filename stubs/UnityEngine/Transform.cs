@@ -61,7 +61,7 @@ namespace UnityEngine
 		}
 
 		public Transform parent { get => m_Parent; set => SetParent(value, true); }
-		public Transform root => m_Parent == null ? this : m_Parent.root;
+		internal Transform root => m_Parent == null ? this : m_Parent.root;
 		public int childCount => m_Children.Count;
 		public Transform GetChild(int index) => m_Children[index];
 
@@ -101,7 +101,7 @@ namespace UnityEngine
 		}
 
 		// The object's path from its root, as the host names objects.
-		public string Path() => m_Parent == null ? name : m_Parent.Path() + "/" + name;
+		internal string Path() => m_Parent == null ? name : m_Parent.Path() + "/" + name;
 
 		public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
 	}
@@ -109,7 +109,6 @@ namespace UnityEngine
 	public sealed class RectTransform : Transform
 	{
 		public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
-		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-		public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
+		public Rect rect => new Rect(-0.5f * sizeDelta.x, -0.5f * sizeDelta.y, sizeDelta.x, sizeDelta.y);
 	}
 }

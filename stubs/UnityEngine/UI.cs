@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.UI: Selectable, Button (subclassable, with its pointer handlers and onClick), Graphic, Image, Text.
+// Stand-in for UnityEngine.UI: Selectable, Button (subclassable, with its pointer handlers and onClick), Graphic, Image.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -9,10 +9,7 @@ namespace UnityEngine.EventSystems
 	{
 		protected virtual void Awake() { }
 		protected virtual void OnEnable() { }
-		protected virtual void Start() { }
 		protected virtual void OnDisable() { }
-		protected virtual void OnDestroy() { }
-		public virtual bool IsActive() => isActiveAndEnabled;
 	}
 }
 
@@ -31,12 +28,7 @@ namespace UnityEngine.UI
 		Sprite m_OverrideSprite;
 	}
 
-	public class Text : Graphic
-	{
-		public virtual string text { get; set; } = "";
-	}
-
-	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
 	{
 		[SerializeField] bool m_Interactable = true;
 		[SerializeField] Graphic m_TargetGraphic;
@@ -52,14 +44,12 @@ namespace UnityEngine.UI
 			{
 				var g = t.GetComponent<CanvasGroup>();
 				if (g != null && g.enabled && !g.interactable) return false;
-				if (g != null && g.ignoreParentGroups) break;
 			}
 			return true;
 		}
 
 		public virtual void OnPointerDown(PointerEventData eventData) { }
 		public virtual void OnPointerUp(PointerEventData eventData) { }
-		public virtual void OnPointerEnter(PointerEventData eventData) { }
 		public virtual void OnPointerExit(PointerEventData eventData) { }
 	}
 
@@ -73,7 +63,7 @@ namespace UnityEngine.UI
 
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
-			if (!IsActive() || !IsInteractable()) return;
+			if (!isActiveAndEnabled || !IsInteractable()) return;
 			m_OnClick.Invoke();
 		}
 	}
@@ -85,6 +75,5 @@ namespace UnityEngine
 	{
 		public float alpha { get; set; } = 1f;
 		public bool interactable { get; set; } = true;
-		public bool ignoreParentGroups { get; set; }
 	}
 }

@@ -18,12 +18,10 @@ public class tk2dUIItem : MonoBehaviour
 	public event Action OnClick;
 	public event Action<tk2dUIItem> OnDownUIItem;
 	public event Action<tk2dUIItem> OnReleaseUIItem;
-	public event Action<tk2dUIItem> OnClickUIItem;
 
-	// Messages sent by name to sendMessageTarget, as wired in the scene (down; up and release both on release; click).
+	// Messages sent by name to sendMessageTarget, as wired in the scene (down, release, click).
 	public GameObject sendMessageTarget;
 	public string SendMessageOnDownMethodName = "";
-	public string SendMessageOnUpMethodName = "";
 	public string SendMessageOnReleaseMethodName = "";
 	public string SendMessageOnClickMethodName = "";
 
@@ -59,12 +57,10 @@ public class tk2dUIItem : MonoBehaviour
 		m_Pressed = false;
 		Engine.Try(() => OnRelease?.Invoke());
 		Engine.Try(() => OnReleaseUIItem?.Invoke(this));
-		Send(SendMessageOnUpMethodName);
 		Send(SendMessageOnReleaseMethodName);
 		if (click && isActiveAndEnabled)
 		{
 			Engine.Try(() => OnClick?.Invoke());
-			Engine.Try(() => OnClickUIItem?.Invoke(this));
 			Send(SendMessageOnClickMethodName);
 		}
 
