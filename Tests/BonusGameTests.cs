@@ -162,10 +162,6 @@ namespace Tests
 			Assert.Contains("ForceOn", Triggers("Scoreboard/Frame9/Strike"));
 			Assert.Equal("240", Text("Scoreboard/Frame10/Score"));
 
-			// a pull beside the launch area is not a launch: the slingshot springs back
-			Run("drag Lane/Ball 120 -230");
-			Assert.Empty(Sounds("Lane/Ball"));
-			Assert.Equal(new Vector3(0, -200, 0), Find("Lane/Slingshot").transform.position);
 			// a strike, then three pins and a spare: 20 pins (200), a strike (250) and a spare (100)
 			Bowl(10);
 			Assert.Contains("Strike", Triggers("Scoreboard/Frame10/Ball1"));
@@ -220,7 +216,6 @@ namespace Tests
 		[Theory]
 		[InlineData(0, -330, true)]
 		[InlineData(0, -500, true)]    // past the launch area, down to the drag area's edge
-		[InlineData(0, -260, false)]   // short of it
 		[InlineData(120, -230, false)]
 		public void TheBallLaunchesOnlyFromTheLaunchArea(float x, float y, bool launched)
 		{

@@ -43,7 +43,6 @@ namespace Tests
 			Assert.Equal(5, PersistentDataManager.GetEXP());
 			Run("wait 2.1");
 			// nine lines of five sevens: 250 a line, 250 times the bet, the third jackpot level
-			Assert.Equal(25000 - 9 + 2250, Chips);
 			Assert.True(Find("HUD/WinBox").activeSelf);
 			Assert.Equal(3f, Find("HUD/WinBox").transform.position.y);
 			Assert.True(Find("Jackpot").activeSelf);

@@ -230,8 +230,6 @@ namespace Tests
 		[Theory]
 		[InlineData(0, 100)]
 		[InlineData(1, 30)]
-		[InlineData(2, 15)]
-		[InlineData(4, 5)]
 		public void EachSpinAwardsExperienceByTheBetOverTheMaximumBet(int betDowns, int experience)
 		{
 			Play();

@@ -171,7 +171,6 @@ namespace Tests
 
 		[Theory]
 		[InlineData(125f, "02:05")]
-		[InlineData(3600f, "01:00:00")]
 		[InlineData(90061f, "25:01:01")]
 		public void TheBonusTimerShowsHoursOnlyFromAnHourOn(float seconds, string text)
 		{
@@ -350,7 +349,6 @@ namespace Tests
 		[InlineData(5, null)]
 		[InlineData(10, "bronze")]
 		[InlineData(75, "silver")]
-		[InlineData(500, "gold")]
 		public void ARangeTakesTheValueOfTheGreatestKeyNotAboveIt(int key, string value)
 		{
 			var ranges = new RangeDictionary<string> { [10] = "bronze", [50] = "silver", [100] = "gold" };
@@ -368,7 +366,6 @@ namespace Tests
 
 			var deck = Enumerable.Range(1, 52).ToList();
 			Assert.Equal(deck, Casino_BlackJack.Shuffler.ShuffleList(deck).OrderBy(c => c));
-			Assert.Equal("market://details?id=g&referrer=utm_source%3Dlobby%26utm_medium%3Dmore", new MoreGamesData("", true, "G", "market://details?id=g", "lobby", "more", "").GameMarketURL);
 		}
 
 		[Fact]

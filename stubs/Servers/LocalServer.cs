@@ -36,14 +36,14 @@ namespace Servers
 		readonly Dictionary<string, string> m_FacebookTokens = new Dictionary<string, string>();
 		readonly Dictionary<string, string> m_Blobs = new Dictionary<string, string>();
 		readonly Dictionary<string, long> m_Values = new Dictionary<string, long>();
+		// The invites whose reward was claimed.
+		readonly List<string> m_ClaimedInvites = new List<string>();
 
 		string Url { get; }
 		// While set, every call is answered 503 Service Unavailable.
 		public bool Refuse { get; set; }
 		// How long a sign-in token lasts (less than 0: tokens come already expired).
 		public int TokenSeconds { get; set; } = 3600;
-		// The invites whose reward was claimed.
-		public List<string> ClaimedInvites { get; } = new List<string>();
 
 		LocalServer(int port)
 		{
@@ -286,8 +286,8 @@ namespace Servers
 		{
 			string invite = Text(packet, "inviteId");
 			if (!m_FacebookTokens.ContainsValue(Text(packet, "socialAuthorizationToken") ?? "")) return 401;
-			if (invite == null || ClaimedInvites.Contains(invite)) return 409;
-			ClaimedInvites.Add(invite);
+			if (invite == null || m_ClaimedInvites.Contains(invite)) return 409;
+			m_ClaimedInvites.Add(invite);
 			return 200;
 		}
 
