@@ -70,7 +70,7 @@ namespace CallaZa {
 					Dictionary<string, string> completeEndProperties = new Dictionary<string, string>();
 					completeEndProperties.Add("payout", Payout.ToString());
 					payout.AddAnalyticsPayoutProperties(completeEndProperties);
-				BackendFactory.GetBackendInstance().LogEvent("Gameplay", "FreeSpinsComplete", completeEndProperties);
+					BackendFactory.GetBackendInstance().LogEvent("Gameplay", "FreeSpinsComplete", completeEndProperties);
 				}
 				PhaseComplete();
 			}

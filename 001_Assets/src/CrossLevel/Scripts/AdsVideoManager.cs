@@ -282,8 +282,14 @@ public class AdsVideoManager : MonoBehaviour
 
     private void Ads_OnRequestInterstitialFailed(string zoneId)
     {
-        if (_currentAd != null && _currentAd.ZoneId == zoneId) _currentAd = null;
-        if (_currentRewardedAd != null && _currentRewardedAd.ZoneId == zoneId) _currentRewardedAd = null;
+        if (_currentAd != null && _currentAd.ZoneId == zoneId)
+        {
+            _currentAd = null;
+        }
+        if (_currentRewardedAd != null && _currentRewardedAd.ZoneId == zoneId)
+        {
+            _currentRewardedAd = null;
+        }
         Debug.Log("Ads_OnRequestInterstitialFailed");
     }
 

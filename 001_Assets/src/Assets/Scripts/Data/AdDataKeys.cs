@@ -1,5 +1,5 @@
 public class AdDataKeys
 {
-    public static readonly string BlobID = "AdData";
-    public static readonly string BannerAdsEnabledKey = "bannerAdsEnabled";
+	public static readonly string BlobID = "AdData";
+	public static readonly string BannerAdsEnabledKey = "bannerAdsEnabled";
 }

@@ -1,4 +1,4 @@
 public class SwrveSettingsKeys
 {
-    public static readonly string BlobID = "SwrveSettings";
+	public static readonly string BlobID = "SwrveSettings";
 }

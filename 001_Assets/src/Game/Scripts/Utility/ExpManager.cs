@@ -257,7 +257,10 @@ public static class ExpManager {
 
         Debug.LogFormat("Adding {0} EXP", Amount.ToString());
         PersistentDataManager.AddEXP(Amount);
-        if (OnExpAdded != null) OnExpAdded(Amount);
+        if (OnExpAdded != null)
+        {
+            OnExpAdded(Amount);
+        }
         CheckForLevelUp();
     }
 

@@ -4,29 +4,29 @@ using UnityEngine;
 // tutorial go on past its first level.
 public class LevelUpWindow : DialogInterface
 {
-    [SerializeField]
-    private TextContainer LevelText;
+	[SerializeField]
+	private TextContainer LevelText;
 
-    void Awake()
-    {
-        ExpManager.OnLevelUp += OnLevelUp;
-        gameObject.SetActive(false);
-    }
+	void Awake()
+	{
+		ExpManager.OnLevelUp += OnLevelUp;
+		gameObject.SetActive(false);
+	}
 
-    void OnDestroy()
-    {
-        ExpManager.OnLevelUp -= OnLevelUp;
-    }
+	void OnDestroy()
+	{
+		ExpManager.OnLevelUp -= OnLevelUp;
+	}
 
-    void OnLevelUp(uint level)
-    {
-        LevelText.SetText(level.ToString());
-        Show();
-    }
+	void OnLevelUp(uint level)
+	{
+		LevelText.SetText(level.ToString());
+		Show();
+	}
 
-    public override void Hide()
-    {
-        base.Hide();
-        FTUEManager.LevelUpWindowClosed = true;
-    }
+	public override void Hide()
+	{
+		base.Hide();
+		FTUEManager.LevelUpWindowClosed = true;
+	}
 }
