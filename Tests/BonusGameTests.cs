@@ -236,5 +236,20 @@ namespace Tests
 			Bowl(4);
 			Assert.Equal("70", Text("Payout/Base/Amount/Face"));
 		}
+
+		[Fact]
+		public void ThePinViewerShowsEveryPinOncePlayIsTapped()
+		{
+			ToTheBowling();
+			Run("click Intro/Play");
+			var viewer = Find("PinViewer").GetComponent<Camera>();
+			Assert.True(viewer.gameObject.activeSelf);
+			Assert.All(Find("Lane/Pins").GetComponentsInChildren<Pin>(), pin =>
+			{
+				var seen = viewer.WorldToScreenPoint(pin.transform.position);
+				Assert.InRange(seen.x, 0, viewer.pixelWidth);
+				Assert.InRange(seen.y, 0, viewer.pixelHeight);
+			});
+		}
 	}
 }

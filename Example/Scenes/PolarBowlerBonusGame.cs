@@ -29,7 +29,7 @@ namespace Example
 			var ball = SlingshotLane(lane, camera.transform);
 
 			var scoreboard = Scoreboard(meter);
-			var viewer = Obj("PinViewer", null, new Vector3(500, 300, -10));
+			var viewer = Obj("PinViewer", null, new Vector3(0, 285, -10));
 			Add<Camera>(viewer, new { orthographicSize = 60f });
 			var fanfare = Obj("Fanfare", null, new Vector3(0, 100, 0));
 			WithTriggers(Add<Animator>(fanfare), "Open", "Spare", "Strike", "Reset");
