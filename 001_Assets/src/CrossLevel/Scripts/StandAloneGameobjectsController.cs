@@ -27,7 +27,6 @@ public class StandAloneGameobjectsController : MonoBehaviour {
         {
             this.GameobjectListToActivate.Add(new List<CrossLevelGameobject>());
         }
-        else
         while (GameobjectListToActivate.Count <= levelindex)
         {
             this.GameobjectListToActivate.Add(new List<CrossLevelGameobject>());
