@@ -114,6 +114,16 @@ namespace Tests
 			Assert.True(Find("MainMenu/LobbyHud").activeSelf);
 		}
 
+		// A step whose interpolation type is left out speeds the wheel up as a linear ease-in does.
+		[Fact]
+		public void AStepWithoutAnInterpolationTypeSpeedsUpLinearly()
+		{
+			var anim = new WheelModule.WheelAnimInterpolateRotateForDuration(new SerializedAnimationStep { duration = 1000, speedFinal = 720, interpolationType = null });
+			var linear = new WheelModule.WheelAnimInterpolateRotateForDuration(new SerializedAnimationStep { duration = 1000, speedFinal = 720, interpolationType = ConfigKeys.INTERP_TYPE_LINEAR_IN });
+			for (int t = 20; t <= 1000; t += 20) Assert.Equal(linear.Update(20, 0), anim.Update(20, 0));
+			Assert.True(anim.Complete());
+		}
+
 		[Theory]
 		[InlineData(1000)]     // the scene's config
 		[InlineData(10000)]    // a spin longer than six seconds is cut short onto the chosen segment

@@ -136,7 +136,7 @@ namespace BustOutModule {
 
 		IEnumerator EnableTapToSpinTextAfterDelay () {
 			yield return new WaitForSeconds (TapToSpinAppearDelay);
-			if(TapToSpinText != null) {
+			if(TapToSpinText != null && ReadyToStartSpin) {
 				TapToSpinText.SetActive (true);
 			}
 		}

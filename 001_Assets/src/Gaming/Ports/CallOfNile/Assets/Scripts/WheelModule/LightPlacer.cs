@@ -9,7 +9,7 @@ public class LightPlacer : MonoBehaviour {
 	[SerializeField] int NumberOfLights = 10;
 
 	void OnValidate () {
-		if(LightPrefab != null && PlaceLightsInEditor) {
+		if(LightPrefab != null && PlaceLightsInEditor && GetComponentInChildren<WheelLightMediator> () == null) {
 			PlaceLights ();
 		}
 	}

@@ -110,7 +110,7 @@ namespace WheelModule
                 }
             }
 
-            return m_interpFunction;
+            return LinearInterp;
         }
     }
 }

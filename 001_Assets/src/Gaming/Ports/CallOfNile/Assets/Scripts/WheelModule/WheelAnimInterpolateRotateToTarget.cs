@@ -82,7 +82,7 @@ namespace WheelModule
             if (m_fPreviousProgress > progress)
             {
                 m_bComplete = true;
-                return rotationToTarget;
+                return rotationToTarget*GetDirectionScalar();
             }
 
             m_fPreviousProgress = progress;
