@@ -60,7 +60,7 @@ public class GameLoadingScreen : MonoBehaviour
  
     private void Update()
     {
-        if (progressBar != null && levelDef != null)
+        if (progressBar != null && levelDef != null && !m_bGameLoadingComplete)
         {
             if (levelDef.downloading)
             {

@@ -54,6 +54,7 @@ public static class AssetBundleManager
 				WWW www = WWW.LoadFromCacheOrDownload(url, version);
 				bundleRef = new AssetBundleRef(url, version);
 				bundleRef.assetBundle = www.assetBundle;
+				www.Dispose();
 				dictAssetBundleRefs.Add(keyName, bundleRef);
 				return bundleRef.assetBundle;
 			}
@@ -224,12 +225,6 @@ public static class AssetBundleManager
         DownloadHelper.StartCoroutine(DownloadLevel(slotdef, false, ProgressCallback, DoneCallback));
 	}
 
-    static bool waitingForCR = false;
-    static void CRDone(AssetBundle bundle)
-    {
-        waitingForCR = false;
-    }
-
 	private static IEnumerator DownloadLevel(LevelDefinition slotdef, bool load, System.Action<float> ProgressCallback = null, System.Action DoneCallback = null)
 	{
 		Debug.Log("start downloading level");
@@ -259,6 +254,7 @@ public static class AssetBundleManager
 		}
 
 		bool error = false;
+		bool waitingForCR = false;
 
         for (int i = 0; i < bundles.Count; ++i )
 		{
@@ -267,7 +263,7 @@ public static class AssetBundleManager
 			{
                 waitingForCR = true;
 				//download and cache
-				DownloadHelper.StartCoroutine(downloadAssetBundle(slotdef.bundleDefs[i].URL, slotdef.bundleDefs[i].Version, CRDone, ProgressCallback));
+				DownloadHelper.StartCoroutine(downloadAssetBundle(slotdef.bundleDefs[i].URL, slotdef.bundleDefs[i].Version, b => waitingForCR = false, ProgressCallback));
                 while(waitingForCR)
                 {
                     yield return null;
@@ -298,7 +294,7 @@ public static class AssetBundleManager
         if(!error && sceneBundle == null)
         {
             waitingForCR = true;
-            DownloadHelper.StartCoroutine(downloadAssetBundle(slotdef.sceneBundleDef.URL, slotdef.sceneBundleDef.Version, CRDone, ProgressCallback));
+            DownloadHelper.StartCoroutine(downloadAssetBundle(slotdef.sceneBundleDef.URL, slotdef.sceneBundleDef.Version, b => waitingForCR = false, ProgressCallback));
 
             while(waitingForCR)
             {
@@ -328,7 +324,6 @@ public static class AssetBundleManager
             DialogFactory.Instance.ShowDialog(DialogFactory.DialogType.DLG_DOWNLOAD_ERROR, null, slotdef.OnDownloadErrorAnswered);
         }
 
-		downloading = false;
 		Debug.Log("Slot Download Finish");
 		if(DoneCallback != null)
 		{
