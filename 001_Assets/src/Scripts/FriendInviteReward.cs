@@ -54,9 +54,10 @@ public class FriendInviteReward
     {
         try
         {
-            HttpWebResponse response = (HttpWebResponse)m_requestClient.EndGetResponse(result);
-
-            Debug.Log("Invite Friend Award Response: " + response.StatusCode);
+            using (HttpWebResponse response = (HttpWebResponse)m_requestClient.EndGetResponse(result))
+            {
+                Debug.Log("Invite Friend Award Response: " + response.StatusCode);
+            }
         }
         catch (System.Exception exception)
         {

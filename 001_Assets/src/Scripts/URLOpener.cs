@@ -11,13 +11,21 @@ public class URLOpener : MonoBehaviour {
 
     public void OpenURL()
     {
+        string url = URL;
+#if UNITY_IOS
+        if (!string.IsNullOrEmpty(URL_IOS))
+        {
+            url = URL_IOS;
+        }
+#else
         if (!string.IsNullOrEmpty(URL_ANDROID))
         {
-            URL = URL_ANDROID;
+            url = URL_ANDROID;
         }
+#endif
 
-        Debug.LogFormat("Opening URL {0}", URL);
-        Application.OpenURL(URL);
+        Debug.LogFormat("Opening URL {0}", url);
+        Application.OpenURL(url);
 	}
 
 

@@ -13,7 +13,7 @@ public class LobbyCameraManager : MonoBehaviour
 	{		
 		if (_instance != null && _instance != this)
 		{
-			Destroy(this);
+			Destroy(gameObject);
 			return;
 		}
 		_instance = this;
@@ -24,7 +24,7 @@ public class LobbyCameraManager : MonoBehaviour
 	{
 		if( Application.loadedLevelName != "lobby_scene" )
 		{
-			DestroyImmediate( this );
+			DestroyImmediate( gameObject );
 		}
 	}
 	

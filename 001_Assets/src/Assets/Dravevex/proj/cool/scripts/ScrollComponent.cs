@@ -49,6 +49,15 @@ public class ScrollComponent : MonoBehaviour
         }
     }
 
+    private void OnDisable()
+    {
+        if (inputItem != null)
+        {
+            inputItem.OnDownUIItem -= TouchBegan;
+            inputItem.OnReleaseUIItem -= TouchEnded;
+        }
+    }
+
 	private void Start()
 	{
 	}
@@ -104,6 +113,11 @@ public class ScrollComponent : MonoBehaviour
                 float max = Mathf.Max(minX, maxX);
 
                 newPos.x = Mathf.Clamp(newPos.x, min, max);
+
+                float minY = -this.GetComponent<Renderer>().bounds.extents.y + content.bounds.extents.y;
+                float maxY = this.GetComponent<Renderer>().bounds.extents.y - content.bounds.extents.y;
+
+                newPos.y = Mathf.Clamp(newPos.y, Mathf.Min(minY, maxY), Mathf.Max(minY, maxY));
             }
             else
             {
