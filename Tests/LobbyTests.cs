@@ -252,5 +252,70 @@ namespace Tests
 			Run("wait 0.1");
 			Assert.DoesNotContain(Log, l => l.Contains("Exception"));
 		}
+
+		[Fact]
+		public void ACachedGameIsLoadedOnce()
+		{
+			StartInLobby();
+			Run("click " + Tiles + "DownloadTile(Clone)");
+			Until(() => ActiveScene == "SevensSlot");
+			Run("load lobby_scene");
+			Log.Clear();
+			Run("click " + Tiles + "DownloadTile(Clone)");
+			Run("wait 0.1");
+			Assert.Equal(1, Log.Count(l => l == "start downloading level"));
+			Assert.DoesNotContain(Log, l => l.Contains("Scene already loaded"));
+		}
+
+		[Fact]
+		public void TwoLevelsCachedAtOnceBothGetTheirBundles()
+		{
+			StartInLobby();
+			string server = Environment.GetEnvironmentVariable(LocalServer.UrlSetting);
+			LevelDefinition Level(string name) => new LevelDefinition { name = name, sceneBundleDef = new BundleDefinition(server + "/" + name + "_scene.unity3d", 1),
+				bundleDefs = new System.Collections.Generic.List<BundleDefinition> { new BundleDefinition(server + "/" + name + "_assets.unity3d", 1) } };
+			var (one, two) = (Level("one"), Level("two"));
+			one.CacheSlot();
+			two.CacheSlot();
+			Until(() => Log.Count(l => l == "Slot Download Finish") == 2);
+			Assert.True(one.AllBundlesCached && two.AllBundlesCached);
+			Assert.DoesNotContain(Log, l => l.StartsWith("Error downloading bundle"));
+		}
+
+		[Fact]
+		public void TheLobbyCameraManagerGoesWithTheLobby()
+		{
+			StartInLobby();
+			Run("click " + Tiles + "SevensTile(Clone)");
+			Run("wait 0.1");
+			Assert.Equal("SevensSlot", ActiveScene);
+			Assert.Throws<ArgumentException>(() => Find("LobbyCameraManager"));
+		}
+
+		[Fact]
+		public void ScrolledContentWithBoundsStaysWithinThemUpAndDown()
+		{
+			StartInLobby();
+			Run("click Hamburger/Button");
+			Run("wait 0.6");
+			const string help = "SettingsDialog/Frame/GeneralPage/Help";
+			var content = Find(help + "/Content").GetComponent<ScrollContentContainer>();
+			(content.UseBounds, content.bounds) = (true, new Bounds(Vector3.zero, new Vector3(8, 6, 0)));
+			Run("drag " + help + " 0 9");
+			Assert.Equal(1.5f, content.transform.localPosition.y, 3);
+			Run("drag " + help + " 0 -9");
+			Assert.Equal(-1.5f, content.transform.localPosition.y, 3);
+		}
+
+		[Fact]
+		public void ALinkOpenerWhosePlatformLinkIsClearedOpensItsGeneralLinkAgain()
+		{
+			var opener = Example.Build.Add<URLOpener>(new GameObject("Link"), new { URL = "https://example.com/games" });
+			opener.SetUrl("market://details?id=com.example.polarslots");
+			opener.OpenURL();
+			opener.SetUrl("");
+			opener.OpenURL();
+			Assert.Equal("Opening URL https://example.com/games", Log.Last(l => l.StartsWith("Opening URL")));
+		}
 	}
 }
