@@ -346,5 +346,22 @@ namespace Tests
 			Assert.Equal(red ? 40f : 5f, Find("StrikeMeter/Sparks").GetComponent<ParticleSystem>().emission.rate.constantMax);
 			Assert.Equal("Fill", Find("StrikeMeter/Mask/Fill/Shine").transform.parent.name);
 		}
+
+		[Fact]
+		public void ABearThrowsNoWildWhenItsReelsHoldNoFreeCell()
+		{
+			Play();
+			ForceFreeSpins();
+			var free = m_FreeSpins.GetComponent<SlotBehavior>();
+			// wilds thrown onto the middle reel only; a rolled count of one, and no roll left for a cell
+			Set(free.GetComponent<RandomSymbolsBehavior>(), "ReelWeights", new[] { new { ReelIndex = 2, Weight = 15 } });
+			Set(free.GetComponent<RandomSymbolsBehavior>(), "Rng", new Rolls(0));
+			// a wild sticks at the bottom of the middle reel, then bear, scatter and that wild fill it
+			FreeSpins(new[] { 1, 1, 6, 1, 1 }, new[] { 1, 1, 4, 1, 1 });
+			Run("wait 2");
+			Assert.Contains("Throw", free.SymbolForPosition(2, 0).GetComponent<Animator>().Triggered);
+			Assert.Contains("Firebase event Gameplay_WildsTriggered", Log);
+			Assert.Empty(Thrown);
+		}
 	}
 }

@@ -141,11 +141,11 @@ namespace CallaZa
             }
 
             int spawnableSymbolsInWindow = 0;
-            foreach (TorvoNo.Symbol[] reel in sr.Symbols)
+            foreach (ReelWeight rw in ReelWeights)
             {
-                foreach (TorvoNo.Symbol sym in reel)
+                foreach (TorvoNo.Symbol sym in sr.Symbols[rw.ReelIndex])
                 {
-                    if (Array.FindIndex(IgnoredSymbolIds, id => sym.Id == id) < 0)
+                    if (rw.Weight > 0 && Array.FindIndex(IgnoredSymbolIds, id => sym.Id == id) < 0)
                     {
                         ++spawnableSymbolsInWindow;
                     }
