@@ -233,5 +233,30 @@ namespace Tests
 			}
 			Assert.DoesNotContain(Log, l => l.Contains("Exception"));
 		}
+
+		class QueuedBus : BaseQueuedMessageBus<QueuedBus>
+		{
+			public void Listen(System.Type type, MessageListener listener, int priority) => RegisterMessageListener(type, listener, priority);
+			public void Queue(BaseMessage message, int priority) => DispatchQueuedMessage(message, priority);
+		}
+
+		[Fact]
+		public void AQueuedMessageOfHigherPriorityWaitsForTheListenersOfTheMessageBeingDispatched()
+		{
+			QueuedBus bus = null;
+			Engine.RegisterScene("Bus", () => bus = new GameObject("QueuedBus").AddComponent<QueuedBus>());
+			Engine.Start("Bus");
+			var heard = new System.Collections.Generic.List<string>();
+			BaseMessage held = null;
+			bus.Listen(typeof(LevelUpEvent), m => { heard.Add("first"); held = m; }, 2);
+			bus.Listen(typeof(LevelUpEvent), m => { heard.Add("second"); m.Callback(null); }, 1);
+			bus.Listen(typeof(BetCompleteEvent), m => { heard.Add("bet"); m.Callback(null); }, 0);
+			bus.Queue(new LevelUpEvent(2), 0);
+			Run("wait 0.1");
+			bus.Queue(new BetCompleteEvent(e => heard.Add("bet done")), 1);
+			held.Callback(null);
+			Run("wait 0.1");
+			Assert.Equal(new[] { "first", "second", "bet", "bet done" }, heard);
+		}
 	}
 }

@@ -108,10 +108,10 @@ namespace MessageSystem
 
 		// This is a naive insertion sort.
 		// With the probable list sizes we'll have here it should be sufficient.
-		// Messages with a higher priority are placed ahead of those with a lower priority.
+		// Messages with a higher priority are placed ahead of those with a lower priority, behind the message being dispatched.
 		private void InsertionSort(List<QueuedMessage> list, QueuedMessage message)
 		{
-			for(int i = 0; i < list.Count; i++)
+			for(int i = m_bWaitingForCallback ? 1 : 0; i < list.Count; i++)
 			{
 				if(list[i].Priority < message.Priority)
 				{
