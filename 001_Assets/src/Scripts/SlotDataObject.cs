@@ -12,6 +12,13 @@ public class SlotDataObject : GameDataObject
 		try
 		{
 			MinBet = Convert.ToInt32(data["minBet"]);
+		}
+		catch (Exception exception)
+		{
+			Debug.LogError(exception.Message);
+		}
+		try
+		{
 			MaxBet = Convert.ToInt32(data["maxBet"]);
 		}
 		catch (Exception exception)

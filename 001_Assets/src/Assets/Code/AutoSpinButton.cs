@@ -69,6 +69,9 @@ namespace CallaZa {
 
 		protected override void OnDisable() {
 			base.OnDisable();
+			if (AutoSpinning) {
+				AutoSpinning = false;
+			}
 		}
 
 		void SpinStartAction.OnSpinStart() {

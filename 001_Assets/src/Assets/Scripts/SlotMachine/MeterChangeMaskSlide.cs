@@ -111,6 +111,7 @@ namespace CallaZa
             {
                 StopCoroutine(FillAnimationRoutine);
                 FillAnimationRoutine = null;
+                FillSound.Stop();
             }
 
             if (targetFillPercent > 0 && targetFillPercent > currentFillPercent)
