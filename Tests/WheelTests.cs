@@ -173,6 +173,58 @@ namespace Tests
 		static int[] Segments(Func<float> stop, float wedgeStart, float segmentDegrees) =>
 			Enumerable.Range(0, 200).Select(_ => (int)Math.Floor((stop() - wedgeStart) / segmentDegrees)).Distinct().OrderBy(s => s).ToArray();
 
+		// The table's call shows the prize wheel, a tap spins it; true once its award shows.
+		static bool SpinPrizeWheel(float seconds = 7f)
+		{
+			Run("click Table/PrizeWheelButton");
+			Run("wait 0.1");
+			Run("click BlackjackWheel/TapToSpin");
+			var total = Find("BlackjackWheel/TotalBonusAmount");
+			for (int i = 0; i < seconds * 10 && !total.activeSelf; i++) Run("wait 0.1");
+			return total.activeSelf;
+		}
+
+		static Transform HighlightedWedge() =>
+			Find("BlackjackWheel/Wheel/WheelHolder").GetComponentsInChildren<Transform>().Single(t => t.name == "Highlight").parent;
+
+		[Fact]
+		public void AWheelOfFourWedgesSwitchedToSixStillFindsTheWedgeUnderTheFlipper()
+		{
+			Engine.Start("BlackJack");
+			Run("wait 0.5");
+			var manager = Find("BlackjackWheel").GetComponent<Casino_BlackJack.BlackjackWheelSpinManager>();
+			var six = manager.wheelConfig;
+			// the first two wedges dropped
+			manager.wheelConfig = new TextAsset(string.Join("\n", six.text.Split('\n').Where(l => !l.Contains("\"chipAward\": 100,") && !l.Contains("\"chipAward\": 250,"))).Replace("\"segmentCount\": 24", "\"segmentCount\": 16"));
+			Assert.True(SpinPrizeWheel());
+			Run("wait 2.1");
+			manager.wheelConfig = six;
+			Assert.True(SpinPrizeWheel());
+			Assert.Equal(6, Find("BlackjackWheel/Wheel/WheelHolder").transform.childCount);
+			Assert.Same(TopWedge("BlackjackWheel/Wheel/WheelHolder", BlackjackWedge), HighlightedWedge());
+		}
+
+		[Fact]
+		public void ThePrizeWheelStaysOutOnceItHasMovedOut()
+		{
+			Engine.Start("BlackJack");
+			Run("wait 0.5");
+			Assert.True(SpinPrizeWheel());
+			Run("wait 2.5");
+			Assert.Equal("BJwheel_out", Find("BlackjackWheel").GetComponent<Animator>().Triggered.Last());
+		}
+
+		// The table's call during a spin starts the wheel over; the next spin plays only its own three seconds.
+		[Fact]
+		public void ASpinCutShortLeavesNoStepsForTheNextSpin()
+		{
+			Engine.Start("BlackJack");
+			Run("wait 0.5");
+			Assert.False(SpinPrizeWheel(0.5f));
+			Assert.True(SpinPrizeWheel(3.2f));
+			Assert.Same(TopWedge("BlackjackWheel/Wheel/WheelHolder", BlackjackWedge), HighlightedWedge());
+		}
+
 		[Theory]
 		[InlineData(ConfigKeys.INTERP_TYPE_LINEAR_IN, true)]
 		[InlineData(ConfigKeys.INTERP_TYPE_QUAD_IN, true)]

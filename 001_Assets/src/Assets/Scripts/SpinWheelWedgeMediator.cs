@@ -143,7 +143,7 @@ public class SpinWheelWedgeMediator : MonoBehaviour
             {
                 sprite.transform.parent = null;
                 sprite.enabled = false;
-                Destroy(sprite);
+                Destroy(sprite.gameObject);
             }
 
             m_vPegs.Clear();

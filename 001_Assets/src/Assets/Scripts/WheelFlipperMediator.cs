@@ -117,7 +117,7 @@ public class WheelFlipperMediator : MonoBehaviour
     {
         if (m_vWedges.Count < 5)
         {
-            m_vWedgesForCollision = m_vWedges;
+            m_vWedgesForCollision = new List<SpinWheelWedgeMediator>(m_vWedges);
             return;
         }
 

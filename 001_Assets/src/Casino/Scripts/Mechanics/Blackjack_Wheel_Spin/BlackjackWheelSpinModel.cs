@@ -156,7 +156,7 @@ public class BlackjackWheelSpinModel
                 }
             }
             m_wheelModel.NumSegments = numSegments;
-            if ( m_curWheelConfig["segmentCount"] is int && (int)m_curWheelConfig["segmentCount"] != m_wheelModel.NumSegments )
+            if ( m_curWheelConfig.ContainsKey("segmentCount") && m_curWheelConfig["segmentCount"] is long && (long)m_curWheelConfig["segmentCount"] != m_wheelModel.NumSegments )
                 Debug.LogErrorFormat( "ERROR: Config specifies wheel segment count of {0}, actual wheel segment count {1}", m_curWheelConfig["segmentCount"].ToString(), m_wheelModel.NumSegments );
             
             m_bConfigComplete = true;

@@ -114,7 +114,7 @@ public class BlackjackWheelFlipperMediator : MonoBehaviour, IWheelFlipperMediato
 	// past and present
 	private void UpdateWedgesForCollision(float curRotation){
 		if (m_vWedges.Count < 5){ // if we have less than 5, cant be fancy
-			m_vWedgesForCollision = m_vWedges;
+			m_vWedgesForCollision = new List<BlackjackSpinWheelWedgeMediator>(m_vWedges);
 			return;
 		}
 

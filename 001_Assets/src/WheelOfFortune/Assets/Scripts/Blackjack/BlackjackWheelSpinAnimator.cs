@@ -95,6 +95,7 @@ public class BlackjackWheelSpinAnimator : MonoBehaviour {
 	public void StartSpinAnimation(BlackjackWheelSpinModel.BlackjackSpinResult result){
 		m_spinResult = result;
 		m_spinResult.SetFinalRotation(m_vWedges);
+		m_vAnims.Clear();
 
 		foreach (Dictionary<string, object> anim in BlackjackWheelSpinModel.WheelData.AnimationConfig)
 		{

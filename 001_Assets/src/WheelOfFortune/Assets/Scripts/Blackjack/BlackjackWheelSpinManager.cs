@@ -84,7 +84,7 @@ namespace Casino_BlackJack {
 					}
 					break;
 				case DailySpinManager.DailySpinStates.OFF:
-					if (AllowedToLaunchBigSpin()) {
+					if (AllowedToLaunchBigSpin() && transform.position.z != 0) {
 						BlackjackWheelSpinModel.ConfigKey 	= wheelConfig.text;
 
 						GameObjectExtensions.SetPosZ(transform, 0);

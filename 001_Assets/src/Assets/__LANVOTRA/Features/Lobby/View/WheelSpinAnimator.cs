@@ -69,6 +69,7 @@ public class WheelSpinAnimator : MonoBehaviour
 	{
 		m_spinResult = result;
 		m_spinResult.SetFinalRotation(m_vWedges);
+		m_vAnims.Clear();
 		
 		//populate animation list from config and result
 		foreach(Dictionary<string,object> AnimConfig in DailySpinModel.WheelData.AnimationConfig)

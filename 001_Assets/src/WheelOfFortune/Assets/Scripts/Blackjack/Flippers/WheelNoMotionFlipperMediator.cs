@@ -29,7 +29,7 @@ public class WheelNoMotionFlipperMediator : MonoBehaviour, IWheelFlipperMediator
 	}
 	
 	void Update () {
-		if (m_bSpinInProgress && (curPeg != lastPeg)){
+		if (m_bSpinInProgress && curPeg != null && (curPeg != lastPeg)){
 			lastPeg = curPeg;
 			SFXPlayer.Instance.PlayClip(WheelTick);
 			m_bCollisionSoundPlayed = true;
@@ -83,7 +83,7 @@ public class WheelNoMotionFlipperMediator : MonoBehaviour, IWheelFlipperMediator
 	// past and present
 	private void UpdateWedgesForCollision(float curRotation){
 		if (m_vWedges.Count < 5){ // if we have less than 5, cant be fancy
-			m_vWedgesForCollision = m_vWedges;
+			m_vWedgesForCollision = new List<BlackjackSpinWheelWedgeMediator>(m_vWedges);
 			return;
 		}
 
