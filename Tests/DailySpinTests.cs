@@ -185,5 +185,60 @@ namespace Tests
 			if (type.EndsWith("Duration")) Assert.Equal(1000, ms);
 			else Assert.Equal(100f, rotation, 2);
 		}
+
+		// Once the last reward is known to be today, no spin is pending and the daily login dialog may show.
+		[Fact]
+		public void NoSpinIsPendingOnceTheLastRewardIsKnownToBeToday()
+		{
+			StartCasino(lastReward: DateTime.UtcNow.AddHours(-2).ToString(System.Globalization.CultureInfo.InvariantCulture));
+			Assert.True(DailySpinModel.InitComplete);
+			Assert.False(DailySpinManager.PossibleDailySpinPending());
+		}
+
+		// The reward time reads the same under any language: one saved before a change of language, and one saved after.
+		[Fact]
+		public void TheLastRewardTimeReadsUnderAnotherLanguage()
+		{
+			var culture = System.Globalization.CultureInfo.CurrentCulture;
+			try
+			{
+				System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+				StartCasino(lastReward: "12/25/2025 10:00:00");
+				Assert.Equal(DailySpinManager.DailySpinStates.WAITING_TO_SPIN, State);
+				Run("click DailySpin/TapToSpin");
+				Until(DailySpinManager.DailySpinStates.SHOW_AWARD);
+				Run("click DailySpin/Award/Collect");
+				System.Globalization.CultureInfo.CurrentCulture = culture;
+				Restart("preloading_scene");
+				Run("wait 1.5");
+				Assert.True(DailySpinModel.InitComplete);
+				Assert.Equal(DailySpinManager.DailySpinStates.OFF, State);
+			}
+			finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+		}
+
+		// A wheel without animation steps stops at once and pays; a bought spin without its own wheel is reported and
+		// turns the wheel it has.
+		[Fact]
+		public void AWheelWithoutAnimationStepsPays()
+		{
+			StartCasino(Wheel().Replace("\"animation\"", "\"steps\""));
+			Run("click DailySpin/TapToSpin");
+			Until(DailySpinManager.DailySpinStates.SHOW_AWARD);
+			Assert.Equal("1,750", Text("Total"));
+		}
+
+		[Fact]
+		public void ABoughtSpinWithoutItsWheelIsReported()
+		{
+			StartCasino(Wheel().Replace("buyWheel", "giftWheel"));
+			Run("click DailySpin/TapToSpin");
+			Until(DailySpinManager.DailySpinStates.SHOW_AWARD);
+			Unibiller.Paid = true;
+			Run("click DailySpin/Award/BuySpin");
+			Run("wait 1.5");
+			Assert.Contains("DailySpinModel.InitModelFromConfig - ERROR! no configuration found for config key buyWheel", Log);
+			Assert.Equal(DailySpinManager.DailySpinStates.WAITING_TO_SPIN, State);
+		}
 	}
 }

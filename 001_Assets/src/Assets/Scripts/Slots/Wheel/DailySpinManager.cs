@@ -87,7 +87,7 @@ public class DailySpinManager : MonoBehaviour
 	public static bool PossibleDailySpinPending()
 	{
 		return (DailySpinModel.NumDailySpinsAvailable > 0) || 
-			DailySpinModel.InitComplete;
+			!DailySpinModel.InitComplete;
 	}
 
 	// The daily spin manager is designed such that it could be summoned at any

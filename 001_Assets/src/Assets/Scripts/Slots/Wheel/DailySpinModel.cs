@@ -9,6 +9,7 @@ public class DailySpinModel
 	// to spin.
 	private System.Timers.Timer m_configRefetchTimer;
 	private System.Timers.Timer m_initRefetchTimer;
+	private int m_iInitRunning = 0;
 
 	private static DailySpinModel _instance = null;
 
@@ -69,7 +70,7 @@ public class DailySpinModel
 		{
 			case DailySpinModel.CONFIG_KEY_DEFAULT :
 				Instance.m_iNumDailySpinsAvailable--;
-				PersistentDataManager.AddBlobData(SaveDataKeys.BlobID, SaveDataKeys.lastRewardKey, DateTime.UtcNow.ToString());
+				PersistentDataManager.AddBlobData(SaveDataKeys.BlobID, SaveDataKeys.lastRewardKey, DateTime.UtcNow.ToString(System.Globalization.CultureInfo.InvariantCulture));
 				break;
 			case DailySpinModel.CONFIG_KEY_PURCHASED :
 				Instance.m_iNumBoughtSpinsAvailable--;
@@ -77,7 +78,7 @@ public class DailySpinModel
 			case DailySpinModel.CONFIG_KEY_FTUE:
 			default:
 				Instance.m_iNumDailySpinsAvailable = 0;
-				PersistentDataManager.AddBlobData(SaveDataKeys.BlobID, SaveDataKeys.lastRewardKey, DateTime.UtcNow.ToString());
+				PersistentDataManager.AddBlobData(SaveDataKeys.BlobID, SaveDataKeys.lastRewardKey, DateTime.UtcNow.ToString(System.Globalization.CultureInfo.InvariantCulture));
 				break;
 		}
 	}
@@ -149,6 +150,9 @@ public class DailySpinModel
 	// trying until it receives the requested info.
 	public void Init(System.Object sender, System.Timers.ElapsedEventArgs e)
 	{	
+		if(m_bInitComplete || System.Threading.Interlocked.Exchange(ref m_iInitRunning, 1) == 1)
+			return;
+
 		if(m_initRefetchTimer == null)
 		{
 			m_initRefetchTimer = new System.Timers.Timer(250);
@@ -168,7 +172,7 @@ public class DailySpinModel
 			}
 			else
 			{
-				DateTime lastRewardTime = DateTime.Parse(lastTime);
+				DateTime lastRewardTime = DateTime.Parse(lastTime, System.Globalization.CultureInfo.InvariantCulture);
 				double d = Math.Floor((DateTime.UtcNow - lastRewardTime).TotalDays);
 				if(d > 0)
 				{
@@ -183,6 +187,7 @@ public class DailySpinModel
 			
 			m_bInitComplete = true;
 		}
+		m_iInitRunning = 0;
 	}
 
 	~DailySpinModel()
@@ -247,7 +252,7 @@ public class DailySpinModel
 			return;
 		}
 
-		Dictionary<string, System.Object> config = m_wheelConfigs[configKey] as Dictionary<string, System.Object>;
+		Dictionary<string, System.Object> config = (m_wheelConfigs.ContainsKey(configKey) ? m_wheelConfigs[configKey] : null) as Dictionary<string, System.Object>;
 		if(config != null)
 		{
 			m_bConfigSwitched = true;
@@ -257,8 +262,7 @@ public class DailySpinModel
 
 			m_wheelModel = new WheelModel();
 
-			if(m_curWheelConfig["animation"] != null)
-				m_wheelModel.InitAnimationData(m_curWheelConfig["animation"]);
+			m_wheelModel.InitAnimationData(m_curWheelConfig.ContainsKey("animation") ? m_curWheelConfig["animation"] : null);
 
 			m_wheelModel.Wedges = new List<WedgeModel>();
 
