@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
+using System.Net.NetworkInformation;
 using System.Threading;
 using MessageSystem;
 using PRSVault;
@@ -276,6 +278,57 @@ namespace Tests
 			Until(() => calls > 0);
 			Thread.Sleep(200);
 			Assert.Equal(1, calls);
+		}
+
+		[Fact]
+		public void APostWithoutABodyIsSentEmpty()
+		{
+			RESTServiceResult answer = null;
+			var request = new RESTServiceRequest(HTTPVerb.POST, "unused", 443, "v1/applications/" + Game + "/users");
+			request.RequestCompleteHandler = r => answer = r;
+			RESTServiceClient.MakeServiceRequest(request);
+			Until(() => answer != null);
+			Assert.Equal(HttpStatusCode.Created, answer.Result);
+		}
+
+		[Fact]
+		public void ErrorAnswersGiveTheirConnectionBack()
+		{
+			var token = new AuthToken("1|user9|4102444800|polarslots|prs|unknown");
+			for (int i = 0; i < 3; i++)
+			{
+				bool answered = false;
+				Vault.GetValue("chips", v => answered = true, token);
+				Until(() => answered);
+			}
+			int port = new Uri(System.Environment.GetEnvironmentVariable(LocalServer.UrlSetting)).Port;
+			Assert.Single(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections(), c => c.RemoteEndPoint.Port == port && c.State == TcpState.Established);
+		}
+
+		// The client's calls made meanwhile go to the stand-in's Facebook login: answers that are JSON without a value.
+		static void WithoutAValue(Action call)
+		{
+			string url = System.Environment.GetEnvironmentVariable(LocalServer.UrlSetting);
+			System.Environment.SetEnvironmentVariable(LocalServer.UrlSetting, url + "/facebook/login?");
+			call();
+			System.Environment.SetEnvironmentVariable(LocalServer.UrlSetting, url);
+		}
+
+		[Fact]
+		public void ABlobAnswerWithoutAValueStillReachesTheCaller()
+		{
+			RESTServiceResult answer = null;
+			WithoutAValue(() => Vault.GetBlobData("SaveData", new AuthToken("1|user1|4102444800|polarslots|prs|x"), (json, r) => answer = r));
+			Until(() => answer != null);
+			Assert.True(answer.Successful);
+		}
+
+		[Fact]
+		public void AValueAnswerWithoutAValueStillReachesTheCaller()
+		{
+			bool answered = false;
+			WithoutAValue(() => Vault.GetValue("chips", v => answered = v == null, new AuthToken("1|user1|4102444800|polarslots|prs|x")));
+			Until(() => answered);
 		}
 
 		[Fact]

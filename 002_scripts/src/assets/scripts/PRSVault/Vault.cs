@@ -99,7 +99,7 @@ namespace PRSVault {
 				Dictionary<string, object> resultObj = result.GetJSON() as Dictionary<string, object>;
 				string blobJson = null;
 				if(resultObj != null){
-					blobJson = resultObj["value"] as string;
+					blobJson = resultObj.ContainsKey("value") ? resultObj["value"] as string : null;
 					//handle the blob data...
 				}
 
@@ -223,7 +223,7 @@ namespace PRSVault {
 				Dictionary<string, object> resultObj = result.GetJSON() as Dictionary<string, object>;
 				long? value = null;
 				if(resultObj != null){
-					value = resultObj["value"] as long?;
+					value = resultObj.ContainsKey("value") ? resultObj["value"] as long? : null;
 				}
 
 				(dictionary[PROPERTY_CALLBACK] as OnSingleValueReceived).Invoke(value);

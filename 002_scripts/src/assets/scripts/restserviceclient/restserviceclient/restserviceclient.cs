@@ -30,7 +30,10 @@ namespace PRSVault.RESTServiceClient {
 			}
 			RESTServiceClient client = new RESTServiceClient(request, state);
 			lock (_instances) {
-				_instances.Add(client);
+				//a request that completed at once was already removed...
+				if (!client.m_completed) {
+					_instances.Add(client);
+				}
 			}
 		}
 
@@ -182,6 +185,7 @@ namespace PRSVault.RESTServiceClient {
 			//(bad request, internal server error)
 			if (e is WebException && (e as WebException).Response is HttpWebResponse) {
 				result.Result = ((e as WebException).Response as HttpWebResponse).StatusCode;
+				(e as WebException).Response.Dispose();
 			} else {
 				result.Result = HttpStatusCode.BadRequest;
 			}

@@ -125,7 +125,7 @@ namespace PRSVault.RESTServiceClient {
             if (m_useEncryption) {
                 return m_encryptedBytes;
             } else {
-                return Encoding.UTF8.GetBytes(this.JSONBody);
+                return Encoding.UTF8.GetBytes(this.JSONBody ?? "");
             }
         }
 
