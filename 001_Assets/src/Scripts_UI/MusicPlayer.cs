@@ -141,8 +141,8 @@ public class MusicPlayer : MonoBehaviour
 
     public void FadeMusicIn(float time, float level, float delay)
     {
-        BaseVolume = 0f;
         PlayMusic();
+        BaseVolume = 0f;
         GoTweenConfig conf = new GoTweenConfig();
         conf.floatProp("BaseVolume", level);
         conf.delay = delay;

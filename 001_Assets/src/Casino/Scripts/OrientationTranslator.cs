@@ -10,7 +10,7 @@ public class OrientationTranslator : OrientationTransformer {
     protected override void Start()
     {
         wasPortrait = false;
-        transform.position += LandscapeOffset;
+        transform.localPosition += LandscapeOffset;
         base.Start();
     }
 

@@ -243,7 +243,7 @@ public class AdsVideoManager : MonoBehaviour
 
 		string zoneId  = string.Empty;
 
-        if(frameZoneIdMathcing.ContainsKey(frameRound))
+        if(frameZoneIdMathcing != null && frameZoneIdMathcing.ContainsKey(frameRound))
         {
             zoneId = frameZoneIdMathcing[frameRound];
             var opts= new AdOptions();
@@ -277,6 +277,11 @@ public class AdsVideoManager : MonoBehaviour
 
     private void Ads_OnRewardGranted(string arg1, bool arg2, string arg3, int arg4)
     {
+        if (!arg2 && AdsCallback != null)
+        {
+            AdsCallback(false);
+            AdsCallback = null;
+        }
         this.ApplyAdsCallback();
     }
 

@@ -86,6 +86,7 @@ public class FTUEChipAwardMediator:MonoBehaviour
     {
         yield return new WaitForSeconds( FadeDelaySeconds );
         anim.SetTrigger("FadeOut");
+        yield return null;
 
         var destroyDelay = anim.GetNextAnimatorStateInfo(0).length + 1.0f;
 

@@ -8,7 +8,7 @@ public class SFXPlayer : MonoBehaviour
 
     public int NumSources = 5;
 
-    private float _volume = 2.0f;
+    private float _volume = 1.0f;
 
     public float Volume
     {

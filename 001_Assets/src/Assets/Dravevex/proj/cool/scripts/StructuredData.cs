@@ -136,7 +136,7 @@ namespace Utils
             }
             else if (val is List<object>)
             {
-                return ((List<System.Object>)val).ConvertAll<int>(i => (int)((long)i));
+                return ((List<System.Object>)val).ConvertAll<int>(i => (int)Convert.ToDouble(i));
             }
 
             return null;

@@ -17,6 +17,7 @@ public class ToggleButtonGroup : MonoBehaviour
         
         foreach (ToggleButton button in ToggleButtons)
         {
+            button.OnToggled -= HandleOnToggled;
             button.OnToggled += HandleOnToggled;
         }
 

@@ -21,7 +21,7 @@ public class TweenRotate : MonoBehaviour
         {
             _tween = Go.to(this.transform, duration, 
                 new GoTweenConfig().setDelay(delay).rotation(this.rotation, this.IsRelative).setEaseType(EaseType)
-                .setIterations(-1, loopType)
+                .setIterations(iterationCount, loopType)
                 .onComplete(x => {
                     _tween = null;
                 }));
@@ -30,7 +30,7 @@ public class TweenRotate : MonoBehaviour
         {
             _tween = Go.to(this.transform, duration,
                 new GoTweenConfig().setDelay(delay).localRotation(this.rotation, this.IsRelative).setEaseType(EaseType)
-                .setIterations(-1, loopType)
+                .setIterations(iterationCount, loopType)
                 .onComplete(x => {
                     _tween = null;
                 }));

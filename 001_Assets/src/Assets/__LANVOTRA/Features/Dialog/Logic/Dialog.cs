@@ -117,14 +117,14 @@ public class Dialog : MonoBehaviour
 			break;
 			
 		case OffscreenLocation.RIGHT:
-			this.offscreenPos = new Vector3( ( tk2dUIManager.Instance.GetUICameraForControl(this.gameObject).orthographicSize * tk2dUIManager.Instance.GetUICameraForControl(this.gameObject).aspect ) + framebounds.extents.x, 
+			this.offscreenPos = new Vector3( tk2dUIManager.Instance.GetUICameraForControl(this.gameObject).transform.position.x + ( tk2dUIManager.Instance.GetUICameraForControl(this.gameObject).orthographicSize * tk2dUIManager.Instance.GetUICameraForControl(this.gameObject).aspect ) + framebounds.extents.x, 
 			                                 ( tk2dUIManager.Instance.GetUICameraForControl(this.gameObject).transform.position.y ), 
 			                                 frame.position.z );
 			
 			break;
 			
 		case OffscreenLocation.LEFT:
-			this.offscreenPos = new Vector3( ( -tk2dUIManager.Instance.GetUICameraForControl(this.gameObject).orthographicSize * tk2dUIManager.Instance.GetUICameraForControl(this.gameObject).aspect ) - framebounds.extents.x,
+			this.offscreenPos = new Vector3( tk2dUIManager.Instance.GetUICameraForControl(this.gameObject).transform.position.x + ( -tk2dUIManager.Instance.GetUICameraForControl(this.gameObject).orthographicSize * tk2dUIManager.Instance.GetUICameraForControl(this.gameObject).aspect ) - framebounds.extents.x,
 			                                 ( tk2dUIManager.Instance.GetUICameraForControl(this.gameObject).transform.position.y ), 
 			                                 frame.position.z );
 			break;

@@ -34,14 +34,20 @@ public class DialogInterface : Dialog
 		}
 	}
 
+	private bool _hiding;
+
 	public virtual void Hide()
 	{
-		if(gameObject.activeInHierarchy)
+		if(gameObject.activeInHierarchy && !_hiding)
+		{
+			_hiding = true;
 			Dismiss(this.hideAction);
+		}
 	}
 
 	public virtual void Show()
 	{
+		_hiding = false;
 		Present(this.showAction);
 	}
 
