@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -100,6 +101,43 @@ namespace Tests
 			Assert.InRange(TimeSpan.Parse(Text(tile + "/Countdown")).TotalSeconds, 4 * 3600 - 10, 4 * 3600);
 			Assert.Equal((false, false), (Shown(tile + "/Collect"), Shown(tile + "/Sparkles")));
 			Assert.Equal("freechips_wait", Find(tile).GetComponent<tk2dSprite>().CurrentSprite.name);
+		}
+
+		[Fact]
+		public void FreeChipsCollectedBeforeTheSaveDataCameFromTheServerStayCollectedOnceItComes()
+		{
+			StartInLobby(DateTime.UtcNow.AddHours(-5).ToString());
+			Run("click LoginDialog/Frame/GuestButton");
+			Until(() => m_Server.Blob("user1", "polarslots", SaveDataKeys.BlobID)?.Contains("freeChipsTime") == true);
+			// the server away: the save data cannot come, and with no wait the chips are due at once
+			m_Server.Refuse = true;
+			Restart("preloading_scene");
+			Run("wait 10.5");
+			string tile = Tiles + "FreeChipsTile(Clone)";
+			Run("set " + tile + " AwardButton.m_lSecondsBetweenFreeChips 0");
+			Run("wait 0.02");
+			Run("click " + tile + "/Collect");
+			Run("set " + tile + " AwardButton.m_lSecondsBetweenFreeChips 14400");
+			m_Server.Refuse = false;
+			Until(() => PersistentDataManager.BlobUpdatedFromServer(SaveDataKeys.BlobID));
+			Run("wait 0.02");
+			Assert.False(Shown(tile + "/Collect"));
+		}
+
+		[Fact]
+		public void AFreeChipsTimeSavedUnderAnotherLocaleIsRead()
+		{
+			var culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				StartInLobby("1/13/2020 10:00:00 PM");
+				Assert.True(Shown(Tiles + "FreeChipsTile(Clone)/Collect"));
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]

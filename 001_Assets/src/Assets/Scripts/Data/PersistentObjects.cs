@@ -100,7 +100,7 @@ public class PersistentObjects : MonoBehaviour
 			try
 			{
 				DateTime rewardTime = DateTime.Parse(lastFreeChipTime);
-				TimeSpan diff = rewardTime - DateTime.UtcNow;
+				TimeSpan diff = DateTime.UtcNow - rewardTime;
 				if ((int)diff.TotalSeconds < DailyChipScreen.MaxRewardTime)
 				{
 					//if the time is other than zero, then it means that we didn't wait the correct amount of time

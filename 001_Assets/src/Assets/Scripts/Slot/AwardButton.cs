@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 [RequireComponent(typeof(tk2dSprite))]
 public class AwardButton : LobbyGridButton
@@ -68,6 +69,10 @@ public class AwardButton : LobbyGridButton
 
     void Update()
 	{
+        if (m_bChipsAwardedOffline && PersistentDataManager.BlobUpdatedFromServer(SaveDataKeys.BlobID)) {
+            PersistentDataManager.AddBlobData(SaveDataKeys.BlobID, SaveDataKeys.freeChipsTimeKey, m_offlineTime.ToString("s", CultureInfo.InvariantCulture));
+            m_bChipsAwardedOffline = false;
+        }
         m_bFreeChipsAvailable = PersistentDataManager.BlobUpdatedFromServer(SaveDataKeys.BlobID) ? CheckFreeChipsAvailable() : OfflineCheckFreeChipsAvialable();
 
         UpdateDisplay();
@@ -155,6 +160,7 @@ public class AwardButton : LobbyGridButton
 	{
 		if(m_bFreeChipsAvailable)
 		{
+			m_fFreeChipAudioLoopTimer += Time.deltaTime;
 			if(m_fFreeChipAudioLoopTimer >= FREE_CHIP_SOUND_TIME)
 			{
 				SFXPlayer.Instance.PlayClip(m_FreeChipsReadySound);
@@ -193,7 +199,7 @@ public class AwardButton : LobbyGridButton
 
         PlayChipCollectAnimation();
 		if(PersistentDataManager.BlobUpdatedFromServer(SaveDataKeys.BlobID)) {
-			PersistentDataManager.AddBlobData(SaveDataKeys.BlobID, SaveDataKeys.freeChipsTimeKey, DateTime.UtcNow.ToString());
+			PersistentDataManager.AddBlobData(SaveDataKeys.BlobID, SaveDataKeys.freeChipsTimeKey, DateTime.UtcNow.ToString("s", CultureInfo.InvariantCulture));
         } else {
             m_bChipsAwardedOffline = true;
             m_offlineTime = DateTime.UtcNow;
@@ -218,9 +224,10 @@ public class AwardButton : LobbyGridButton
 
     private bool CheckFreeChipsAvailable() { 
 		string timeString = PersistentDataManager.GetBlobString(SaveDataKeys.BlobID, SaveDataKeys.freeChipsTimeKey, null);
-        if (timeString != null)
+        DateTime lastTime;
+        if (timeString != null && (DateTime.TryParseExact(timeString, "s", CultureInfo.InvariantCulture, DateTimeStyles.None, out lastTime)
+            || DateTime.TryParse(timeString, out lastTime) || DateTime.TryParse(timeString, CultureInfo.InvariantCulture, DateTimeStyles.None, out lastTime)))
         {
-            DateTime lastTime = (DateTime.Parse(timeString));
             TimeSpan difference = DateTime.UtcNow - lastTime;
             m_lSecondsRemaining = m_lSecondsBetweenFreeChips - (long)difference.TotalSeconds;
             if (m_lSecondsRemaining <= 0)
@@ -229,7 +236,7 @@ public class AwardButton : LobbyGridButton
             }
         }
         else {
-            PersistentDataManager.AddBlobData(SaveDataKeys.BlobID, SaveDataKeys.freeChipsTimeKey, DateTime.UtcNow.ToString());
+            PersistentDataManager.AddBlobData(SaveDataKeys.BlobID, SaveDataKeys.freeChipsTimeKey, DateTime.UtcNow.ToString("s", CultureInfo.InvariantCulture));
         }
         return false;
 	}
