@@ -173,6 +173,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ChipsWonAsTheSignInCompletesAreAddedToTheServersChips()
+		{
+			m_Server.SetValue("user1", Game, "chips", 70000);
+			// a win the moment the token comes, before the server's chips have come
+			AuthTokenManager.instance.OnAuthTokenSet += token => PersistentDataManager.ModifyChipCount(2000);
+			StartInLobby();
+			SignInAsGuest();
+			Until(() => PersistentDataManager.GetChips() == 72000);
+			Run("pause");
+			Until(() => m_Server.Value("user1", Game, "chips") == 72000);
+		}
+
+		[Fact]
 		public void LinkingFacebookGivesTheBonusOnceAndShowsTheProfile()
 		{
 			StartInLobby();
@@ -384,6 +397,19 @@ namespace Tests
 			Assert.Contains(Log, l => l.StartsWith("Charm 'clover' not ready"));
 		}
 
+		[Fact]
+		public void EquippingAnotherCharmEndsTheBoostOfTheOneBefore()
+		{
+			StartInLobby(7);
+			CharmManager.IsCharmOwned("clover");
+			CharmManager.IsCharmOwned("horseshoe");
+			CharmManager.ActivateCharm("clover");
+			CharmManager.ActivateCharm("horseshoe");
+			Assert.Equal("horseshoe", CharmManager.EquippedCharm.Name);
+			AwardSlotXp.AwardWithAnchor(500, 500, Vector3.zero);
+			Assert.Equal(100, PersistentDataManager.GetEXP());
+		}
+
 		[Theory]
 		[InlineData("all", "lobby_scene", 1.0f)]
 		[InlineData("category_table", "lobby_scene", 0f)]
@@ -396,6 +422,15 @@ namespace Tests
 			CharmManager.IsCharmOwned("die");
 			CharmManager.ActivateCharm("die");
 			Assert.Equal((int)(200 * bonus), SlotBoosts.ApplyChipsWonBoost(200));
+		}
+
+		[Fact]
+		public void AGameScopedBoostNamesAGameTheBundlesDoNotHold()
+		{
+			StartInLobby();
+			var boost = new Boost();
+			boost.ConfigBoost(new Dictionary<string, object> { ["id"] = "die", ["duration"] = 60L, ["scope"] = "game_PolarBowler", ["effects"] = new List<object>() });
+			Assert.Equal("PolarBowler Only", boost.GetScopeString());
 		}
 
 		[Fact]

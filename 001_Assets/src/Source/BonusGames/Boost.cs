@@ -210,7 +210,8 @@ public class Boost
 			}
 			else
 			{
-				return BundleDefinitionManager.getSlotDefinition(scopeString).displayName + singleSlotEnd;
+				LevelDefinition lvlDef = BundleDefinitionManager.getSlotDefinition(scopeString);
+				return (lvlDef != null ? lvlDef.displayName : scopeString) + singleSlotEnd;
 			}
 		}
 		else

@@ -114,6 +114,10 @@ public class CharmManager : MonoBehaviour
         }
         Debug.LogFormat("CharmManager: Equipping charm {0}", charm);
 
+        if (EquippedCharm != null && BoostManager.IsBoostActive(EquippedCharm.CharmBonus.ID))
+        {
+            BoostManager.RemoveBoost(EquippedCharm.CharmBonus);
+        }
         EquippedCharm = tempCharm;
 
         BoostManager.AddBoost(tempCharm.CharmBonus);

@@ -15,6 +15,8 @@ public class ValueDataStore : IDataStore
 	long _value;
 	bool _bFetched = false;
 	bool _bServerDirty = false;
+	// Changes made while signed in before the server's value came: they are added to it.
+	long _unsentChange = 0;
 
 	public ValueDataStore(string valueKey, long defaultValue)
 	{
@@ -69,7 +71,7 @@ public class ValueDataStore : IDataStore
 		}
 		SaveLocal();
 
-		AuthToken token = ServerToken();
+		AuthToken token = ServerToken(amount);
 		if (token != null)
 		{
 			Vault.IncrementValue(_valueKey, (int)amount, token, OnServerValueUpdated);
@@ -86,7 +88,7 @@ public class ValueDataStore : IDataStore
 		}
 		SaveLocal();
 
-		AuthToken token = ServerToken();
+		AuthToken token = ServerToken(-subtracted);
 		if (token != null && subtracted > 0)
 		{
 			Vault.DecrementValue(_valueKey, (int)subtracted, token, OnServerValueUpdated);
@@ -95,13 +97,15 @@ public class ValueDataStore : IDataStore
 
 	public void SetValue(long amount)
 	{
+		long change;
 		lock (_lock)
 		{
+			change = amount - _value;
 			_value = amount;
 		}
 		SaveLocal();
 
-		AuthToken token = ServerToken();
+		AuthToken token = ServerToken(change);
 		if (token != null)
 		{
 			Vault.SetValue(_valueKey, amount, token, OnServerValueUpdated);
@@ -125,8 +129,8 @@ public class ValueDataStore : IDataStore
 		return AuthTokenManager.instance.GetAuthToken() == null;
 	}
 
-	// The token to send a change with; without the server's value first, the change waits for ForceSave.
-	AuthToken ServerToken()
+	// The token to send a change with; without the server's value first, the change is kept to add to it, and waits for ForceSave.
+	AuthToken ServerToken(long change)
 	{
 		AuthToken token = AuthTokenManager.instance.GetAuthToken();
 		lock (_lock)
@@ -136,6 +140,10 @@ public class ValueDataStore : IDataStore
 				return token;
 			}
 			_bServerDirty = token != null;
+			if (token != null)
+			{
+				_unsentChange += change;
+			}
 			return null;
 		}
 	}
@@ -169,6 +177,7 @@ public class ValueDataStore : IDataStore
 			{
 				_bFetched = true;
 				_bServerDirty = false;
+				_unsentChange = 0;
 				local = _value;
 			}
 			AuthToken token = AuthTokenManager.instance.GetAuthToken();
@@ -181,9 +190,10 @@ public class ValueDataStore : IDataStore
 
 		lock (_lock)
 		{
-			_value = value.Value;
+			_value = value.Value + _unsentChange;
 			_bFetched = true;
-			_bServerDirty = false;
+			_bServerDirty = _unsentChange != 0;
+			_unsentChange = 0;
 		}
 	}
 
