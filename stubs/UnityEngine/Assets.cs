@@ -61,10 +61,8 @@ namespace UnityEngine
 		}
 
 		readonly string url;
-		public WWW(string url) : this(url, -1) { }
 		public bool isDone => m_Load.IsCompleted;
 		public float progress => isDone ? 1f : m_Progress;
-		public string text => m_Load.IsCompletedSuccessfully ? Encoding.UTF8.GetString(m_Load.Result) : "";
 		public string error => m_Load.IsFaulted ? m_Load.Exception.GetBaseException().Message : null;
 		// The bundle once the download is done (null before, and when it failed).
 		public AssetBundle assetBundle => m_Load.IsCompletedSuccessfully ? new AssetBundle(Path.GetFileName(new Uri(url).AbsolutePath)) : null;

@@ -70,7 +70,7 @@ public class FTUEChipAwardMediator:MonoBehaviour
 
             PersistentDataManager.ModifyChipCount(0);
 
-            PersistentDataManager.AddBlobData(SaveDataKeys.BlobID, SaveDataKeys.lastRewardKey, DateTime.UtcNow.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            PersistentDataManager.AddBlobData(SaveDataKeys.BlobID, SaveDataKeys.lastRewardKey, DateTime.UtcNow.ToString("s", System.Globalization.CultureInfo.InvariantCulture));
 
             if(anim != null)
                 StartCoroutine(FadeOutAfterDelay());

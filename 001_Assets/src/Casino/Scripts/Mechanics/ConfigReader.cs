@@ -3,8 +3,7 @@ using System.IO;
 using UnityEngine;
 
 // Reads the game's named configs: each is a JSON file shipped in the streaming assets folder.
-// Where the folder is a file path it is safe to call from any thread: it only reads the file and hands the text on.
-// On Android the folder lies inside the compressed app package (a jar: URL): there it is read through WWW, on the main thread.
+// Safe to call from any thread: it only reads the file and hands the text on.
 public class ConfigReader
 {
     public static readonly ConfigReader _instance = new ConfigReader();
@@ -33,17 +32,7 @@ public class ConfigReader
         string path = Path.Combine(Application.streamingAssetsPath, fileName);
         try
         {
-            string config;
-            if (path.Contains("://"))
-            {
-                WWW www = new WWW(path);
-                while (!www.isDone) { }
-                config = www.text;
-            }
-            else
-            {
-                config = File.ReadAllText(path);
-            }
+            string config = File.ReadAllText(path);
             if (config.Trim().Length == 0)
             {
                 Debug.LogErrorFormat("ConfigReader: config '{0}' at {1} is empty", name, path);

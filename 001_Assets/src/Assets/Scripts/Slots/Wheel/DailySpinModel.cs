@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Timers;
 using UnityEngine;
 
@@ -70,7 +71,7 @@ public class DailySpinModel
 		{
 			case DailySpinModel.CONFIG_KEY_DEFAULT :
 				Instance.m_iNumDailySpinsAvailable--;
-				PersistentDataManager.AddBlobData(SaveDataKeys.BlobID, SaveDataKeys.lastRewardKey, DateTime.UtcNow.ToString(System.Globalization.CultureInfo.InvariantCulture));
+				PersistentDataManager.AddBlobData(SaveDataKeys.BlobID, SaveDataKeys.lastRewardKey, DateTime.UtcNow.ToString("s", CultureInfo.InvariantCulture));
 				break;
 			case DailySpinModel.CONFIG_KEY_PURCHASED :
 				Instance.m_iNumBoughtSpinsAvailable--;
@@ -78,7 +79,7 @@ public class DailySpinModel
 			case DailySpinModel.CONFIG_KEY_FTUE:
 			default:
 				Instance.m_iNumDailySpinsAvailable = 0;
-				PersistentDataManager.AddBlobData(SaveDataKeys.BlobID, SaveDataKeys.lastRewardKey, DateTime.UtcNow.ToString(System.Globalization.CultureInfo.InvariantCulture));
+				PersistentDataManager.AddBlobData(SaveDataKeys.BlobID, SaveDataKeys.lastRewardKey, DateTime.UtcNow.ToString("s", CultureInfo.InvariantCulture));
 				break;
 		}
 	}
@@ -165,14 +166,15 @@ public class DailySpinModel
 		   && !PersistentDataManager.LoginInProgress)
 		{
 			String lastTime = PersistentDataManager.GetBlobString(SaveDataKeys.BlobID, SaveDataKeys.lastRewardKey, null);
-			if(lastTime == null)
+			DateTime lastRewardTime;
+			if(lastTime == null || !(DateTime.TryParseExact(lastTime, "s", CultureInfo.InvariantCulture, DateTimeStyles.None, out lastRewardTime)
+				|| DateTime.TryParse(lastTime, out lastRewardTime) || DateTime.TryParse(lastTime, CultureInfo.InvariantCulture, DateTimeStyles.None, out lastRewardTime)))
 			{
-				// grant an initial spin to the player
+				// grant an initial spin to the player (also when the last reward time can't be read)
 				GrantDailySpin();
 			}
 			else
 			{
-				DateTime lastRewardTime = DateTime.Parse(lastTime, System.Globalization.CultureInfo.InvariantCulture);
 				double d = Math.Floor((DateTime.UtcNow - lastRewardTime).TotalDays);
 				if(d > 0)
 				{
