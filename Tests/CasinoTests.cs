@@ -136,6 +136,7 @@ namespace Tests
 		{
 			StartInLobby();
 			string user = SignInAsGuest();
+			Until(() => m_Server.Value(user, Game, "chips") != null);
 			m_Server.SetValue(user, Game, "chips", 70000);
 			Restart("preloading_scene");
 			Until(() => PersistentDataManager.GetChips() == 70000);
