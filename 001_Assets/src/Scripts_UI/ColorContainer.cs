@@ -5,7 +5,7 @@ public class ColorContainer : MonoBehaviour {
 	tk2dTextMesh myText;
 	tk2dBaseSprite mySprite;
 	// Use this for initialization
-	void Start () {
+	void Awake () {
 		myText = GetComponent<tk2dTextMesh>();
 		mySprite = GetComponent<tk2dBaseSprite>();
 	}

@@ -4,8 +4,8 @@ public interface IDataStore
 	void ForceLoad();
 	void ForceSave();
 	long GetValue();
-	void AddValue(uint amount);
-	void SubtractValue(uint amount);
+	void AddValue(long amount);
+	void SubtractValue(long amount);
 	void SetValue(long amount);
 	void ExitApp();
 	bool UpdatedFromServer();

@@ -228,11 +228,11 @@ public class PersistentDataManager : MonoBehaviour
 		InitChips();
 		if (amount > 0)
 		{
-			_chipValue.AddValue((uint)amount);
+			_chipValue.AddValue(amount);
 		}
 		else if (amount < 0)
 		{
-			_chipValue.SubtractValue((uint)System.Math.Abs(amount));
+			_chipValue.SubtractValue(System.Math.Abs(amount));
 		}
 	}
 

@@ -125,7 +125,7 @@ public class PersistentObjects : MonoBehaviour
 	{
 		if (Instance != null)
 		{
-			Destroy(this);
+			Destroy(gameObject);
 			return;
 		}
 

@@ -63,7 +63,7 @@ public class ValueDataStore : IDataStore
 		}
 	}
 
-	public void AddValue(uint amount)
+	public void AddValue(long amount)
 	{
 		lock (_lock)
 		{
@@ -78,12 +78,12 @@ public class ValueDataStore : IDataStore
 		}
 	}
 
-	public void SubtractValue(uint amount)
+	public void SubtractValue(long amount)
 	{
 		long subtracted;
 		lock (_lock)
 		{
-			subtracted = System.Math.Min((long)amount, _value);
+			subtracted = System.Math.Min(amount, _value);
 			_value -= subtracted;
 		}
 		SaveLocal();

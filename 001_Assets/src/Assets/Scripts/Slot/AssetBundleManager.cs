@@ -289,6 +289,10 @@ public static class AssetBundleManager
 					}
 				}
 			}
+			else if(!load)
+			{
+				Unload(slotdef.bundleDefs[i].URL, slotdef.bundleDefs[i].Version, true);
+			}
 		}
 
         if(!error && sceneBundle == null)
@@ -317,6 +321,10 @@ public static class AssetBundleManager
 					Unload(slotdef.sceneBundleDef.URL, slotdef.sceneBundleDef.Version, true);
 				}
 			}
+        }
+        else if(!load)
+        {
+            Unload(slotdef.sceneBundleDef.URL, slotdef.sceneBundleDef.Version, true);
         }
 
         if(error && !loading && !ShouldCancel)

@@ -131,7 +131,7 @@ public class BlackjackWheelSpinModel
             m_sConfigKey = json;
             m_curWheelConfig = config;
             m_wheelModel = new WheelModel();
-            if ( m_curWheelConfig["animation"] != null )
+            if ( m_curWheelConfig.ContainsKey("animation") && m_curWheelConfig["animation"] != null )
             {
                 m_wheelModel.InitAnimationData( m_curWheelConfig["animation"] );
             }

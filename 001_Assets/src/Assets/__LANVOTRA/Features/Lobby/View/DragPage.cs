@@ -65,6 +65,7 @@ public class DragPage : tk2dUIBaseItemControl
         }
         pageList = new List<GameObject>();
         offset = Vector3.zero;
+        currentPage = 0;
         if ( tween != null ) {
             tween.destroy();
             tween = null;
@@ -138,6 +139,7 @@ public class DragPage : tk2dUIBaseItemControl
             tween = null;
         }
         transform.localPosition = new Vector3( minAnchorX, transform.localPosition.y, transform.localPosition.z );
+        currentPage = 0;
     }
 
 
@@ -232,6 +234,7 @@ public class DragPage : tk2dUIBaseItemControl
             .localPosition(new Vector3(anchor, transform.localPosition.y, transform.localPosition.z), false);
         config.easeType = easeType;
         tween = Go.to(transform, 0.15f, config );
+        currentPage = Mathf.RoundToInt( ( minAnchorX - anchor ) / pageSize );
     }
 
     #endregion
