@@ -269,10 +269,10 @@ namespace CallaZa {
 
                             // if it is already stuck, count this match
                             if (stuckSym != null && PersistBehavior == StickyType.PersistOnMatch) {
-                                int num = stuckSym.MatchCount += 1;
+                                int matchCount = stuckSym.MatchCount += 1;
 
                                 // record where to stick it on the next kick
-                                if (num < MaxPersists) {
+                                if (matchCount < MaxPersists) {
                                     NewlyStuckSymbols[i][offset] = stuckSym.Symbol;
                                 }
                             }

@@ -23,7 +23,7 @@ namespace CallaZa {
             if (payouts != null) {
                 foreach (Payout p in payouts) {
                     if (p.MatchCount == numberOfMatches) {
-                        multiplier = (int)p.PayoutMultiplier;
+                        multiplier = p.PayoutMultiplier;
                         break;
                     }
                 }

@@ -236,8 +236,8 @@ namespace CallaZa
             else
                 ExecuteAfter(StartNextRound, SecondsBetweenRounds);
 
-            Dictionary<string, string> eventDetails2 = new Dictionary<string, string>();
-            eventDetails2.Add("payout", $"tier-{payoutIndex}");
+            Dictionary<string, string> tierEventDetails = new Dictionary<string, string>();
+            tierEventDetails.Add("payout", $"tier-{payoutIndex}");
         }
 
         int PayoutForRound(uint payoutIndex)

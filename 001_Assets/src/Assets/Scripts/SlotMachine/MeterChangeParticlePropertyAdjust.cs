@@ -47,15 +47,15 @@ namespace CallaZa
         {
             long meterValue = Meter.Value;
 
-            foreach (var important in PropertyThresholds)
+            foreach (var threshold in PropertyThresholds)
             {
-                if (meterValue >= important.MeterValueThreshold)
+                if (meterValue >= threshold.MeterValueThreshold)
                 {
                     // set emission rate
                     var emission = Particles.emission;
                     var emissionRate = emission.rate;
 
-                    emissionRate.constantMax = important.EmissionRate;
+                    emissionRate.constantMax = threshold.EmissionRate;
 
                     emission.rate = emissionRate;
 
@@ -63,12 +63,12 @@ namespace CallaZa
                     var forceOverLifetime = Particles.forceOverLifetime;
                     var forceOverLifetimeRateY = forceOverLifetime.y;
 
-                    forceOverLifetimeRateY.constantMax = important.ForceY;
+                    forceOverLifetimeRateY.constantMax = threshold.ForceY;
 
                     forceOverLifetime.y = forceOverLifetimeRateY;
 
                     // set speed
-                    Particles.playbackSpeed = important.PlaybackSpeed;
+                    Particles.playbackSpeed = threshold.PlaybackSpeed;
 
                     break;
                 }
