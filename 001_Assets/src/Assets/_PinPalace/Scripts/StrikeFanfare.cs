@@ -50,12 +50,12 @@ public class StrikeFanfare : MonoBehaviour
 
     private void AnimateStrikeOn()
     {
-        long atYet = Meter.Value - 1;
-        this.StrikeAnimators[atYet].SetTrigger(AnimateOnTrigger);
+        long strikeIndex = Meter.Value - 1;
+        this.StrikeAnimators[strikeIndex].SetTrigger(AnimateOnTrigger);
 
-        if (atYet >= 2)
+        if (strikeIndex >= 2)
         {
-            FrameScoreTexts[atYet - 2].text = RunningScore.ToString("N0");
+            FrameScoreTexts[strikeIndex - 2].text = RunningScore.ToString("N0");
             RunningScore += 30;
         }
     }

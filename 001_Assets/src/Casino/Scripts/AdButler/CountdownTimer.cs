@@ -66,11 +66,11 @@ public class CountdownTimer : MonoBehaviour {
     {
         switch (AdsVideoManager.Instance.CurrentFrame)
         {
-            case -2:
+            case AdsVideoManager.COMBREAKADS_FRAME_ID:
             default:
                 Timer = (int)AdsVideoManager.Instance.HouseAdWaitTime;
                 break;
-            case -1:
+            case AdsVideoManager.REWARDEDADS_FRAME_ID:
                 Timer = (int)AdsVideoManager.Instance.HouseAdWaitTimeBustOut;
                 break;
         }

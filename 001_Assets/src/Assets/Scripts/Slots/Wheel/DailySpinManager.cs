@@ -144,7 +144,7 @@ public class DailySpinManager : MonoBehaviour
 			case DailySpinStates.OFF:
 				if(DoFTUE)
 				{
-					DailySpinModel.ConfigKey = "firstTimeUser";
+					DailySpinModel.ConfigKey = DailySpinModel.CONFIG_KEY_FTUE;
 					Reset();
 					transform.SetPosZ(-500);
 					MoveWheelOnScreen();

@@ -16,7 +16,7 @@ namespace Casino_BlackJack
                 BackendFactory.GetBackendInstance().LogEvent("Ads", "showCommercialBreak");
 				CommercialBreakController.Instance.WrapAdCall(() =>
 				{
-					BackendFactory.GetBackendInstance().ShowVideoAd(null, -2);
+					BackendFactory.GetBackendInstance().ShowVideoAd(null, AdsVideoManager.COMBREAKADS_FRAME_ID);
 				});
 
                 return true;

@@ -79,7 +79,7 @@ public class BlackjackWheelSpinAnimator : MonoBehaviour {
 
 		foreach (BlackjackSpinWheelWedgeMediator wedge in m_vWedges)
 		{
-			float wedgeLerp = (wedge.RotationAroundWheel + (float)wheelHolderRot + 180f) % 360f + 180f;
+			float wedgeLerp = (wedge.RotationAroundWheel + wheelHolderRot + 180f) % 360f + 180f;
 			// case 1 wedge bounds are payout 360 and wedgerot is between payout - dpiw/2 and payout + dpiw/2
 			if(wedgeLerp > 360f - wedge.DegreesInWedge / 2.0f && wedgeLerp < 360f + wedge.DegreesInWedge / 2.0f)
 			{
@@ -177,7 +177,7 @@ public class BlackjackWheelSpinAnimator : MonoBehaviour {
 		float toRotate = 0.0f;
 		if (m_fSpinTime > 6.0f){
 			SpinComplete();
-			return currentRotation - (float)m_spinResult.FinalRotation;
+			return currentRotation - m_spinResult.FinalRotation;
 		}
 		if (m_vAnims.Count > 0){
 			toRotate = m_vAnims[0].Update(deltaT, currentRotation);
