@@ -20,8 +20,7 @@ namespace CallaZa {
 			}
 			private set {
 				remaining = value;
-				string text = remaining.ToString();
-				FreeSpinsRemainingText.text = text;
+				FreeSpinsRemainingText.text = remaining.ToString();
 			}
 		}
 		public int Payout { get; set; }

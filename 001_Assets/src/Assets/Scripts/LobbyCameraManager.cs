@@ -22,7 +22,7 @@ public class LobbyCameraManager : MonoBehaviour
 	
 	void OnLevelWasLoaded( int level )
 	{
-		if( Application.loadedLevelName != "lobby_scene" )
+		if( Application.loadedLevelName != Lobby.SCENE_NAME )
 		{
 			DestroyImmediate( gameObject );
 		}

@@ -52,7 +52,7 @@ namespace CallaZa {
 		}
 		private void OnEnable() {
 			Projectile.gameObject.SetActive(true);
-			Projectile.OnLaunched += new SlingshotProjectile.Launched(Finish);
+			Projectile.OnLaunched += Finish;
 			Bowls = 0;
 			DisplacementThreshold = MinimumDisplacementToScore * MinimumDisplacementToScore;
 			IsSpare = false;
@@ -62,7 +62,7 @@ namespace CallaZa {
 			UpdateScoreText();
 		}
 		private void OnDisable() {
-			Projectile.OnLaunched -= new SlingshotProjectile.Launched(Finish);
+			Projectile.OnLaunched -= Finish;
 		}
 		private void Finish() {
 			StartCoroutine(TimedFinish());

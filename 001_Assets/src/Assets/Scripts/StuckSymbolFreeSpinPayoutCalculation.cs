@@ -48,7 +48,7 @@ namespace CallaZa {
 			props.Add("total-stuck", StickySymbol.StuckCount.ToString());
 		}
 
-		public int PayoutForPosition(int row, int col) {
+		public int PayoutForPosition(int col, int row) {
 			return (int)(StuckSymbolTotalBetMultiplier * Slot.TotalBet);
 		}
     }

@@ -1,6 +1,6 @@
 namespace CallaZa {
 	///<summary>What a stuck symbol pays at a position.</summary>
 	public interface StuckSymbolPayoutProperties {
-		int PayoutForPosition(int row, int col);
+		int PayoutForPosition(int col, int row);
 	}
 }

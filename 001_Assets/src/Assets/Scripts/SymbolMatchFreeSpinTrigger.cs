@@ -85,9 +85,9 @@ namespace CallaZa {
 			});
 		}
 		private void AddSpinsForMatchCount() {
-			int spins = Array.FindIndex(MatchCounts, c => MatchCount == c);
-			if(spins >= 0) {
-				int freeSpins = SpinsPerMatch[spins];
+			int matchIndex = Array.FindIndex(MatchCounts, c => MatchCount == c);
+			if(matchIndex >= 0) {
+				int freeSpins = SpinsPerMatch[matchIndex];
 				FreeSlot.AddFreeSpins(freeSpins);
 
 				TriggeredSpins = freeSpins;

@@ -53,7 +53,7 @@ public class WheelAnimInterpolateRotateForDuration : WheelAnimation
     public override float Update(int deltaT, float rotation)
     {
         m_iTime += deltaT;
-        return (m_fSpeedInitial + m_interpFunction((float)m_fSpeedDelta, ((float)m_iTime)/((float)m_lDuration))) * GetFrameScalar(deltaT);
+        return (m_fSpeedInitial + m_interpFunction(m_fSpeedDelta, ((float)m_iTime)/((float)m_lDuration))) * GetFrameScalar(deltaT);
     }
 
     private float LinearInterp(float speed, float progress)

@@ -91,7 +91,7 @@ public class WheelAnimInterpolateRotateToTarget : WheelAnimRotateToTarget
         }
 
         m_fPreviousProgress = progress;
-        m_fNextRotation = (m_fSpeedInitial + m_interpFunction((float)m_fSpeedDelta, progress)) * GetFrameScalar(deltaT);
+        m_fNextRotation = (m_fSpeedInitial + m_interpFunction(m_fSpeedDelta, progress)) * GetFrameScalar(deltaT);
 
         if (Math.Abs(m_fNextRotation) >= rotationToTarget)
         {
@@ -156,7 +156,7 @@ public class WheelAnimInterpolateRotateToTarget : WheelAnimRotateToTarget
 
         for (long i = m_lMinDuration / iEstimatedFrameLength, j = 0; j < i; j++)
         {
-            m_fInterpRotationDistance += (m_fSpeedInitial + m_interpFunction((float)m_fSpeedDelta, ((float)j)/((float)i))) * GetFrameScalar(iEstimatedFrameLength);
+            m_fInterpRotationDistance += (m_fSpeedInitial + m_interpFunction(m_fSpeedDelta, ((float)j)/((float)i))) * GetFrameScalar(iEstimatedFrameLength);
         }
 
         m_fInterpRotationDistance = Math.Abs(m_fInterpRotationDistance);

@@ -616,9 +616,9 @@ namespace CallaZa
 				if (pl.PaysLeft)
 				{
 					int wildCount = 0;
-					TorvoNo.Symbol descendant = lineSymbols[0];
+					TorvoNo.Symbol payingSymbol = lineSymbols[0];
 					// Can't have scatters in the left to right line
-					if (!descendant.IsScatter)
+					if (!payingSymbol.IsScatter)
 					{
 						// Count any leading wilds, which doesn't impact
 						// count, since a line of 3333 and 3WSM are equivalent
@@ -633,10 +633,10 @@ namespace CallaZa
 						// make that the base symbol
 						if (wildCount < lineSymbols.Length && !lineSymbols[wildCount].IsScatter)
 						{
-							descendant = lineSymbols[wildCount];
+							payingSymbol = lineSymbols[wildCount];
 							// Don't bother checking if we've already done all the symbols
 							int i2 = wildCount;
-							while (i2 < lineSymbols.Length && descendant.Matches(lineSymbols[i2]))
+							while (i2 < lineSymbols.Length && payingSymbol.Matches(lineSymbols[i2]))
 							{
 								i2++;
 								wildCount++;
@@ -644,7 +644,7 @@ namespace CallaZa
 						}
 
 						// Get the payout for the match
-						TorvoNo.Payout matchPayout = descendant.PayoutForMatchCount((uint)wildCount);
+						TorvoNo.Payout matchPayout = payingSymbol.PayoutForMatchCount((uint)wildCount);
 						int linePayout = 0;
 
 						// If the match has a payout for the match
@@ -664,7 +664,7 @@ namespace CallaZa
 								new WinLine(
 									pl,
 									lineSymbols,
-									descendant,
+									payingSymbol,
 									wildCount,
 									WinLine.Match.Left,
 									linePayout));
@@ -675,9 +675,9 @@ namespace CallaZa
 				if (pl.PaysRight)
 				{
 					int wildCount = 0;
-					TorvoNo.Symbol descendant = lineSymbols[lineSymbols.Length - 1];
+					TorvoNo.Symbol payingSymbol = lineSymbols[lineSymbols.Length - 1];
 					// Can't have scatters in the right to left line
-					if (!descendant.IsScatter)
+					if (!payingSymbol.IsScatter)
 					{
 						// Count any following wilds, which doesn't impact
 						// count, since a line of 3333 and 3WSM are equivalent
@@ -693,10 +693,10 @@ namespace CallaZa
 						int wildCountI = lineSymbols.Length - wildCount - 1;
 						if (wildCountI >= 0 && !lineSymbols[wildCountI].IsScatter)
 						{
-							descendant = lineSymbols[wildCountI];
+							payingSymbol = lineSymbols[wildCountI];
 							// Don't bother checking if we've already done all the symbols
 							int i2 = wildCountI;
-							while (i2 >= 0 && descendant.Matches(lineSymbols[i2]))
+							while (i2 >= 0 && payingSymbol.Matches(lineSymbols[i2]))
 							{
 								i2--;
 								wildCount++;
@@ -704,7 +704,7 @@ namespace CallaZa
 						}
 
 						// Get the payout for the match
-						TorvoNo.Payout matchPayout = descendant.PayoutForMatchCount((uint)wildCount);
+						TorvoNo.Payout matchPayout = payingSymbol.PayoutForMatchCount((uint)wildCount);
 						int linePayout = 0;
 
 						// If the match has a payout for the match
@@ -724,7 +724,7 @@ namespace CallaZa
 								new WinLine(
 									pl,
 									lineSymbols,
-									descendant,
+									payingSymbol,
 									wildCount,
 									WinLine.Match.Right,
 									linePayout));
