@@ -4,7 +4,7 @@ public class InsufficientCreditsDialog : MonoBehaviour
 {
 	void Awake()
     {
-        Slot.OnSpinInsufficentCredits += new System.Action(CheckShow);
+        Slot.OnSpinInsufficentCredits += CheckShow;
         gameObject.SetActive(false);
 	}
 

@@ -16,13 +16,11 @@ public class Jackpot : MonoBehaviour
 
     public void PlayJackpot()
     {
-         GameObject jackpot = ((Transform)this.transform).gameObject;
-        jackpot.SetActive(true);
+        this.transform.gameObject.SetActive(true);
     }
 
     public void StopJackpot()
     {
-         GameObject jackpot = ((Transform)this.transform).gameObject;
-        jackpot.SetActive(false);
+        this.transform.gameObject.SetActive(false);
     }
 }

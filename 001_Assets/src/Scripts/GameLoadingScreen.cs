@@ -111,7 +111,7 @@ public class GameLoadingScreen : MonoBehaviour
 
         if(Data is TableGameDataObject && Data.sceneName == "BlackJack")
         {
-            PersistentObjects.LoadLevel((Data as TableGameDataObject).sceneName);
+            PersistentObjects.LoadLevel(Data.sceneName);
         }
         else
         {

@@ -34,7 +34,7 @@ public class PreloadingScene : MonoBehaviour
 			//Only try to start the load once
 			if(m_asyncOpForLoadingLevel == null)
 			{
-				m_asyncOpForLoadingLevel = Application.LoadLevelAsync("loading_scene");
+				m_asyncOpForLoadingLevel = Application.LoadLevelAsync(LoadingScene.SCENE_NAME);
 				DebugTimingTracker.AddTime("PreloadingScene.Update() - Begin Loading loading_scene");
 			}
 		}
