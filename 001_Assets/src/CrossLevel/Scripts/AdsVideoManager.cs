@@ -104,7 +104,7 @@ public class AdsVideoManager : MonoBehaviour
 
     private void SecureConfigError(bool fromNetwork, int resultCode)
     {
-        LoadData((string)null);
+        LoadData(null);
     }
 
 
@@ -275,9 +275,9 @@ public class AdsVideoManager : MonoBehaviour
         }
 	}
 
-    private void Ads_OnRewardGranted(string arg1, bool arg2, string arg3, int arg4)
+    private void Ads_OnRewardGranted(string zoneId, bool success, string rewardName, int rewardAmount)
     {
-        if (!arg2 && AdsCallback != null)
+        if (!success && AdsCallback != null)
         {
             AdsCallback(false);
             AdsCallback = null;

@@ -80,7 +80,6 @@ public static class BundleDefinitionManager
 		ConfigReader.GetConfig(bundleKey, DeserializeBundleConfig);
 	}
     
-	static System.Action<string> hn;
 	private static void DeserializeBundleConfig(string JSON)
 	{
 	    // Null if fetch failed.  Do not finish init.
@@ -145,11 +144,10 @@ public static class BundleDefinitionManager
                 slotDef.bundleDefs = new List<BundleDefinition>();
                 foreach (Dictionary<string, object> bundle in bundles)
                 {
-                    Dictionary<string, object> bun = bundle;
-                    BundleDefinition barCode = new BundleDefinition();
-                    barCode.URL = PersistentObjects.RedirectDevUrl(bun["gp_url"] as string);
-                    barCode.Version = System.Convert.ToInt32(bun["gp_version"] as string);
-                    slotDef.bundleDefs.Add(barCode);
+                    BundleDefinition bundleDef = new BundleDefinition();
+                    bundleDef.URL = PersistentObjects.RedirectDevUrl(bundle["gp_url"] as string);
+                    bundleDef.Version = System.Convert.ToInt32(bundle["gp_version"] as string);
+                    slotDef.bundleDefs.Add(bundleDef);
                 }
             }
         }

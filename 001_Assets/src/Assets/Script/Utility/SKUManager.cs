@@ -10,7 +10,6 @@ public class SKUManager : MonoBehaviour {
 	private const string SKUsKey = "sc-stores";
 	private const string PlatformKey = "gp_stores";
 	private const string SKUPrefix = "com.wildtangent.polarslots";
-	private static Action<string> io;
 	public const string chipsToken = "chips";
 	public const string charmsToken = "charms";
 	public const string specialOfferToken = "specialOffer";

@@ -177,7 +177,7 @@ public class BlobDataStore
 			_bSaveRequested = false;
 			_lastWriteTime = Time.realtimeSinceStartup * 1000f;
 		}
-		Vault.SetBlobData(DataStoreID, (object)blob, token, OnBlobWritten);
+		Vault.SetBlobData(DataStoreID, blob, token, OnBlobWritten);
 	}
 
 	void OnBlobReceived(object jsonValue, RESTServiceResult result)

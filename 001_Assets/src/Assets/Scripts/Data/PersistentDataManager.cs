@@ -377,7 +377,7 @@ public class PersistentDataManager : MonoBehaviour
 	{
 		if(_dataStores.ContainsKey(BlobID) && _dataStores[BlobID] != null)
 		{
-			return _dataStores[BlobID].GetValue((string)dataKey);
+			return _dataStores[BlobID].GetValue(dataKey);
 		}
 		return null;
 	}

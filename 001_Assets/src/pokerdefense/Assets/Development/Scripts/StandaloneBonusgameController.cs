@@ -221,9 +221,9 @@ public class StandaloneBonusgameController : MonoBehaviour
         yield return new WaitForEndOfFrame();
     }
 
-    private void SceneManager_activeSceneChanged(Scene arg0, Scene arg1)
+    private void SceneManager_activeSceneChanged(Scene oldScene, Scene newScene)
     {
-        if ((arg0.buildIndex == StandaloneLevelController.Instance.GetMenuSceneIndex() && arg1.buildIndex == StandaloneLevelController.Instance.GetBonusGameSceneIndex()))
+        if ((oldScene.buildIndex == StandaloneLevelController.Instance.GetMenuSceneIndex() && newScene.buildIndex == StandaloneLevelController.Instance.GetBonusGameSceneIndex()))
         {
             GameObject m = GameObject.FindGameObjectWithTag("Base to Bonus");
             if (m)
