@@ -21,14 +21,14 @@ public class GameData : GenericSingletonMonoBehaviour<GameData>
 
 	public static bool GameDataLoaded()
 	{
-		return GenericSingletonMonoBehaviour<GameData>.Instance.GameDataObjects.Count > 0;
+		return Instance.GameDataObjects.Count > 0;
 	}
 	
 	public static GameDataObject GetGameData(string gameName)
 	{
-		if (GenericSingletonMonoBehaviour<GameData>.Instance.GameDataObjects.ContainsKey(gameName))
+		if (Instance.GameDataObjects.ContainsKey(gameName))
 		{
-			return GenericSingletonMonoBehaviour<GameData>.Instance.GameDataObjects[gameName];
+			return Instance.GameDataObjects[gameName];
 		}
 		return null;
 	}
@@ -83,9 +83,9 @@ public class GameData : GenericSingletonMonoBehaviour<GameData>
 
 	public static bool IsTableGameScene(string sceneName)
 	{
-		if (GenericSingletonMonoBehaviour<GameData>.Instance.GameDataObjects != null)
+		if (Instance.GameDataObjects != null)
 		{
-			foreach (var pair in GenericSingletonMonoBehaviour<GameData>.Instance.GameDataObjects)
+			foreach (var pair in Instance.GameDataObjects)
 			{
 				if (pair.Value.sceneName == sceneName)
 				{
@@ -98,9 +98,9 @@ public class GameData : GenericSingletonMonoBehaviour<GameData>
 	
 	public static bool IsSlotGameScene(string sceneName)
 	{
-		if (GenericSingletonMonoBehaviour<GameData>.Instance.GameDataObjects != null)
+		if (Instance.GameDataObjects != null)
 		{
-			foreach (var pair in GenericSingletonMonoBehaviour<GameData>.Instance.GameDataObjects)
+			foreach (var pair in Instance.GameDataObjects)
 			{
 				if (pair.Value.sceneName == sceneName)
 				{

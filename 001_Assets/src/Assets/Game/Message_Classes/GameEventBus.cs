@@ -8,14 +8,14 @@ namespace MessageSystem
     {
         protected override void OnDestroy()
         {
-            GenericSingletonMonoBehaviour<GameEventBus>.Instance.DispatchBlockingMessage(new GameEventBusDestroyedEvent(GenericSingletonMonoBehaviour<GameEventBus>.Instance));
+            Instance.DispatchBlockingMessage(new GameEventBusDestroyedEvent(Instance));
             base.OnDestroy();
         }
 
         public static void RegisterEventListener(Type eventType, MessageListener listen, int priority)
         {
             Debug.LogFormat("GameEventBus.RegisterEventListener({0}, {1}, {2}", eventType, listen, priority);
-            GenericSingletonMonoBehaviour<GameEventBus>.Instance.RegisterMessageListener(eventType, listen, priority);
+            Instance.RegisterMessageListener(eventType, listen, priority);
         }
         public static void RemoveEventListener(Type eventType, MessageListener listen)
         {
@@ -23,11 +23,11 @@ namespace MessageSystem
         }
         public static void DispatchBlockingEvent(BaseEvent e)
         {
-            GenericSingletonMonoBehaviour<GameEventBus>.Instance.DispatchBlockingMessage(e);
+            Instance.DispatchBlockingMessage(e);
         }
         public static void DispatchAsyncEvent(BaseEvent e)
         {
-            GenericSingletonMonoBehaviour<GameEventBus>.Instance.DispatchAsyncMessage(e);
+            Instance.DispatchAsyncMessage(e);
         }
     }
 }

@@ -93,12 +93,12 @@ public class SlotUIWrapper : MonoBehaviour
     }
 
     void HideAllAnticipation() {
-        foreach (var meme in AnticipationOverlays) {
-            meme.SetActive(false);
+        foreach (var overlay in AnticipationOverlays) {
+            overlay.SetActive(false);
         }
     }
 
-    void ResetAnticipation(int win, int j) {
+    void ResetAnticipation(int win, int totalBet) {
         HideAllAnticipation();
     }
 
@@ -117,7 +117,7 @@ public class SlotUIWrapper : MonoBehaviour
         }
     }
 
-    void SetWinText(int win, int j) {
+    void SetWinText(int win, int totalBet) {
         if (win > 0) {
 
             StandaloneLevelController.Instance.SpawnChipPrefabs(SpinChipsAnchor.position, win);
